@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AutoActivationNode : ConstructNode {
+
+	void Start () 
+	{
+		Activate();	
+	}
+}

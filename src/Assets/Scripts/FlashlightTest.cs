@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class FlashlightTest : MonoBehaviour
+{
+	public float distance;
+	public float coneAngle;
+}

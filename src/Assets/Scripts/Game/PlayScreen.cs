@@ -1,0 +1,10 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Defines the play screen.
+/// </summary>
+[Serializable]
+public class PlayScreen
+{
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class RenderLighting : MonoBehaviour
+{
+    public void Initialize(Camera main)
+    {
+
+    }
+
+    void OnDestroy()
+    {
+
+    }
+}

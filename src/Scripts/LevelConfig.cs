@@ -1,0 +1,5 @@
+public class LevelConfig
+{
+    public static bool reload;
+    public static int levelId = -1;
+}

@@ -1,0 +1,1 @@
+public enum FreebieType { Facebook, Twitter, Video }

@@ -1,0 +1,7 @@
+public enum InputPhase
+{
+    NONE,
+    BEGAN,
+    HELD,
+    ENDED
+}
