@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.Rect (skeleton; the math owner fills it).
+namespace UnityEngine
+{
+	public struct Rect
+	{
+		public float x, y, width, height;
+		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+	}
+}

@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.Vector3 (skeleton; the math owner fills it).
+namespace UnityEngine
+{
+	public struct Vector3
+	{
+		public float x, y, z;
+		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+	}
+}
