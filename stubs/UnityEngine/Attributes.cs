@@ -1,0 +1,29 @@
+// Stand-in for UnityEngine's attributes on scripts and fields (inspector hints; SerializeField and RequireComponent do work).
+using System;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+	public class PropertyAttribute : Attribute { }
+	public sealed class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+	public sealed class SpaceAttribute : PropertyAttribute { public readonly float height; public SpaceAttribute() { height = 8f; } public SpaceAttribute(float height) { this.height = height; } }
+	public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+	public sealed class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+	public sealed class ExecuteInEditMode : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0, m_Type1, m_Type2;
+		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
+	}
+}
+
+namespace UnityEditor
+{
+	// The one `using UnityEditor;` in runtime code needs the namespace to exist.
+	internal static class EditorNamespace { }
+}
