@@ -62,6 +62,7 @@ namespace UnityEngine
 			foreach (var g in objects) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
 			pendingLevel = null;
+			loadingAsset = 0;
 			Application.loadedLevelName = "";
 			Application.loadedLevel = 0;
 			Time.Reset();

@@ -27,7 +27,7 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		internal static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
+		internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 		static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
@@ -35,13 +35,14 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type)
 		{
-			if (cache.TryGetValue((path, type), out var cached) && cached) return cached;
 			var files = Files(path).ToArray();
 			var file = type == typeof(TextAsset) ? files.OrderBy(f => f.EndsWith(".json")).FirstOrDefault() : files.OrderBy(f => !f.EndsWith(".json")).FirstOrDefault();
-			var o = file == null ? Placeholder(path, type) : LoadFile(file, type);
-			if (o is GameObject g && typeof(Component).IsAssignableFrom(type)) o = g.GetComponent(type);
-			if (o != null && !type.IsInstanceOfType(o)) o = null;
-			return cache[(path, type)] = o;
+			// One asset per file, whatever type is asked.
+			var kind = file != null && file.EndsWith(".json") && type != typeof(TextAsset) ? "" : type.IsAssignableFrom(typeof(TextAsset)) ? "text" : type.FullName;
+			var key = (file ?? path.ToLowerInvariant()) + "|" + kind;
+			if (!cache.TryGetValue(key, out var o) || !o) cache[key] = o = file == null ? Placeholder(path, type) : LoadFile(file, type);
+			if (o is GameObject g && typeof(Component).IsAssignableFrom(type)) return g.GetComponent(type);
+			return type.IsInstanceOfType(o) ? o : null;
 		}
 
 		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }

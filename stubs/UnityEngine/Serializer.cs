@@ -24,7 +24,7 @@ namespace UnityEngine
 			var found = new List<FieldInfo>();
 			for (var t = type; t != null && !bases.Contains(t) && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+					if (!f.IsDefined(typeof(NonSerializedAttribute)) && !typeof(Delegate).IsAssignableFrom(f.FieldType)
 						&& (Engine(t) || (f.IsPublic && !f.IsInitOnly || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType)))
 						found.Add(f);
 			return fields[type] = found.ToArray();
@@ -105,7 +105,7 @@ namespace UnityEngine
 		{
 			for (var t = o.GetType(); t != null && t != typeof(Object); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (f.GetValue(o) is ICollection c && !(c is string)) f.SetValue(o, Copy(c, null, 0));
+					if (f.GetValue(o) is ICollection c) f.SetValue(o, Copy(c, null, 0));
 		}
 
 		// JSON onto the fields (or settable properties) of an object, as JsonUtility does. A string where an Object is
