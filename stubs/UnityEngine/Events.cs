@@ -1,0 +1,29 @@
+// Stand-in for UnityEngine.Events: UnityEvent and UnityAction, whose listeners really run.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	public abstract class UnityEventBase
+	{
+		protected readonly List<System.Delegate> _listeners = new List<System.Delegate>();
+		public void RemoveAllListeners() { _listeners.Clear(); }
+		protected System.Delegate[] Snapshot() { return _listeners.ToArray(); }
+	}
+
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) { _listeners.Add(call); }
+		public void RemoveListener(UnityAction call) { _listeners.Remove(call); }
+		public void Invoke() { foreach (UnityAction a in Snapshot()) a(); }
+	}
+
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) { _listeners.Add(call); }
+		public void RemoveListener(UnityAction<T0> call) { _listeners.Remove(call); }
+		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Snapshot()) a(arg0); }
+	}
+}
