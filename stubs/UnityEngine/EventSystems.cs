@@ -37,7 +37,7 @@ namespace UnityEngine.EventSystems
 	public class EventSystem : UIBehaviour
 	{
 		static readonly List<EventSystem> _systems = new List<EventSystem>();
-		public static EventSystem current { get { return _systems.Count > 0 ? _systems[0] : null; } }
+		public static EventSystem current { get { _systems.RemoveAll(s => s == null); return _systems.Count > 0 ? _systems[0] : null; } }
 
 		/// <summary>True while a touch of the host is over a UI object (the host sets it; Tap sets it while it delivers).</summary>
 		public static bool pointerOverUI;

@@ -170,6 +170,7 @@ namespace UnityEngine
 		readonly Dictionary<string, object> _props = new Dictionary<string, object>();
 		public Shader shader;
 
+		Material() { }
 		public Material(Shader shader) { this.shader = shader; name = ""; }
 		public Material(Material source) { shader = source.shader; name = source.name; _props = new Dictionary<string, object>(source._props); }
 
@@ -199,6 +200,7 @@ namespace UnityEngine
 	/// <summary>A texture; images are not decoded: LoadImage succeeds when it is given bytes.</summary>
 	public sealed class Texture2D : Texture
 	{
+		Texture2D() { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) { this.width = width; this.height = height; name = ""; }
 		public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
 	}
@@ -244,18 +246,5 @@ namespace UnityEngine
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 		public static void DrawSphere(Vector3 center, float radius) { }
 		public static void DrawWireSphere(Vector3 center, float radius) { }
-	}
-
-	public sealed class SystemInfo
-	{
-		/// <summary>A hash of the machine and user names: the same on every run on this machine.</summary>
-		public static string deviceUniqueIdentifier
-		{
-			get
-			{
-				byte[] h = System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
-				return Convert.ToHexString(h).ToLowerInvariant();
-			}
-		}
 	}
 }
