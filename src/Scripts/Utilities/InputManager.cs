@@ -33,6 +33,8 @@ public class InputManager : MonoBehaviour {
         }
     }
 
+	public enum Mode { Touch = 2 } // the number of inputs the mode tracks
+	public static void Initialize(Mode mode) { Initialize((int)mode); }
 	public static void Initialize(int inputCount)
 	{
         if (_initialized)

@@ -1,5 +1,5 @@
 using UnityEngine;
-using GoKitLite;
+using static GoKitLite;
 
 public class ScreenBounds
 {
@@ -149,6 +149,6 @@ public class ScreenBounds
 		Vector3 fp = GridUtils.PositionAtIndex( _settings.width, _settings.height, ind, _settings.scale );
 		fp = new Vector3( fp.x + ( bounds.extents.x - ( _settings.scale * 1.5f ) ), 0, 0 );
 
-		_animateFiringPointReference = GoKitLite.GoKitLite.instance.positionTo( t, time, fp, 0, easing ).setCompletionHandler( callback ).getReference();
+		_animateFiringPointReference = GoKitLite.instance.positionTo( t, time, fp, 0, easing ).setCompletionHandler( callback ).getReference();
 	}
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.IO;
 using System;
-using GoKitLite;
+using static GoKitLite;
 
 /// <summary>
 /// Controls back-and-forth movements of a platform.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using GoKitLite;
 
 public class SpawnMarker : MonoBehaviour 
 {
@@ -16,7 +15,7 @@ public class SpawnMarker : MonoBehaviour
 
 		sounds.PlaySound( "spawn_zombie" );
 
-		GoKitLite.GoKitLite.instance.localRotationTo( door, 0.3f, new Vector3( 0, -90, 0 ), 0, GoKitLiteEasing.Bounce.EaseOut ).setCompletionHandler( OnDoorOpen );
+		GoKitLite.instance.localRotationTo( door, 0.3f, new Vector3( 0, -90, 0 ), 0, GoKitLiteEasing.Bounce.EaseOut ).setCompletionHandler( OnDoorOpen );
 	}
 
 	protected void OnDoorOpen( Transform t )
@@ -32,6 +31,6 @@ public class SpawnMarker : MonoBehaviour
 		yield return new WaitForSeconds( 2 );
 
 		sounds.PlaySound( "finish_spawn_zombie" );
-		GoKitLite.GoKitLite.instance.localRotationTo( door, 0.3f, new Vector3( 0, 0, 0 ), 0, GoKitLiteEasing.Bounce.EaseOut );
+		GoKitLite.instance.localRotationTo( door, 0.3f, new Vector3( 0, 0, 0 ), 0, GoKitLiteEasing.Bounce.EaseOut );
 	}
 }

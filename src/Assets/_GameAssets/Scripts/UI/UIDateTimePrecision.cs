@@ -1,0 +1,8 @@
+// How many fields UIDateTime shows before the seconds.
+public enum UIDateTimePrecision
+{
+	Seconds,
+	Minutes,
+	Hours,
+	Days
+}

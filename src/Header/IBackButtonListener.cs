@@ -1,0 +1,5 @@
+// Something that handles the device's back key while it is the newest registered listener.
+public interface IBackButtonListener
+{
+	void OnBackButtonClicked();
+}

@@ -1,0 +1,11 @@
+public enum UIAnchorPoint
+{
+	TOP,
+	BOTTOM,
+	LEFT,
+	RIGHT,
+	TOPLEFT,
+	TOPRIGHT,
+	BOTTOMLEFT,
+	BOTTOMRIGHT
+}

@@ -1,0 +1,9 @@
+public enum SwipePhase
+{
+    NONE,
+    SWIPEHELD,
+    SWIPELEFT,
+    SWIPERIGHT,
+    SWIPEUP,
+    SWIPEDOWN
+}
