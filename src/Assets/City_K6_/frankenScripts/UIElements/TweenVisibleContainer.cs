@@ -15,6 +15,10 @@ public class TweenVisibleContainer : TweenVisibleBase {
 	protected System.Action _tweenCallback;
 	protected System.Func<float, float, float> _childEasing;
 	
+	protected float tweenTime {
+		get { return childTime + childInterval * Mathf.Max(_children.Length - 1, 0); }
+	}
+	
 	protected virtual void Awake() {
 		_visible = true;
 		_children = new Transform[transform.childCount];
@@ -79,14 +83,13 @@ public class TweenVisibleContainer : TweenVisibleBase {
 		for(int i = 0; i < _children.Length; i++) {
 			_childFrom[i] = _childScales[i].x == 0f ? 0f : _children[i].localScale.x / _childScales[i].x;
 		}
-		float time = childTime + childInterval * Mathf.Max(_children.Length - 1, 0);
-		_containerTween = GoKitLite.instance.customAction(transform, time, DoTween, delay, GoKitLiteEasing.Linear.EaseNone, true)
+		_containerTween = GoKitLite.instance.customAction(transform, tweenTime, DoTween, delay, GoKitLiteEasing.Linear.EaseNone, true)
 			.setCompletionHandler(OnTweenFinished).getReference();
 	}
 	
 	// progress runs linearly over the whole container; each child eases over its own slot of it
 	protected void DoTween(Transform t, float progress) {
-		float elapsed = progress * (childTime + childInterval * Mathf.Max(_children.Length - 1, 0));
+		float elapsed = progress * tweenTime;
 		float target = _visible ? 1f : 0f;
 		for(int i = 0; i < _children.Length; i++) {
 			float childElapsed = Mathf.Clamp(elapsed - childInterval * i, 0f, childTime);
