@@ -40,6 +40,7 @@ public class IAPItem : StoreItem
 
 	public string price { get; protected set; }
 	public string currencyCode { get; protected set; }
+	public string productIdentifier { get; protected set; }
 	public bool consumable { get; protected set; }
 
 	public override bool available { get { return _loaded && (consumable || !purchased); } }
@@ -50,6 +51,7 @@ public class IAPItem : StoreItem
 		price = settings.defaultSettings.price;
 		description = settings.defaultSettings.description;
 		currencyCode = settings.defaultSettings.currencyCode;
+		productIdentifier = settings.identifier;
 		amount = settings.amount;
 		icon = settings.icon;
 		consumable = settings.consumable;

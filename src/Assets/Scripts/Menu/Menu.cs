@@ -94,7 +94,7 @@ public class Menu : MonoBehaviour, IBackButtonListener
 
     public void ShowLevelInfo(LevelInfo level)
     {
-            UIPersistentElements.instance.levelInfo.Show(level, level.goalImages, OnPlayClicked);
+            UIPersistentElements.instance.levelInfo.Show(level, level.goalImages, OnPlayClicked, null);
     }
 
     public void ShowGateInfo(GateInfo gate, int currentGateLevel)

@@ -1,0 +1,1 @@
+public enum ItemLoadStatus { Unloaded, Loading, Loaded }
