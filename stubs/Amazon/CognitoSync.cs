@@ -95,11 +95,13 @@ namespace Amazon.CognitoSync.SyncManager
 		public SyncConflictDelegate OnSyncConflict;
 
 		readonly string _name;
+		readonly string _dir;
 		readonly Dictionary<string, Record> _records;
 
 		internal Dataset(string name)
 		{
 			_name = name;
+			_dir = Application.persistentDataPath;
 			_records = Load("cognito");
 			if(!File.Exists(PathOf("cognito")))
 				Write("cognito", _records);
@@ -186,7 +188,7 @@ namespace Amazon.CognitoSync.SyncManager
 
 		string PathOf(string folder)
 		{
-			return Path.Combine(Application.persistentDataPath, folder, _name + ".json");
+			return Path.Combine(_dir, folder, _name + ".json");
 		}
 
 		Dictionary<string, Record> Load(string folder)

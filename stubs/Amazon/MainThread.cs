@@ -1,4 +1,5 @@
-// Stands in for the AWS SDK's UnityMainThreadDispatcher: answers of the service stand-ins (Amazon, Facebook, Heyzap, Unity IAP) reach the game on a later frame, on the main thread.
+// Stands in for the AWS SDK's UnityMainThreadDispatcher: answers of the service stand-ins (Amazon, Facebook, Heyzap, Unity IAP)
+// reach the game on a later frame, on the main thread. A new dispatcher (after the objects were reset) drops answers left over.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,6 +15,7 @@ namespace Amazon.Runtime.Internal
 		{
 			if(_instance == null)
 			{
+				_queue.Clear();
 				var go = new GameObject("MainThreadDispatcher");
 				DontDestroyOnLoad(go);
 				_instance = go.AddComponent<UnityMainThreadDispatcher>();
