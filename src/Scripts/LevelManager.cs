@@ -235,7 +235,7 @@ public class LevelManager : MonoBehaviour {
 			bc.position = new Vector3(0f, spawnManager.settings.physicalHeight * 0.5f + 0.5f, 0f);
 			bc.scale = new Vector3(spawnManager.settings.physicalWidth + 2f, 1f, 10f);
 			
-			grid.CreateBlockCollider(bc);
+			grid.CreateBlockCollider(bc, 0);
 		}
 		
 		// setup destructible tiles

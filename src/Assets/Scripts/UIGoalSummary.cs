@@ -13,6 +13,18 @@ public class UIGoalSummary : TweenVisibleContainer {
 	
 	protected System.Action _onFinish;
 
+	public void IntroduceLevel(IGoal[] goals, Character c, int levelIndex, System.Action onDone) {
+		for (int i = 0; i < goalImages.Length; i++) {
+			goalImages[i].gameObject.SetActive(i < goals.Length);
+			if (i < goals.Length) goalImages[i].SetGoal(goals[i], true);
+		}
+		playerImage.sprite = c.sprite;
+		playerName.text = c.displayName;
+		_onFinish = onDone;
+		gameObject.SetActive(true);
+		Show();
+	}
+
     public override void Show(System.Action callback, float additionalDelay)
     {
         sounds.PlaySound("intro_begin");

@@ -38,7 +38,7 @@ public class GridGizmoUtils
 
         for (int i = 0; i < g.gridSpaces.Length; i++)
         {
-            if (g.gridSpaces[i] == JewelType.Null)
+            if (g.gridSpaces[i] == GridSpaceOrientation.None)
                 continue;
 
             Gizmos.DrawCube(GridUtils.PositionAtIndex(g.width, g.height, i, scale), Vector3.one * scale);

@@ -32,9 +32,9 @@ public class ImpactSound : MonoBehaviour {
 
         // play impact sound
         if (collection != null)
-            collection.PlaySound(soundNames[UnityEngine.Random.Range(0, soundNames.Length)], false, volume: volume);
+            collection.PlaySound(soundNames[UnityEngine.Random.Range(0, soundNames.Length)], false, volumeMultiplier: volume);
         else
-            SFXManager.PlaySound(soundNames[UnityEngine.Random.Range(0, soundNames.Length)], false, volume: volume);
+            SFXManager.PlaySound(soundNames[UnityEngine.Random.Range(0, soundNames.Length)], false, volumeMultiplier: volume);
 
         // shake
         CameraShake.Shake(new Vector2(0.05f, 0.05f), 0.1f, false);

@@ -324,6 +324,16 @@ public class _TEMP_Hud : MonoBehaviour, IBackButtonListener
 		continueScreen.Show(_TEMP_Progress.levelContinue, usedContinues, counted / required, accept, decline);
 	}
 	
+	// every goal is met: the goal display gives way to the rampage
+	public void CompleteGoals(){
+		goals.Hide();
+	}
+	
+	// a rewind took the rampage back: show the goals again
+	public void RevertGoals(){
+		goals.Show();
+	}
+	
 	public void Rampage(Action callback){
 		HideHUD();
 		rampage.Rampage(delegate {

@@ -144,10 +144,10 @@ public class PassthroughPlatform : SaveableObject
     var leftPoint = GridUtils.PointAtPosition (g.width, g.height, position - offset, false, g.scale);
     var rightPoint = GridUtils.PointAtPosition (g.width, g.height, position + offset, false, g.scale);
 
-    if (g [leftPoint] == GridSpaceOrientation.NONE)
+    if (g [leftPoint] == GridSpaceOrientation.None)
       _smoothLeft = true;
 
-    if (g [rightPoint] == GridSpaceOrientation.NONE)
+    if (g [rightPoint] == GridSpaceOrientation.None)
       _smoothRight = true;
   }
 

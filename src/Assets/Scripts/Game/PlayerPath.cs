@@ -132,7 +132,7 @@ public class PlayerPathPoint
   /// </summary>
   public void UpdatePosition (Vector3 before, Vector3 after)
   {
-    if (type == PlayerPointType.BREAKER)
+    if (type == PlayerPointType.WALK)
     {
       position.x = before.x;
       position.y = after.y;
@@ -140,7 +140,7 @@ public class PlayerPathPoint
     }
     
     position.y = before.y;
-    type = (after.y > position.y) ? PlayerPointType.UP : PlayerPointType.DOWN;
+    type = (after.y > position.y) ? PlayerPointType.CLIMB : PlayerPointType.SLIDE;
   }
 
   /// <summary>

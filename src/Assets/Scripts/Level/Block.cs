@@ -39,7 +39,7 @@ public class Block : MonoBehaviour
     zombie.Kill(transform.position, new Vector3(moveDistance, 0.0f, 0.0f));
   }
 
-  public void Hit(Vector3 point)
+  public void Hit(BulletHitInfo info)
   {
     if (_moving)
     {
@@ -47,7 +47,7 @@ public class Block : MonoBehaviour
     }
 
     // Determine which direction to move    
-    Vector3 hitPoint = transform.InverseTransformPoint(point);
+    Vector3 hitPoint = transform.InverseTransformPoint(info.point);
     int distance = hitPoint.x < 0.0f ? moveDistance : -moveDistance;
 
     // Do a raycast to see how far we can move

@@ -205,7 +205,7 @@ public class Character : MonoBehaviour {
 
   protected void MoverEvent() {
     string soundName = null;
-    if (mover.currentPointType == PlayerPointType.MOVE) {
+    if (mover.currentPointType == PlayerPointType.WALK) {
       if (_soundToggle) {
         soundName = "player_footstep_left";
       } else {

@@ -27,7 +27,7 @@ public class IvyDecoration : Decoration {
 				{
 					continue;
 				}
-				if(grid[new GridPoint(i, j)] == GridState.Bad)
+				if(grid[new GridPoint(i, j)] == GridSpaceOrientation.None)
 				{
 					continue;
 				}
@@ -35,15 +35,15 @@ public class IvyDecoration : Decoration {
 				{
 					continue;
 				}
-				if(grid[new GridPoint(i-1,j)] == GridState.Bad)
+				if(grid[new GridPoint(i-1,j)] == GridSpaceOrientation.None)
 				{
 					continue;
 				}
-				if(grid[new GridPoint(i+1,j)] == GridState.Bad)
+				if(grid[new GridPoint(i+1,j)] == GridSpaceOrientation.None)
 				{
 					continue;
 				}
-				if(grid[new GridPoint(i,j+1)] != GridState.Bad)
+				if(grid[new GridPoint(i,j+1)] != GridSpaceOrientation.None)
 				{
 					continue;
 				}

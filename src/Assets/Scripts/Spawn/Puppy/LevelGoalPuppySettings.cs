@@ -21,7 +21,7 @@ public class LevelGoalPuppySettings : LevelGoalSettings
 			List<SpawnSegment> pathAreas = new List<SpawnSegment>(m.pathPoints[i].movePoints.Length);
 			for(int j=0; j<m.pathPoints[i].movePoints.Length; j++)
 			{
-				if(m.pathPoints[i].movePoints[j].type != MovePoint.MoveType.Gap)
+				if(m.pathPoints[i].movePoints[j].type != PlayerPointType.WALK)
 				{
 					continue;
 				}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Which goal a bonus point item counts towards.
+/// </summary>
+public enum BonusPointSelectionType {
+	ALL,
+	MOSTNEEDED,
+	LEASTNEEDED,
+	RANDOM
+}

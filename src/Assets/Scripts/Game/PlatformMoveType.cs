@@ -1,0 +1,9 @@
+/// <summary>
+/// The direction a moving platform travels in.
+/// </summary>
+public enum PlatformMoveType : byte
+{
+  NONE,
+  HORIZONTAL,
+  VERTICAL
+}
