@@ -1,0 +1,161 @@
+// The program's start: does Unity's part. Builds the first scene, runs the frame loop and reads
+// the player's commands on standard input (see README.md).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Program
+{
+	static Vector2 _finger;
+
+	public static int Main(string[] args)
+	{
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_DATA_DIR")))
+		{
+			string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".zombie-shooter");
+			Directory.CreateDirectory(dir);
+			Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+		}
+		SceneBuilder.Register();
+		SceneBuilder.Build(SceneBuilder.firstScene);
+		PlayerLoop.Step();
+
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			if (!Run(line.Trim()))
+				return 0;
+		}
+		PlayerLoop.RunSeconds(3f);
+		return 0;
+	}
+
+	/// <summary>Runs one command; false on quit.</summary>
+	public static bool Run(string line)
+	{
+		string[] words = line.Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || words[0].StartsWith("#"))
+			return true;
+		string arg = words.Length > 1 ? words[1].Trim() : "";
+		switch (words[0])
+		{
+			case "wait":
+				PlayerLoop.RunSeconds(Number(arg, 1f));
+				break;
+			case "tap":
+				GameObject go = Find(arg);
+				if (go == null)
+					Console.WriteLine("no active object '" + arg + "'");
+				else
+					Tap(go);
+				PlayerLoop.Step();
+				break;
+			case "touch":
+			case "drag":
+			case "release":
+				string[] xy = arg.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+				if (xy.Length == 2)
+					_finger = new Vector2(Number(xy[0], 0f), Number(xy[1], 0f));
+				Input.SetTouch(_finger, words[0] == "touch" ? TouchPhase.Began : words[0] == "drag" ? TouchPhase.Moved : TouchPhase.Ended);
+				PlayerLoop.Step();
+				break;
+			case "back":
+				Input.SetKeyDown(KeyCode.Escape);
+				PlayerLoop.Step();
+				break;
+			case "screen":
+				foreach (string s in Screen())
+					Console.WriteLine(s);
+				break;
+			case "scene":
+				Console.WriteLine("scene: " + Application.loadedLevelName);
+				break;
+			case "quit":
+				return false;
+			default:
+				Console.WriteLine("commands: wait SECONDS, tap NAME, touch X Y, drag X Y, release, back, screen, scene, quit");
+				break;
+		}
+		return true;
+	}
+
+	static float Number(string s, float fallback)
+	{
+		float f;
+		return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : fallback;
+	}
+
+	/// <summary>The active object of that name, else the active object showing that text.</summary>
+	public static GameObject Find(string name)
+	{
+		GameObject found = Shown().FirstOrDefault(c => c.name == name)?.gameObject;
+		if (found != null)
+			return found;
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+			if (t.name == name)
+				return t.gameObject;
+		Text text = Shown().OfType<Text>().FirstOrDefault(t => t.text == name);
+		return text != null ? text.gameObject : null;
+	}
+
+	/// <summary>A UI object gets the event system's tap; a world object what the game's InputManager sends its collider.</summary>
+	public static void Tap(GameObject go)
+	{
+		if (go.GetComponent<RectTransform>() != null)
+		{
+			EventSystem.Tap(go);
+			return;
+		}
+		InputWrapper input = InputManager.inputs != null && InputManager.inputs.Length > 0 ? InputManager.inputs[0] : null;
+		go.SendMessage("OnPress", new PressInfo(true, input), SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", input, SendMessageOptions.DontRequireReceiver);
+	}
+
+	/// <summary>What the renderer would draw: active texts, images, toggles and buttons.</summary>
+	public static IEnumerable<Behaviour> Shown()
+	{
+		foreach (Behaviour b in UnityEngine.Object.FindObjectsOfType<Behaviour>())
+		{
+			if (!(b is Text || b is Image || b is Selectable) || !b.isActiveAndEnabled || Hidden(b.transform))
+				continue;
+			yield return b;
+		}
+	}
+
+	static bool Hidden(Transform t)
+	{
+		for (; t != null; t = t.parent)
+		{
+			if (t.localScale.x == 0f || t.localScale.y == 0f)
+				return true;
+			CanvasGroup g = t.GetComponent<CanvasGroup>();
+			if (g != null && g.alpha <= 0f)
+				return true;
+		}
+		return false;
+	}
+
+	/// <summary>One line per shown object: its name, what kind it is and what it shows.</summary>
+	public static List<string> Screen()
+	{
+		List<string> lines = new List<string>();
+		foreach (Behaviour b in Shown())
+		{
+			string name = b.name;
+			if (b is Text)
+				lines.Add(name + ": text \"" + ((Text)b).text + "\"");
+			else if (b is Toggle)
+				lines.Add(name + ": toggle " + (((Toggle)b).isOn ? "on" : "off"));
+			else if (b is Selectable)
+				lines.Add(name + ": button" + (((Selectable)b).interactable ? "" : " (disabled)"));
+			else if (b.GetComponent<Selectable>() == null)
+				lines.Add(name + ": image " + (((Image)b).sprite != null ? ((Image)b).sprite.name : "-"));
+		}
+		return lines;
+	}
+}

@@ -1,0 +1,129 @@
+// The game's three scenes: the first one (services and the persistent UI), "menu" and "game".
+// Only the values and items the jobs use are written out; the builder fills the rest with placeholders.
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static partial class SceneBuilder
+{
+	/// <summary>Levels placed on the map's path (and the gate after them).</summary>
+	public static int mapLevels = 5;
+
+	static void BuildStart()
+	{
+		GameObject back = Root("BackButtonRegister");
+		back.AddComponent<BackButtonRegister>();
+
+		GameObject init = Root("Initializer");
+		init.AddComponent<Initializer>();
+
+		GameObject ui = Root("UIPersistentElements", true);
+		UIPersistentElements p = ui.AddComponent<UIPersistentElements>();
+		Child<EventSystem>(ui, "EventSystem");
+
+		p.loadingScreen = Child<TweenVisible>(ui, "loadingScreen");
+		TextOn(p.loadingScreen.gameObject, "loadingText", "Loading...");
+		TweenVisible dim = Child<TweenVisible>(ui, "backgroundDim");
+		p.backgroundDim = dim;
+
+		p.energy = Child<UIEnergyDisplay>(ui, "energy");
+		p.energy.energyDisplay = Child<Text>(p.energy.gameObject, "lives");
+		p.currency = Child<UICurrencyDisplay>(ui, "currency");
+		p.currency.currencyCount = Child<Text>(p.currency.gameObject, "gold");
+
+		p.energyPopup = Child<UIEnergyPopup>(ui, "energyPopup");
+
+		UILevelInfo info = Child<UILevelInfo>(ui, "levelInfo");
+		info.gameObject.AddComponent<Image>();
+		p.levelInfo = info;
+		info.energyPopup = p.energyPopup;
+		info.backgroundDim = dim;
+		info.levelNameDisplay = Child<Text>(info.gameObject, "levelName");
+		info.goalImages = new Image[3];
+		for (int i = 0; i < info.goalImages.Length; i++)
+			info.goalImages[i] = Child<Image>(info.gameObject, "goal" + i);
+		ButtonOn(info.gameObject, "Play", info.Play);
+		ButtonOn(info.gameObject, "Close", info.Close);
+	}
+
+	static void BuildMenu()
+	{
+		MainCamera();
+
+		GameObject root = Root("Menu", true);
+		Menu menu = root.AddComponent<Menu>();
+		menu.music = root.AddComponent<AudioSource>();
+
+		GameObject mapGo = Child(root, "map");
+		UIMap map = mapGo.AddComponent<UIMap>();
+		menu.map = map;
+		map.scroll = Child<ScrollRect>(mapGo, "scroll");
+		map.scrollParent = Rect(Child(map.scroll.gameObject, "content"));
+		map.scrollParent.sizeDelta = new Vector2(4000f, 1280f);
+
+		UILevelLayout layout = Child<UILevelLayout>(map.scrollParent.gameObject, "levelLayout");
+		map.levelLayout = layout;
+		layout.manager = menu;
+		GameObject prefabs = Prefabs(root);
+		layout.levelButton = Child<UILevelButton>(prefabs, "levelButton");
+		Add(layout.levelButton.gameObject, typeof(Button));
+		layout.levelButton.text = Child<Text>(layout.levelButton.gameObject, "number");
+		layout.gateButton = Child<UIGateButton>(prefabs, "gateButton");
+		Add(layout.gateButton.gameObject, typeof(Button));
+
+		LevelPathSegment segment = new LevelPathSegment();
+		segment.start = 1;
+		segment.end = mapLevels;
+		segment.points = new LevelPathSegmentPoint[mapLevels + 1];
+		for (int i = 0; i < segment.points.Length; i++)
+			segment.points[i] = new LevelPathSegmentPoint(new Vector2(200f + 300f * i, 400f + 150f * (i % 2)),
+				i < mapLevels ? LevelPathSegmentPointType.LEVEL : LevelPathSegmentPointType.GATE);
+		layout.segments = new[] { segment };
+
+		menu.titleScreen = Child<TweenVisible>(root, "titleScreen");
+		menu.playButton = ButtonOn(menu.titleScreen.gameObject, "playButton", menu.OnHideTitleScreenClicked).gameObject;
+
+		GameObject options = Child(root, "options");
+		Child<UISoundButton>(options, "sound");
+		Child<UIMuteButton>(options, "music");
+	}
+
+	static void BuildGame()
+	{
+		MainCamera();
+
+		GameObject root = Root("HUD", true);
+		_TEMP_Hud hud = root.AddComponent<_TEMP_Hud>();
+		GameObject prefabs = Prefabs(root);
+
+		hud.shotCounter = Child<UIShotCounter>(root, "shots");
+		hud.shotCounter.bulletPrefab = Child<Image>(prefabs, "shot").transform;
+		hud.goals = Child<UIGoalDisplay>(root, "goals");
+		hud.goals.goalImages = new UIGoalImage[3];
+		for (int i = 0; i < hud.goals.goalImages.Length; i++)
+		{
+			UIGoalImage g = Child<UIGoalImage>(hud.goals.gameObject, "goal" + i);
+			g.goalText = Child<Text>(g.gameObject, "goalCount" + i);
+			hud.goals.goalImages[i] = g;
+		}
+		hud.goalSummary = Child<UIGoalSummary>(root, "goalSummary");
+		hud.goalSummary.goalImages = new UIZombieGoal[3];
+		for (int i = 0; i < hud.goalSummary.goalImages.Length; i++)
+			hud.goalSummary.goalImages[i] = Child<UIZombieGoal>(hud.goalSummary.gameObject, "summaryGoal" + i);
+
+		GameObject init = Root("LevelInit");
+		init.AddComponent<LevelInit>().hud = hud;
+	}
+
+	static void MainCamera()
+	{
+		GameObject go = Root("Main Camera");
+		go.tag = "MainCamera";
+		UnityEngine.Camera cam = go.AddComponent<UnityEngine.Camera>();
+		cam.orthographic = true;
+		go.AddComponent<AudioListener>();
+		InputCamera input = go.AddComponent<InputCamera>();
+		input.catchAllInputs = true;
+		input.allowedInputs = 2;
+	}
+}
