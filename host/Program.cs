@@ -22,7 +22,7 @@ public static class Program
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 		}
 		SceneBuilder.Register();
-		SceneBuilder.Build(SceneBuilder.firstScene);
+		Application.LoadLevel(SceneBuilder.firstScene);
 		PlayerLoop.Step();
 
 		string line;

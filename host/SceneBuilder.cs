@@ -77,8 +77,7 @@ public static partial class SceneBuilder
 
 	static RectTransform Rect(GameObject go)
 	{
-		RectTransform r = go.GetComponent<RectTransform>();
-		return r != null ? r : go.AddComponent<RectTransform>();
+		return go.AddComponent<RectTransform>();
 	}
 
 	/// <summary>A holder for prefabs: its children are templates that never wake (as assets never do).</summary>
@@ -106,17 +105,9 @@ public static partial class SceneBuilder
 
 	static Component Add(GameObject go, Type type)
 	{
-		if (type == typeof(Transform))
-			return go.transform;
-		if (type == typeof(RectTransform))
-			return Rect(go);
 		Component existing = go.GetComponent(type);
 		if (existing != null)
 			return existing;
-		foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-			foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-				if (req != null && go.GetComponent(req) == null)
-					Add(go, Concrete(req));
 		if (typeof(Selectable).IsAssignableFrom(type) && go.GetComponent<Image>() == null)
 			go.AddComponent<Image>();
 		return go.AddComponent(type);
