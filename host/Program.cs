@@ -21,6 +21,11 @@ public static class Program
 			Directory.CreateDirectory(dir);
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 		}
+		if (args.Length > 0 && args[0] == "--write-levels")
+		{
+			LevelWriter.Write(args.Length > 1 ? args[1] : Path.Combine("src", "Assets", "Resources"));
+			return 0;
+		}
 		SceneBuilder.Register();
 		Application.LoadLevel(SceneBuilder.firstScene);
 		PlayerLoop.Step();
