@@ -104,7 +104,9 @@ public static class Program
 		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
 			if (t.name == name)
 				return t.gameObject;
-		Text text = Shown().OfType<Text>().FirstOrDefault(t => t.text == name);
+		// a label: on a button first (a level button shows its number)
+		Text[] texts = Shown().OfType<Text>().Where(t => t.text == name).ToArray();
+		Text text = texts.FirstOrDefault(t => t.GetComponentInParent<Selectable>() != null) ?? texts.FirstOrDefault();
 		return text != null ? text.gameObject : null;
 	}
 
