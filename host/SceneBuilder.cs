@@ -108,9 +108,13 @@ public static partial class SceneBuilder
 		Component existing = go.GetComponent(type);
 		if (existing != null)
 			return existing;
-		if (typeof(Selectable).IsAssignableFrom(type) && go.GetComponent<Image>() == null)
-			go.AddComponent<Image>();
-		return go.AddComponent(type);
+		if (!typeof(Selectable).IsAssignableFrom(type))
+			return go.AddComponent(type);
+		// a button or toggle draws with the image beside it, as the editor sets it up
+		Image image = go.GetComponent<Image>() ?? go.AddComponent<Image>();
+		Selectable selectable = (Selectable)go.AddComponent(type);
+		selectable.targetGraphic = image;
+		return selectable;
 	}
 
 	// ---- placeholders ----
