@@ -1,8 +1,9 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The stand-in engine's core through the game's own level objects: saving, pooling and timed constructs.
+// The stand-in engine's core through the game's own code: sounds, saving, pooling and timed constructs.
 public class CoreEngineTests
 {
 	public CoreEngineTests() { PlayerLoop.Reset(); }
@@ -13,6 +14,31 @@ public class CoreEngineTests
 		o.objectIndex = index;
 		o.transform.SetParent(parent, false);
 		return o;
+	}
+
+	[Fact]
+	public void SoundManagerPlaysACollectionsSoundForItsClipLengthAndStopsALoopOnRequest()
+	{
+		SFXManager.Initialize();
+		var sounds = ScriptableObject.CreateInstance<SoundCollection>();
+		sounds.soundEffects = new[] { new SoundEffect { name = "shot", sound = Resources.Load<AudioClip>("Sounds/shot") } };
+		new GameObject("sfx").AddComponent<SFXLoader>().collections = new[] { sounds };
+		var sources = GameObject.Find("_SFXManager").GetComponents<AudioSource>();
+		PlayerLoop.Step();
+
+		var shot = sounds.PlaySound("shot");
+		Assert.True(shot.active);
+		PlayerLoop.RunSeconds(0.5f);
+		Assert.Equal(1, sources.Count(a => a.isPlaying));
+		PlayerLoop.RunSeconds(0.7f);
+		Assert.False(shot.active);
+		Assert.Equal(0, sources.Count(a => a.isPlaying));
+
+		var loop = SFXManager.PlaySound("shot", true);
+		PlayerLoop.RunSeconds(3f);
+		Assert.True(loop.active);
+		loop.Stop();
+		Assert.Equal(0, sources.Count(a => a.isPlaying));
 	}
 
 	[Fact]
