@@ -73,9 +73,12 @@ namespace UnityEngine
 		{
 			hitInfo = default; bool any = false; dir = dir.normalized;
 			if (dir == Vector3.zero) return false;
+			var swept = new Bounds(samples[0], Vector3.zero);
+			foreach (var s in samples) { swept.Encapsulate(s); swept.Encapsulate(s + dir * Mathf.Min(maxDistance, 1e6f)); }
+			swept.Expand(r * 2f);
 			foreach (var c in colliders)
 			{
-				if (!filter(c)) continue;
+				if (!filter(c) || !swept.Intersects(c.bounds)) continue;
 				float t = 0f; Vector3 at = Vector3.zero, on = Vector3.zero;
 				for (int i = 0; i < 200 && t <= maxDistance; i++)
 				{
@@ -102,14 +105,15 @@ namespace UnityEngine
 		// A trigger meets another collider where their world bounds meet and one side has a Rigidbody.
 		static void FixedStep()
 		{
-			var all = Live().Where(c => { var r = c.attachedRigidbody; return r == null || r.detectCollisions; }).ToList();
+			var all = Live(); var rbs = all.Select(c => c.attachedRigidbody).ToList();
+			for (int i = all.Count - 1; i >= 0; i--) if (rbs[i] != null && !rbs[i].detectCollisions) { all.RemoveAt(i); rbs.RemoveAt(i); }
+			var bounds = all.Select(c => c.bounds).ToList();
 			var now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < all.Count; i++)
-				for (int j = i + 1; j < all.Count; j++)
+				for (int j = 0; all[i].isTrigger && j < all.Count; j++)
 				{
 					Collider a = all[i], b = all[j];
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-					if (!a.isTrigger && !b.isTrigger || ra == null && rb == null || ra == rb || Ignored(a, b) || !a.bounds.Intersects(b.bounds)) continue;
+					if (j == i || b.isTrigger && j < i || rbs[i] == null && rbs[j] == null || rbs[i] == rbs[j] || Ignored(a, b) || !bounds[i].Intersects(bounds[j])) continue;
 					var key = _touching.Contains((b, a)) ? (b, a) : (a, b);
 					now.Add(key);
 					if (!_touching.Contains(key)) Notify("OnTriggerEnter", a, b);
