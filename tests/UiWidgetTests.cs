@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -112,5 +114,35 @@ public class UiWidgetTests
 		Assert.Equal(new Vector3(0f, 0f, 10f), mesh.bounds.center);
 		Assert.Equal(new Vector3(5f, 5f, 0f), mesh.bounds.size);
 		Assert.Equal(mesh.vertices.Length, mesh.uv2.Length);
+	}
+
+	[Fact]
+	public void CountdownLabel_ShowsHoursMinutesAndSecondsAfterItsPrefix()
+	{
+		PlayerLoop.Reset();
+		var timer = new GameObject("timer", typeof(RectTransform)).AddComponent<UIDateTime>();
+		timer.time = timer.gameObject.AddComponent<Text>();
+		timer.precision = UIDateTimePrecision.Hours;
+		timer.SetPrefix("in ");
+
+		timer.UpdateTime(new TimeSpan(0, 1, 2, 5));
+
+		Assert.Equal("in 01:02:05", timer.time.text);
+	}
+
+	[Fact]
+	public void LevelDataUpdate_WithoutTheServer_ReportsFailure()
+	{
+		PlayerLoop.Reset();
+		bool failed = false;
+
+		LevelUpdater.UpdateLevelData(null, () => failed = true);
+		for (int i = 0; i < 1000 && !failed; i++)
+		{
+			Thread.Sleep(10);
+			PlayerLoop.RunFrames(1);
+		}
+
+		Assert.True(failed);
 	}
 }
