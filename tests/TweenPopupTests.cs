@@ -19,9 +19,8 @@ public class TweenPopupTests
 	{
 		Fresh();
 		new GameObject("BackButtonRegister").AddComponent<BackButtonRegister>();
-		GameObject go = new GameObject("popup");
-		go.SetActive(false);
-		UIPopup popup = go.AddComponent<UIPopup>();
+		UIPopup popup = Popup("popup");
+		GameObject go = popup.gameObject;
 		int shown = 0, closed = 0;
 		Time.timeScale = 0f;
 
@@ -43,6 +42,74 @@ public class TweenPopupTests
 		PlayerLoop.RunSeconds(0.5f);
 		Assert.Equal(1, closed);
 		Assert.Equal(1, shown);
+	}
+
+	static UIPopup Popup(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go.AddComponent<UIPopup>();
+	}
+
+	[Fact]
+	public void BackKey_ClosesTheNewestPopupFirst()
+	{
+		Fresh();
+		new GameObject("BackButtonRegister").AddComponent<BackButtonRegister>();
+		UIPopup first = Popup("first"), second = Popup("second");
+		first.Show();
+		second.Show();
+		first.Show();
+		second.Show();
+		PlayerLoop.RunSeconds(0.5f);
+
+		Input.SetKeyDown(KeyCode.Escape);
+		PlayerLoop.RunSeconds(0.5f);
+		Assert.False(second.gameObject.activeSelf);
+		Assert.True(first.visible);
+
+		Input.SetKeyDown(KeyCode.Escape);
+		PlayerLoop.RunSeconds(0.5f);
+		Assert.False(first.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void Reset_HidesAtOnce_AndDropsTheShowCallback()
+	{
+		Fresh();
+		new GameObject("BackButtonRegister").AddComponent<BackButtonRegister>();
+		UIPopup popup = Popup("popup");
+		int shown = 0;
+		popup.Show(() => shown++);
+		PlayerLoop.Step();
+
+		popup.Reset();
+		Assert.False(popup.gameObject.activeSelf);
+		PlayerLoop.RunSeconds(0.5f);
+		Assert.Equal(0, shown);
+		Assert.False(popup.visible);
+	}
+
+	[Fact]
+	public void Translator_MovesAfterItsDelay_ThenActivatesItsAttachedNodes()
+	{
+		Fresh();
+		Translator first = new GameObject("first").AddComponent<Translator>();
+		Translator second = new GameObject("second").AddComponent<Translator>();
+		first.movePoint = new Vector3(2f, 0f, 0f);
+		second.movePoint = new Vector3(0f, 3f, 0f);
+		first.moveSettings = second.moveSettings = new SerializedGoKitSettings { duration = 0.5f, delay = 0.2f };
+		first.attachedNodes = new ConstructNode[] { second };
+		second.attachedNodes = new ConstructNode[0];
+
+		first.Activate();
+		PlayerLoop.RunSeconds(0.2f);
+		Assert.Equal(Vector3.zero, first.transform.localPosition);
+		PlayerLoop.RunSeconds(0.6f);
+		Assert.Equal(new Vector3(2f, 0f, 0f), first.transform.localPosition);
+		Assert.Equal(Vector3.zero, second.transform.localPosition);
+		PlayerLoop.RunSeconds(0.8f);
+		Assert.Equal(new Vector3(0f, 3f, 0f), second.transform.localPosition);
 	}
 
 	[Fact]
