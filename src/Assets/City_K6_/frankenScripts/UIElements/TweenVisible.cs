@@ -10,7 +10,7 @@ public class TweenVisible : TweenVisibleBase {
 	public SerializedGoKitEasing showEasing;
 	public SerializedGoKitEasing hideEasing;
 	
-	protected bool _awoken;
+	protected bool _poseKnown;
 	protected Vector3 _shownPosition;
 	protected Vector3 _shownScale;
 	protected Vector3 _fromPosition;
@@ -19,10 +19,8 @@ public class TweenVisible : TweenVisibleBase {
 	protected System.Action _tweenCallback;
 	
 	protected virtual void Awake() {
-		_awoken = true;
 		_visible = true;
-		_shownPosition = transform.localPosition;
-		_shownScale = transform.localScale;
+		KnowPose();
 	}
 	
 	protected virtual void Start() {
@@ -34,10 +32,8 @@ public class TweenVisible : TweenVisibleBase {
 			_visibleTween.stop(false);
 			_tweenCallback = null;
 			_visible = value;
-			if(value) gameObject.SetActive(true);
-			if(!_awoken) return;
 			SetPose(value ? 1f : 0f);
-			if(!value) gameObject.SetActive(false);
+			gameObject.SetActive(value);
 		}
 	}
 	
@@ -51,8 +47,8 @@ public class TweenVisible : TweenVisibleBase {
 	
 	public override void Show(System.Action callback, float additionalDelay) {
 		if(!gameObject.activeSelf) {
-			gameObject.SetActive(true);
 			SetPose(0f);
+			gameObject.SetActive(true);
 		}
 		_visible = true;
 		Animate(callback, additionalDelay, showTime, showEasing);
@@ -82,6 +78,7 @@ public class TweenVisible : TweenVisibleBase {
 	}
 	
 	protected void Animate(System.Action callback, float delay, float time, SerializedGoKitEasing easing) {
+		KnowPose();
 		_visibleTween.stop(false);
 		_tweenCallback = callback;
 		_fromPosition = transform.localPosition;
@@ -90,8 +87,17 @@ public class TweenVisible : TweenVisibleBase {
 			.setCompletionHandler(OnTweenFinished).getReference();
 	}
 	
+	// the shown pose is the one the object was made with
+	protected void KnowPose() {
+		if(_poseKnown) return;
+		_poseKnown = true;
+		_shownPosition = transform.localPosition;
+		_shownScale = transform.localScale;
+	}
+	
 	// t: 0 hidden, 1 shown
 	protected void SetPose(float t) {
+		KnowPose();
 		_fromPosition = _shownPosition + hiddenPosition;
 		_fromScale = Vector3.Scale(_shownScale, hiddenScale);
 		transform.localPosition = _fromPosition + (_shownPosition - _fromPosition) * t;
