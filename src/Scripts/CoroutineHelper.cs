@@ -8,6 +8,7 @@ public class CoroutineHelper : MonoBehaviour {
     public static Coroutine ExecuteCoroutine(IEnumerator routine) {
         if(!_instance) {
             GameObject go = new GameObject("_coroutineHelper");
+            go.hideFlags = HideFlags.HideInHierarchy;
             DontDestroyOnLoad(go);
             _instance = go.AddComponent<CoroutineHelper>();
         }

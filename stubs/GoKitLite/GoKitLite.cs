@@ -131,6 +131,7 @@ public class GoKitLite : MonoBehaviour
 			if (!_instance)
 			{
 				GameObject go = new GameObject("GoKitLite");
+				go.hideFlags = HideFlags.HideInHierarchy;
 				DontDestroyOnLoad(go);
 				_instance = go.AddComponent<GoKitLite>();
 			}
