@@ -1,6 +1,6 @@
 using System;
-using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine;
 
 public abstract class StoreItem
 {
