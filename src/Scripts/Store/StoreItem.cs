@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.Purchasing;
 
 public abstract class StoreItem
 {
