@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
+#pragma warning disable CS0067 // the events a paying store would raise
 namespace Prime31
 {
 	public class GooglePurchase
