@@ -21,7 +21,6 @@ public class ServicesTests
 		SZ3Analytics.Initialize();
 		SZ3Dynamo.Initialize();
 		_TEMP_Progress.Initialize();
-		SZ3Friends.Initialize();
 		SZ3Facebook.Initialize();
 		SZ3IAP.Initialize();
 		SZ3Achievements.Initialize();

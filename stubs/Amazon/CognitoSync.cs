@@ -97,6 +97,7 @@ namespace Amazon.CognitoSync.SyncManager
 		readonly string _name;
 		readonly string _dir;
 		readonly Dictionary<string, Record> _records;
+		bool _syncing;
 
 		internal Dataset(string name)
 		{
@@ -147,9 +148,17 @@ namespace Amazon.CognitoSync.SyncManager
 			Write("cognito", _records);
 		}
 
+		// A sync asked for while one is waiting to run is the same sync
 		public void SynchronizeAsync()
 		{
-			UnityMainThreadDispatcher.Post(() => Synchronize(3));
+			if(_syncing)
+				return;
+			_syncing = true;
+			UnityMainThreadDispatcher.Post(() =>
+			{
+				_syncing = false;
+				Synchronize(3);
+			});
 		}
 
 		void Synchronize(int retries)

@@ -1,5 +1,6 @@
 // Stands in for the AWS SDK's UnityMainThreadDispatcher: answers of the service stand-ins (Amazon, Facebook, Heyzap, Unity IAP)
-// reach the game on a later frame, on the main thread. A new dispatcher (after the objects were reset) drops answers left over.
+// reach the game on a later frame, on the main thread; an answer that throws is logged and the others still come. After the
+// objects were reset, a new dispatcher hands on the answers left over (the game's services are static and live on).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -15,7 +16,6 @@ namespace Amazon.Runtime.Internal
 		{
 			if(_instance == null)
 			{
-				_queue.Clear();
 				var go = new GameObject("MainThreadDispatcher");
 				DontDestroyOnLoad(go);
 				_instance = go.AddComponent<UnityMainThreadDispatcher>();
@@ -26,7 +26,10 @@ namespace Amazon.Runtime.Internal
 		void Update()
 		{
 			for(int n = _queue.Count; n > 0 && _queue.Count > 0; n--)
-				_queue.Dequeue()();
+			{
+				try { _queue.Dequeue()(); }
+				catch(Exception e) { Debug.LogException(e); }
+			}
 		}
 	}
 }
