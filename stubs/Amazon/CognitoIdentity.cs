@@ -14,10 +14,7 @@ namespace Amazon.CognitoIdentity
 
 		public CognitoAWSCredentials(string identityPoolId, RegionEndpoint region)
 		{
-			IdentityPoolId = identityPoolId;
 		}
-
-		public string IdentityPoolId { get; private set; }
 
 		public void AddLogin(string providerName, string token)
 		{

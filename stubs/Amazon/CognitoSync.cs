@@ -61,15 +61,13 @@ namespace Amazon.CognitoSync.SyncManager
 
 	public class SyncConflict
 	{
-		internal SyncConflict(Record remote, Record local)
+		internal SyncConflict(Record remote)
 		{
 			RemoteRecord = remote;
-			LocalRecord = local;
 		}
 
 		public string Key { get { return RemoteRecord.Key; } }
 		public Record RemoteRecord { get; private set; }
-		public Record LocalRecord { get; private set; }
 
 		public Record ResolveWithValue(string value)
 		{
@@ -166,7 +164,7 @@ namespace Amazon.CognitoSync.SyncManager
 			Dictionary<string, Record> remote = Load("remote");
 			var changed = remote.Values.Where(r => r.SyncCount > (_records.ContainsKey(r.Key) ? _records[r.Key].SyncCount : 0)).ToList();
 			var conflicts = changed.Where(r => _records.ContainsKey(r.Key) && _records[r.Key].IsModified && _records[r.Key].Value != r.Value)
-				.Select(r => new SyncConflict(r, _records[r.Key])).ToList();
+				.Select(r => new SyncConflict(r)).ToList();
 			if(conflicts.Count > 0)
 			{
 				if(retries > 0 && OnSyncConflict != null && OnSyncConflict(this, conflicts))

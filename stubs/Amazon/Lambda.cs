@@ -21,7 +21,6 @@ namespace Amazon.Lambda
 		{
 			UnityMainThreadDispatcher.Post(() => callback(new AmazonServiceResult<InvokeRequest, InvokeResponse>
 			{
-				Request = request,
 				Exception = new AmazonServiceException("Lambda function " + request.FunctionName + " can't be reached")
 			}));
 		}

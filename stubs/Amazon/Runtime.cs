@@ -15,8 +15,7 @@ namespace Amazon
 
 	public class RegionEndpoint
 	{
-		public static readonly RegionEndpoint USEast1 = new RegionEndpoint { SystemName = "us-east-1" };
-		public string SystemName { get; private set; }
+		public static readonly RegionEndpoint USEast1 = new RegionEndpoint();
 	}
 }
 
@@ -33,7 +32,6 @@ namespace Amazon.Runtime
 
 	public class AmazonServiceResult<TRequest, TResponse>
 	{
-		public TRequest Request { get; internal set; }
 		public TResponse Response { get; internal set; }
 		public Exception Exception { get; internal set; }
 	}

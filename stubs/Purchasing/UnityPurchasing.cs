@@ -61,7 +61,7 @@ namespace UnityEngine.Purchasing
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
 		{
-			products.Add(new ProductDefinition { id = id, type = type });
+			products.Add(new ProductDefinition { id = id });
 			return this;
 		}
 	}
@@ -69,7 +69,6 @@ namespace UnityEngine.Purchasing
 	public class ProductDefinition
 	{
 		public string id { get; internal set; }
-		public ProductType type { get; internal set; }
 	}
 
 	public class ProductMetadata
