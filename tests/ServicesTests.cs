@@ -8,13 +8,19 @@ using Xunit;
 
 public class ServicesTests
 {
-	// A fresh device: its own data folder, the services started in Initializer's order
-	static string StartDevice(Action beforeStart = null)
+	static string NewDevice()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "services-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 		PlayerLoop.Reset();
+		return dir;
+	}
+
+	// A fresh device: its own data folder, the services started in Initializer's order
+	static string StartDevice(Action beforeStart = null)
+	{
+		string dir = NewDevice();
 		if(beforeStart != null)
 			beforeStart();
 		GRCognito.Initialize();
@@ -95,5 +101,61 @@ public class ServicesTests
 		SZ3Achievements.ReportAchievements();
 		SZ3Achievements.ReportAchievements();
 		Assert.Equal(3, PlayGamesPlatform.Instance.GetAchievement(SZ3Achievements.killedZombiesId).CurrentSteps);
+	}
+
+	[Fact]
+	public void FacebookLogInGivesTheLocalUserAndACancelledInviteFails()
+	{
+		StartDevice();
+		SZ3Facebook.Login("test");
+		PlayerLoop.RunFrames(3);
+		Assert.True(GRFacebook.loggedIn);
+		Assert.Equal("Local", SZ3Facebook.user.firstName);
+		Assert.Empty(SZ3Facebook.facebookFriends);
+
+		bool failed = false;
+		SZ3Facebook.Invite3FriendsDialogue(null, () => failed = true, "test");
+		PlayerLoop.RunFrames(2);
+		Assert.True(failed);
+	}
+
+	[Fact]
+	public void AWatchedVideoPaysAndAnInterstitialPausesTheGameUntilItCloses()
+	{
+		NewDevice();
+		GRAds.Initialize();
+		SZ3Ads.Initialize();
+		bool watched = false;
+		GRAds.ShowVideoAd((success, loaded) => watched = success);
+		Assert.True(SZ3Ads.NextLevel(true));
+		Assert.Equal(0f, Time.timeScale);
+		PlayerLoop.RunFrames(2);
+		Assert.True(watched);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void AnalyticsEventsReachFlurryWithTheirValues()
+	{
+		var log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		SZ3Analytics.GateUnlockedEvent(4, "purchased");
+		Console.SetOut(console);
+		Assert.Contains("gate_unlocked level=4, unlock_type=purchased", log.ToString());
+	}
+
+	[Fact]
+	public void ServerCallsAnswerWithoutACodeOrAVerdict()
+	{
+		NewDevice();
+		GRCognito.Initialize();
+		string code = null;
+		GR_IAP_Validation verdict = GR_IAP_Validation.SUCCESS;
+		Lambda_DLPromoCodes.Invoke(c => code = c);
+		GRInAppPurchaseLambda.Invoke("ValidateReceipt", "order", "receipt", "signature", v => verdict = v);
+		PlayerLoop.RunFrames(2);
+		Assert.Equal(string.Empty, code);
+		Assert.Equal(GR_IAP_Validation.UNKNOWN, verdict);
 	}
 }
