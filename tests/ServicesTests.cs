@@ -6,6 +6,8 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
+// Jobs 19, 21, 27-31 and 34: cloud save, store, Facebook, friends' scores, achievements, ads, analytics and server calls
+// through the game's own service code and its outside-library stand-ins.
 public class ServicesTests
 {
 	static string NewDevice()
@@ -33,17 +35,20 @@ public class ServicesTests
 		return dir;
 	}
 
+	// the cloud copy of another device's progress
+	static void OtherDeviceSynced(int level, int gold)
+	{
+		Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "remote"));
+		File.WriteAllText(Path.Combine(Application.persistentDataPath, "remote", SZ3SavedProgressData.fileNameSmall + ".json"),
+			"{\"currentLevel\":{\"Value\":\"" + level + "\",\"SyncCount\":1},\"gold\":{\"Value\":\"" + gold + "\",\"SyncCount\":1},\"deviceId\":{\"Value\":\"other\",\"SyncCount\":1}}");
+	}
+
 	[Fact]
 	public void ProgressSyncsThroughCognitoAndTheConflictGoesThePlayersWay()
 	{
 		SZ3ProgressData conflict = null;
-		StartDevice(() =>
-		{
-			// another device got further with less gold
-			Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "remote"));
-			File.WriteAllText(Path.Combine(Application.persistentDataPath, "remote", SZ3SavedProgressData.fileNameSmall + ".json"),
-				"{\"currentLevel\":{\"Value\":\"5\",\"SyncCount\":1},\"gold\":{\"Value\":\"10\",\"SyncCount\":1},\"deviceId\":{\"Value\":\"other\",\"SyncCount\":1}}");
-		});
+		// another device got further with less gold
+		StartDevice(() => OtherDeviceSynced(5, 10));
 		_TEMP_Progress.progress.onSyncConflict += c => conflict = c;
 		PlayerLoop.RunFrames(3);
 		Assert.NotNull(conflict);
@@ -53,6 +58,18 @@ public class ServicesTests
 		PlayerLoop.RunFrames(3);
 		Assert.Equal(5, _TEMP_Progress.progress.currentLevel);
 		Assert.Equal(10, _TEMP_Progress.progress.gold.amount);
+	}
+
+	[Fact]
+	public void ACloudCopyAheadInEverythingIsTakenWithoutAsking()
+	{
+		bool asked = false;
+		StartDevice(() => OtherDeviceSynced(3, 80));
+		_TEMP_Progress.progress.onSyncConflict += c => asked = true;
+		PlayerLoop.RunFrames(3);
+		Assert.False(asked);
+		Assert.Equal(3, _TEMP_Progress.progress.currentLevel);
+		Assert.Equal(80, _TEMP_Progress.progress.gold.amount);
 	}
 
 	[Fact]
