@@ -42,6 +42,15 @@ public class CoreEngineTests
 	}
 
 	[Fact]
+	public void StarSettingsLoadFromTheGameDataAndStandApartFromTheOtherSpawnSettings()
+	{
+		var stars = StarSettings.LoadSettings("Stars");
+		var list = StarSettings.LoadSettingsList();
+		Assert.Contains(stars, list);
+		Assert.Equal(125, stars.TwoStarPoints(100));
+	}
+
+	[Fact]
 	public void SavedLevelObjectsAreReadBackIntoFreshCopiesWithParentAndPlace()
 	{
 		var crate = Construct("crate", null, 0);
