@@ -17,6 +17,7 @@ public static partial class SceneBuilder
 	const int maxDepth = 4;
 
 	static readonly List<GameObject> _roots = new List<GameObject>();
+	static readonly List<TweenVisibleBase> _hidden = new List<TweenVisibleBase>();
 	static readonly Dictionary<Type, Type> _concrete = new Dictionary<Type, Type>();
 	static readonly Assembly _game = typeof(Initializer).Assembly;
 
@@ -42,7 +43,10 @@ public static partial class SceneBuilder
 				Fill(c, c.gameObject, 0);
 		foreach (GameObject root in _roots)
 			root.SetActive(true);
+		foreach (TweenVisibleBase t in _hidden)
+			t.visible = false;
 		_roots.Clear();
+		_hidden.Clear();
 	}
 
 	// ---- building blocks ----
@@ -108,6 +112,10 @@ public static partial class SceneBuilder
 		Component existing = go.GetComponent(type);
 		if (existing != null)
 			return existing;
+		// a scrolling list comes with its scroll rect and content, as its prefab has them
+		for (Type t = type; t != null; t = t.BaseType)
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(UIList<>) && go.GetComponent<ScrollRect>() == null)
+				go.AddComponent<ScrollRect>().content = Rect(Child(go, "content"));
 		if (!typeof(Selectable).IsAssignableFrom(type))
 			return go.AddComponent(type);
 		// a button or toggle draws with the image beside it, as the editor sets it up
@@ -164,7 +172,8 @@ public static partial class SceneBuilder
 					if (value == null)
 						f.SetValue(owner, Activator.CreateInstance(ft));
 				}
-				else if (ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && ft.Assembly == _game && depth < maxDepth)
+				else if (ft.IsClass && !ft.IsAbstract && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+					&& (ft.IsSerializable && ft.Assembly == _game || ft.Assembly == typeof(UnityEngine.Object).Assembly) && depth < maxDepth)
 				{
 					if (value == null)
 					{
@@ -179,12 +188,21 @@ public static partial class SceneBuilder
 		}
 	}
 
+	/// <summary>Saved hidden in the scene: it wakes, then shows only when the game shows it.</summary>
+	static T Hidden<T>(T t) where T : TweenVisibleBase
+	{
+		_hidden.Add(t);
+		return t;
+	}
+
 	static Component Placeholder(Type type, string name, GameObject parent, int depth)
 	{
 		Type concrete = Concrete(type);
 		if (concrete == null)
 			return null;
 		Component c = Add(Child(parent, name), concrete);
+		if (c is TweenVisibleBase)
+			Hidden((TweenVisibleBase)c);
 		Fill(c, c.gameObject, depth + 1);
 		return c;
 	}

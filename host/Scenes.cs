@@ -21,9 +21,9 @@ public static partial class SceneBuilder
 		UIPersistentElements p = ui.AddComponent<UIPersistentElements>();
 		Child<EventSystem>(ui, "EventSystem");
 
-		p.loadingScreen = Child<TweenVisible>(ui, "loadingScreen");
+		p.loadingScreen = Hidden(Child<TweenVisible>(ui, "loadingScreen"));
 		TextOn(p.loadingScreen.gameObject, "loadingText", "Loading...");
-		TweenVisible dim = Child<TweenVisible>(ui, "backgroundDim");
+		TweenVisible dim = Hidden(Child<TweenVisible>(ui, "backgroundDim"));
 		p.backgroundDim = dim;
 
 		p.energy = Child<UIEnergyDisplay>(ui, "energy");
@@ -31,10 +31,14 @@ public static partial class SceneBuilder
 		p.currency = Child<UICurrencyDisplay>(ui, "currency");
 		p.currency.currencyCount = Child<Text>(p.currency.gameObject, "gold");
 
-		p.energyPopup = Child<UIEnergyPopup>(ui, "energyPopup");
+		p.energyPopup = Hidden(Child<UIEnergyPopup>(ui, "energyPopup"));
+		p.punchCard = Hidden(Child<UIPunchCard>(ui, "punchCard"));
+		p.punchCard.rewards = new UIPunchCardReward[5];
+		for (int i = 0; i < p.punchCard.rewards.Length; i++)
+			p.punchCard.rewards[i] = Child<UIPunchCardReward>(p.punchCard.gameObject, "reward" + i);
 
-		UILevelInfo info = Child<UILevelInfo>(ui, "levelInfo");
-		info.gameObject.AddComponent<Image>();
+		UILevelInfo info = Hidden(Child<UILevelInfo>(ui, "levelInfo"));
+		info.gameObject.AddComponent<Image>().material = new Material(Shader.Find("UI/LevelInfoBackground"));
 		p.levelInfo = info;
 		info.energyPopup = p.energyPopup;
 		info.backgroundDim = dim;

@@ -1,4 +1,5 @@
 using System;
+using UnityEngine.Purchasing;
 using UnityEngine;
 
 public abstract class StoreItem
