@@ -20,7 +20,14 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UIBehaviour
 	{
 		public Color color = Color.white;
-		public Material material;
+		Material _material;
+		static Material _defaultMaterial;
+		// Unity hands out the default UI material when none is set.
+		public Material material
+		{
+			get { return _material ?? (_defaultMaterial ?? (_defaultMaterial = new Material(Shader.Find("UI/Default")))); }
+			set { _material = value; }
+		}
 	}
 
 	public abstract class MaskableGraphic : Graphic { }
