@@ -111,7 +111,7 @@ namespace UnityEngine.Purchasing
 		{
 			var controller = new Controller { listener = listener, products = new ProductCollection {
 				all = builder.products.Select(d => new Product { definition = d, metadata = new ProductMetadata() }).ToArray() } };
-			UnityMainThreadDispatcher.Post(() => listener.OnInitialized(controller, controller));
+			listener.OnInitialized(controller, controller);
 		}
 
 		class Controller : IStoreController, IExtensionProvider

@@ -59,6 +59,8 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			// the application ends: every object gets its OnDisable/OnDestroy, so the game's statics let go of it
+			foreach (var g in objects.ToArray()) if (g.transform.parent == null) DestroyNow(g);
 			foreach (var g in objects) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
 			pendingLevel = null;

@@ -1,5 +1,4 @@
 using System;
-using UnityEngine.Purchasing;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
