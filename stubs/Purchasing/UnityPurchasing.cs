@@ -1,5 +1,5 @@
 // Stands in for Unity IAP (UnityEngine.Purchasing): a billing stand-in. Products load from the builder's ids without prices;
-// every purchase fails as unpaid, unless a test has called UnityPurchasing.PayNextPurchase. Answers come on a later frame.
+// every purchase fails as unpaid, unless a test has called UnityPurchasing.PayNextPurchase. Purchase answers come on a later frame.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
