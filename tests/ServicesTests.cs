@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// Jobs 19, 21, 27-31 and 34: cloud save, store, Facebook, friends' scores, achievements, ads, analytics and server calls
+// Jobs 19, 21, 27-32 and 34: cloud save, store, Facebook, friends' scores, achievements, ads, analytics, notifications and server calls
 // through the game's own service code and its outside-library stand-ins.
 public class ServicesTests
 {
@@ -33,6 +33,16 @@ public class ServicesTests
 		SZ3IAP.Initialize();
 		SZ3Achievements.Initialize();
 		return dir;
+	}
+
+	static string Logged(Action action)
+	{
+		var log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		action();
+		Console.SetOut(console);
+		return log.ToString();
 	}
 
 	// the cloud copy of another device's progress
@@ -154,12 +164,16 @@ public class ServicesTests
 	[Fact]
 	public void AnalyticsEventsReachFlurryWithTheirValues()
 	{
-		var log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		SZ3Analytics.GateUnlockedEvent(4, "purchased");
-		Console.SetOut(console);
-		Assert.Contains("gate_unlocked level=4, unlock_type=purchased", log.ToString());
+		Assert.Contains("gate_unlocked level=4, unlock_type=purchased", Logged(() => SZ3Analytics.GateUnlockedEvent(4, "purchased")));
+	}
+
+	[Fact]
+	public void LeavingWithNoLivesSchedulesTheLivesFullNotification()
+	{
+		StartDevice();
+		while(!_TEMP_Progress.energy.energyEmpty)
+			_TEMP_Progress.energy.Use();
+		Assert.Contains("Notification " + SZ3Notifications.livesFullID + " scheduled", Logged(() => PlayerLoop.SendApplicationPause(true)));
 	}
 
 	[Fact]
