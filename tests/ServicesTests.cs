@@ -131,7 +131,7 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void FacebookLogInGivesTheLocalUserAndACancelledInviteFails()
+	public void FacebookLogInGivesTheLocalUserACancelledInviteFailsAndLogOutForgetsHim()
 	{
 		StartDevice();
 		SZ3Facebook.Login("test");
@@ -144,6 +144,10 @@ public class ServicesTests
 		SZ3Facebook.Invite3FriendsDialogue(null, () => failed = true, "test");
 		PlayerLoop.RunFrames(2);
 		Assert.True(failed);
+
+		GRFacebook.Logout();
+		Assert.False(GRFacebook.loggedIn);
+		Assert.Null(SZ3Facebook.user);
 	}
 
 	[Fact]
