@@ -21,7 +21,8 @@ public class CharacterMover : MonoBehaviour {
       PlayerPointType type = points[i].type;
       Vector3 start = points[i].position + offset;
       Vector3 end = points[i + 1].position + offset;
-      float distance = (type == PlayerPointType.WALK) ? Mathf.Abs(end.x - start.x) : (type == PlayerPointType.FALL) ? end.y - start.y : Mathf.Abs(end.y - start.y);
+      // walks go along x; climbs go up, and slides and falls (a negative distance) drop
+      float distance = (type == PlayerPointType.WALK) ? Mathf.Abs(end.x - start.x) : end.y - start.y;
       CharacterMove m = GetMoveset(type).GetMove(start, end, distance, 0f, type);
       moves.Add(m);
       length += m.length;
