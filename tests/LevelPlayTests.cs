@@ -34,7 +34,7 @@ public class LevelPlayTests
 		RaycastHit hit;
 		Assert.True(Physics.Raycast(new Vector3(0f, 5f, 0f), Vector3.down, out hit, 10f, 1));
 		Assert.Equal(0.5f, hit.point.y, 3);
-		Assert.Equal(4, grid.GenerateColliders(0, true).Count - 1);
+		Assert.Equal(5, grid.GenerateColliders(0, true).Count); // the block and the four borders
 	}
 
 	static Zombie SpawnZombie(Vector3 position)
@@ -65,7 +65,6 @@ public class LevelPlayTests
 		Assert.True(far.gameObject.activeSelf);
 		Assert.True(near.ragdoll.gameObject.activeSelf);
 		Assert.Equal(new Vector3(0f, 1f, 0f), heard);
-		Explosion.FreeParticle();
 	}
 
 	[Fact]
@@ -87,7 +86,6 @@ public class LevelPlayTests
 		Assert.False(ragdoll);
 		Assert.False(z.ragdoll.gameObject.activeSelf);
 		Assert.Equal(Zombie.DEFAULT_LAYER, z.gameObject.layer);
-		Explosion.FreeParticle();
 	}
 
 	// The HUD's point manager, counting kills of the given zombie for the level's goal.
@@ -138,7 +136,5 @@ public class LevelPlayTests
 		Assert.False(zombie.gameObject.activeSelf);
 		PlayerLoop.RunSeconds(0.5f);
 		Assert.False(BulletBase.bulletsActive);
-		BloodEffect.FreeParticle();
-		BulletSparks.FreeParticle();
 	}
 }
