@@ -110,7 +110,11 @@ public static partial class SceneBuilder
 			g.goalText = Child<Text>(g.gameObject, "goalCount" + i);
 			hud.goals.goalImages[i] = g;
 		}
+		SoundCollection sounds = Resources.Load<SoundCollection>("Sounds/HUD");
+		hud.points = Child<UIPointManager>(root, "points");
+		hud.points.pointSounds = sounds;
 		hud.goalSummary = Child<UIGoalSummary>(root, "goalSummary");
+		hud.goalSummary.sounds = sounds;
 		hud.goalSummary.goalImages = new UIZombieGoal[3];
 		for (int i = 0; i < hud.goalSummary.goalImages.Length; i++)
 			hud.goalSummary.goalImages[i] = Child<UIZombieGoal>(hud.goalSummary.gameObject, "summaryGoal" + i);
