@@ -1,6 +1,7 @@
 using System;
 using UnityEngine.Purchasing;
 using UnityEngine;
+using UnityEngine.Purchasing;
 
 public abstract class StoreItem
 {
