@@ -5,14 +5,14 @@ using UnityEngine;
 
 public static class LevelWriter
 {
-	/// <summary>Writes level_1 (2 areas, 5 zombies needed) and level_2 (3 areas, 8) into a Resources folder.</summary>
+	/// <summary>Writes level_1 (2 areas, 5 zombies needed, the first-shot tutorial) and level_2 (3 areas, 8) into a Resources folder.</summary>
 	public static void Write(string resources)
 	{
-		WriteLevel(resources, "level_1", "Areas_2", 5);
-		WriteLevel(resources, "level_2", "Areas_3", 8);
+		WriteLevel(resources, "level_1", "Areas_2", 5, "FirstShot");
+		WriteLevel(resources, "level_2", "Areas_3", 8, null);
 	}
 
-	static void WriteLevel(string resources, string name, string baseSettings, int needed)
+	static void WriteLevel(string resources, string name, string baseSettings, int needed, string tutorial)
 	{
 		LevelBaseSettings s = LevelBaseSettings.LoadSettings(baseSettings);
 		LevelData d = new LevelData();
@@ -43,6 +43,10 @@ public static class LevelWriter
 		d.path = new PlayerPath(s);
 		for (int i = 0; i < s.areas; i++)
 			d.path[i, 0] = 1;
+		// the tutorial of the first firing point, as the inspector sets it
+		PlayerFiringPointCollection[] collections = (PlayerFiringPointCollection[])typeof(PlayerPath)
+			.GetField("_collections", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(d.path);
+		collections[0].tutorial = TutorialQueue.Load(tutorial);
 		d.levelGoals = new LevelGoal[0];
 		d.threeStarPercent = 1.5f;
 		d.twoStarPercent = 1.25f;

@@ -118,9 +118,9 @@ public class HostStartTests : IDisposable
 
 		Vector2 fire = Camera.main.WorldToScreenPoint(m.character.transform.position);
 		Input.SetTouch(fire + new Vector2(150f, 200f), TouchPhase.Began);
-		PlayerLoop.RunSeconds(0.5f);
+		PlayerLoop.RunSeconds(1f);
 		Input.SetTouch(fire + new Vector2(300f, 250f), TouchPhase.Moved);
-		PlayerLoop.RunSeconds(0.5f);
+		PlayerLoop.RunSeconds(1f);
 		Input.SetTouch(fire + new Vector2(300f, 250f), TouchPhase.Ended);
 		PlayerLoop.RunSeconds(1f);
 		Assert.Equal(m.totalShots - 1, m.shotsRemaining);
