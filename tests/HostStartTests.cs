@@ -24,13 +24,9 @@ public class HostStartTests : IDisposable
 		Quit();
 	}
 
-	// the app ends: its objects are destroyed (and unhook from the game's static events), as on quitting,
-	// and the next start is a new process: no level chosen, no input manager yet
+	// the app ends, and the next start is a new process: no level chosen, no input manager yet
 	static void Quit()
 	{
-		foreach (GameObject g in UnityEngine.Object.FindObjectsOfType<GameObject>())
-			if (g && g.transform.parent == null)
-				UnityEngine.Object.DestroyImmediate(g);
 		PlayerLoop.Reset();
 		LevelConfig.levelId = -1;
 		typeof(InputManager).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
