@@ -34,9 +34,12 @@ public static class Program
 		while ((line = Console.ReadLine()) != null)
 		{
 			if (!Run(line.Trim()))
-				return 0;
+				break;
 		}
-		PlayerLoop.RunSeconds(3f);
+		if (line == null)
+			PlayerLoop.RunSeconds(3f);
+		// the app ends, as Unity ends it
+		PlayerLoop.SendApplicationQuit();
 		return 0;
 	}
 

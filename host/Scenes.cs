@@ -19,6 +19,7 @@ public static partial class SceneBuilder
 
 		GameObject ui = Root("UIPersistentElements", true);
 		UIPersistentElements p = ui.AddComponent<UIPersistentElements>();
+		ui.AddComponent<UILanguageSelector>();
 		Child<EventSystem>(ui, "EventSystem");
 
 		p.loadingScreen = Hidden(Child<TweenVisible>(ui, "loadingScreen"));
@@ -87,9 +88,7 @@ public static partial class SceneBuilder
 		menu.titleScreen = Child<TweenVisible>(root, "titleScreen");
 		menu.playButton = ButtonOn(menu.titleScreen.gameObject, "playButton", menu.OnHideTitleScreenClicked).gameObject;
 
-		GameObject options = Child(root, "options");
-		Child<UISoundButton>(options, "sound");
-		Child<UIMuteButton>(options, "music");
+		BuildOptions(root, menu);
 	}
 
 	static void BuildGame()

@@ -1,0 +1,64 @@
+// Scene items for the back button, the options, quitting a level and the seasonal extras (jobs 3, 6, 16, 17).
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public static partial class SceneBuilder
+{
+	/// <summary>The title screen's quit button and the options popup with what it switches.</summary>
+	static void BuildOptions(GameObject root, Menu menu)
+	{
+		ButtonOn(menu.titleScreen.gameObject, "quitButton", null).gameObject.AddComponent<UIAndroidQuitButton>();
+
+		UISpookyModePopup spooky = Hidden(Child<UISpookyModePopup>(root, "spookyModePopup"));
+		spooky.background = Hidden(Child<TweenVisible>(root, "spookyBackground"));
+		ButtonOn(spooky.gameObject, "yes", spooky.YesClicked);
+		ButtonOn(spooky.gameObject, "no", spooky.NoClicked);
+
+		UIOptionsPopup options = Hidden(Child<UIOptionsPopup>(root, "options"));
+		options.backgroundDim = Hidden(Child<TweenVisible>(root, "optionsDim"));
+		ButtonOn(root, "optionsButton", () => options.Show());
+		ButtonOn(options.gameObject, "close", options.Close);
+
+		UISoundButton sound = Child<UISoundButton>(options.gameObject, "sound");
+		sound.buttonText = Child<Text>(sound.gameObject, "soundText");
+		Clicked(sound.gameObject, sound.Click);
+		UIMuteButton music = Child<UIMuteButton>(options.gameObject, "music");
+		music.buttonText = Child<Text>(music.gameObject, "musicText");
+		music.sound = menu.music;
+		music.prefsKey = "music";
+		music.languageKey = "MUSIC";
+		Clicked(music.gameObject, music.Click);
+
+		options.spookyModeParent = Child(options.gameObject, "spookyMode");
+		options.spookyModeToggle = Child<Toggle>(options.spookyModeParent, "spookyToggle");
+		options.spookyModeToggle.onValueChanged.AddListener(options.ToggleSpookyMode);
+
+		foreach (string code in new[] { "EN", "ZH" })
+		{
+			UILanguageButton language = Child<UILanguageButton>(options.gameObject, code);
+			language.languageCode = code;
+			language.gameObject.AddComponent<Image>();
+		}
+		UIURLButton url = Child<UIURLButton>(options.gameObject, "website");
+		url.url = "http://www.studio.example";
+		url.gameObject.AddComponent<Image>();
+		UIVersionButton version = Child<UIVersionButton>(options.gameObject, "version");
+		version.versionText = Child<Text>(version.gameObject, "versionText");
+
+		UISurvey survey = Hidden(Child<UISurvey>(root, "survey"));
+		ButtonOn(options.gameObject, "rateButton", () => survey.Show());
+		survey.ratingButtons = survey.gameObject.AddComponent<ToggleGroup>();
+		survey.likeButton = Child<Toggle>(survey.gameObject, "like");
+		survey.neutralButton = Child<Toggle>(survey.gameObject, "neutral");
+		survey.dislikeButton = Child<Toggle>(survey.gameObject, "dislike");
+		foreach (Toggle t in new[] { survey.likeButton, survey.neutralButton, survey.dislikeButton })
+			t.group = survey.ratingButtons;
+		survey.continueButton = ButtonOn(survey.gameObject, "continue", () => survey.Hide());
+	}
+
+	static void Clicked(GameObject go, UnityAction onClick)
+	{
+		((Button)Add(go, typeof(Button))).onClick.AddListener(onClick);
+	}
+}
