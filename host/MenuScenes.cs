@@ -57,6 +57,15 @@ public static partial class SceneBuilder
 		survey.continueButton = ButtonOn(survey.gameObject, "continue", () => survey.Hide());
 	}
 
+	/// <summary>The HUD's menu button and the prompt it opens.</summary>
+	static void BuildQuitLevel(GameObject root, _TEMP_Hud hud)
+	{
+		hud.menuButton = ButtonOn(root, "menuButton", hud.ShowMenu);
+		hud.quitLevel = Hidden(Child<UIQuitLevel>(root, "quitLevel"));
+		ButtonOn(hud.quitLevel.gameObject, "quit", hud.quitLevel.Accept);
+		ButtonOn(hud.quitLevel.gameObject, "keepPlaying", hud.quitLevel.Close);
+	}
+
 	static void Clicked(GameObject go, UnityAction onClick)
 	{
 		((Button)Add(go, typeof(Button))).onClick.AddListener(onClick);

@@ -114,6 +114,8 @@ public static partial class SceneBuilder
 		for (int i = 0; i < hud.goalSummary.goalImages.Length; i++)
 			hud.goalSummary.goalImages[i] = Child<UIZombieGoal>(hud.goalSummary.gameObject, "summaryGoal" + i);
 
+		BuildQuitLevel(root, hud);
+
 		GameObject init = Root("LevelInit");
 		init.AddComponent<LevelInit>().hud = hud;
 	}
