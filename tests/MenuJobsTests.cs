@@ -105,4 +105,27 @@ public class MenuJobsTests : IDisposable
 		Assert.Equal("音乐 : 关", Find<UIMuteButton>().buttonText.text);
 		Language.SwitchLanguage(LanguageCode.EN);
 	}
+
+	// Holidays reads the system clock (DateTime.Now), so these follow today's real date
+	static string Season(DateTime d)
+	{
+		if (d > new DateTime(d.Year, 10, 17) && d < new DateTime(d.Year, 11, 1))
+			return "Halloween";
+		if (d > new DateTime(d.Year, 12, 4) && d < new DateTime(d.Year, 12, 26))
+			return "Christmas";
+		if (d > new DateTime(d.Year, 3, 13) && d < new DateTime(d.Year, 4, 2))
+			return "Easter";
+		return "City";
+	}
+
+	[Fact]
+	public void TodaysSeasonPicksTheThemeAndAllowsSpookyModeOnlyAtHalloween()
+	{
+		string season = Season(DateTime.Now);
+		Assert.Equal(season, ThemeSettings.LoadSettings("Theme_City").displayName);
+		UIJumpScare.spookyMode = true;
+		Assert.Equal(season == "Halloween", UIJumpScare.spookyMode);
+		Tap("optionsButton");
+		Assert.Equal(season == "Halloween" && UIJumpScare.hasShownSpookyModePrompt, Find<UIOptionsPopup>().spookyModeParent.activeSelf);
+	}
 }
