@@ -47,7 +47,7 @@ public static class LevelWriter
 		d.threeStarPercent = 1.5f;
 		d.twoStarPercent = 1.25f;
 		d.starSettings = StarSettings.LoadSettings("Stars");
-		d.themeSettings = ThemeSettings.LoadSettings("Theme_City");
+		d.themeSettings = Resources.Load<ThemeSettings>(ThemeSettings.themesDirectory + "Theme_City"); // as the editor writes it, whatever the season
 		d.bonusSettings = BonusSettings.LoadSettings("Bonus");
 
 		// the editor's analysis writes the spawn weights under Application.dataPath/Resources
