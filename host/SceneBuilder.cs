@@ -35,6 +35,7 @@ public static partial class SceneBuilder
 			case firstScene: BuildStart(); break;
 			case "menu": BuildMenu(); break;
 			case "game": BuildGame(); break;
+			case levelEditor: BuildLevelEditor(); break;
 			default: Debug.LogError("Scene '" + scene + "' couldn't be loaded: it isn't in the build."); return;
 		}
 		// placeholders first, then wake the scene up root by root, as a loaded scene wakes

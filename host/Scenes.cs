@@ -96,7 +96,13 @@ public static partial class SceneBuilder
 	{
 		MainCamera();
 
-		GameObject root = Root("HUD", true);
+		_TEMP_Hud hud = Hud(Root("HUD", true));
+		GameObject init = Root("LevelInit");
+		init.AddComponent<LevelInit>().hud = hud;
+	}
+
+	static _TEMP_Hud Hud(GameObject root)
+	{
 		_TEMP_Hud hud = root.AddComponent<_TEMP_Hud>();
 		GameObject prefabs = Prefabs(root);
 
@@ -118,9 +124,7 @@ public static partial class SceneBuilder
 		hud.goalSummary.goalImages = new UIZombieGoal[3];
 		for (int i = 0; i < hud.goalSummary.goalImages.Length; i++)
 			hud.goalSummary.goalImages[i] = Child<UIZombieGoal>(hud.goalSummary.gameObject, "summaryGoal" + i);
-
-		GameObject init = Root("LevelInit");
-		init.AddComponent<LevelInit>().hud = hud;
+		return hud;
 	}
 
 	static void MainCamera()
