@@ -17,11 +17,12 @@ public static class LevelWriter
 		LevelBaseSettings s = LevelBaseSettings.LoadSettings(baseSettings);
 		LevelData d = new LevelData();
 
-		// a floor along the bottom row
-		d.grid = new Grid(s.width, s.height, s.scale);
-		for (int x = 0; x < s.width; x++)
-			d.grid[new GridPoint(x, 0)] = GridSpaceOrientation.Alone;
-		d.destructibleGrid = new DestructibleBlockGrid(Read(new Grid(s.width, s.height, s.scale).Serialize));
+		// a floor along the bottom, one spawn cell high (the grid has a cell per physical unit, as the editor's tools read it)
+		d.grid = new Grid(s.physicalWidth, s.physicalHeight);
+		for (int x = 0; x < s.physicalWidth; x++)
+			for (int y = 0; y < s.scale; y++)
+				d.grid[new GridPoint(x, y)] = GridSpaceOrientation.Alone;
+		d.destructibleGrid = new DestructibleBlockGrid(Read(new Grid(s.physicalWidth, s.physicalHeight).Serialize));
 
 		// zombies stand on the floor of every segment, one goal of them
 		ZombieSpawnSettings spawn = new ZombieSpawnSettings(s);

@@ -74,7 +74,7 @@ public class EditorToolsTests : IDisposable
 		Assert.Equal(GridUtils.PositionAtPoint(two.width, two.height, new GridPoint(2, 3), two.scale), left.position);
 		Assert.Equal(GridUtils.PositionAtPoint(two.width, two.height, new GridPoint(13, 3), two.scale), right.position);
 		Assert.Equal(2, s.path.collections);
-		Assert.Equal(two.width, s.grid.width);
+		Assert.Equal(two.physicalWidth, s.grid.width);
 		Assert.Equal(spawns - 6, s.spawnManager.zombieSpawns[0].spawns.spawnCount);
 		PlayerLoop.RunSeconds(1f);
 		Assert.Equal(2, Object.FindObjectOfType<LevelManager>().pathPoints.Length);

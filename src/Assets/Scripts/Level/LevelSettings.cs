@@ -299,8 +299,8 @@ public class LevelSettings : MonoBehaviour
 		// Adjust all the sections to fit the new area.
 		path.RemoveSegments(s, sections);
 		spawnManager.RemoveSections(s, sections);
-		grid.RemoveSections(sections, s.segmentWidth);
-		destructibleGrid.RemoveSections(sections, s.segmentWidth);
+		grid.RemoveSections(sections, s.physicalSegmentWidth);
+		destructibleGrid.RemoveSections(sections, s.physicalSegmentWidth);
 
 		Debug.Log("Sections Removed");
 
