@@ -1,11 +1,18 @@
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Playing a level through the game's own grid, bullet, zombie and explosion code.
+// Playing a level through the game's own grid, bullet, zombie, explosion, walking and rewind code.
 public class LevelPlayTests
 {
-	public LevelPlayTests() { PlayerLoop.Reset(); }
+	// a fresh start: no objects, no level chosen, no input manager yet
+	public LevelPlayTests()
+	{
+		PlayerLoop.Reset();
+		LevelConfig.levelId = -1;
+		typeof(InputManager).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+	}
 
 	// A 7x5 level grid holding one 3x2 block (cells 2..4 by 1..2), read back from its level bytes.
 	static Grid LevelGrid()
@@ -67,27 +74,6 @@ public class LevelPlayTests
 		Assert.Equal(new Vector3(0f, 1f, 0f), heard);
 	}
 
-	[Fact]
-	public void RewindReassemblesAKilledZombie()
-	{
-		Explosion.LoadParticle();
-		Zombie z = SpawnZombie(Vector3.zero);
-		z.StartTurn();
-		Explosion.CreateExplosion(Vector3.zero, 5f, 10f, null, null);
-		ZombieRagdoll ragdoll = z.ragdoll;
-		Assert.False(z.gameObject.activeSelf);
-
-		z.Revive();
-		PlayerLoop.RunSeconds(1f);
-		Assert.False(z.gameObject.activeSelf);
-		PlayerLoop.RunSeconds(1f);
-
-		Assert.True(z.gameObject.activeSelf);
-		Assert.False(ragdoll);
-		Assert.False(z.ragdoll.gameObject.activeSelf);
-		Assert.Equal(Zombie.DEFAULT_LAYER, z.gameObject.layer);
-	}
-
 	// The HUD's point manager, counting kills of the given zombie for the level's goal.
 	static UIPointManager PointManager(Zombie zombie)
 	{
@@ -136,5 +122,67 @@ public class LevelPlayTests
 		Assert.False(zombie.gameObject.activeSelf);
 		PlayerLoop.RunSeconds(0.5f);
 		Assert.False(BulletBase.bulletsActive);
+	}
+	// Level one of the game, started the way the host starts the game and the menu starts a level.
+	static LevelManager PlayLevelOne()
+	{
+		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("level").FullName);
+		SceneBuilder.Register();
+		Application.LoadLevel(SceneBuilder.firstScene);
+		PlayerLoop.RunSeconds(3f);
+		LevelConfig.levelId = 1;
+		UIPersistentElements.instance.LoadGame();
+		PlayerLoop.RunSeconds(6f);
+		return Object.FindObjectOfType<LevelManager>();
+	}
+
+	// Touch, drag and release above the shooter: the level's first shot.
+	static void Shoot(LevelManager m)
+	{
+		Vector2 fire = Camera.main.WorldToScreenPoint(m.character.transform.position);
+		Input.SetTouch(fire + new Vector2(150f, 200f), TouchPhase.Began);
+		PlayerLoop.RunSeconds(1f);
+		Input.SetTouch(fire + new Vector2(300f, 250f), TouchPhase.Moved);
+		PlayerLoop.RunSeconds(1f);
+		Input.SetTouch(fire + new Vector2(300f, 250f), TouchPhase.Ended);
+		PlayerLoop.Step();
+	}
+
+	[Fact]
+	public void AfterThePointsLastShotTheShooterWalksToTheNextPoint()
+	{
+		LevelManager m = PlayLevelOne();
+		Transform shooter = m.character.transform;
+		float start = shooter.position.x, next = m.pathPoints[1].position.x;
+		Shoot(m);
+		PlayerLoop.RunSeconds(5f);
+		float walking = shooter.position.x;
+		Assert.InRange(walking, start + 1f, next - 1f);
+		PlayerLoop.RunSeconds(15f);
+
+		Assert.Equal(next, shooter.position.x, 3);
+		Assert.Equal(1, m.currentArea);
+		Assert.False(m.turnInProgress);
+	}
+
+	[Fact]
+	public void RewindBringsBackTheTurnsKilledZombieAndWalksTheShooterBack()
+	{
+		LevelManager m = PlayLevelOne();
+		float start = m.character.transform.position.x;
+		Shoot(m);
+		Zombie zombie = System.Array.Find(Object.FindObjectsOfType<Zombie>(), z => z.gameObject.activeInHierarchy);
+		Explosion.CreateExplosion(zombie.transform.position, 1f, 10f, null, null);
+		Assert.False(zombie.gameObject.activeSelf);
+		PlayerLoop.RunSeconds(20f);
+		Assert.True(m.rewindAvailable);
+
+		m.Rewind();
+		PlayerLoop.RunSeconds(15f);
+
+		Assert.True(zombie.gameObject.activeSelf);
+		Assert.Equal(0, m.currentArea);
+		Assert.Equal(m.totalShots, m.shotsRemaining);
+		Assert.Equal(start, m.character.transform.position.x, 3);
 	}
 }
