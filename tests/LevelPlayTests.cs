@@ -123,6 +123,35 @@ public class LevelPlayTests
 		PlayerLoop.RunSeconds(0.5f);
 		Assert.False(BulletBase.bulletsActive);
 	}
+	[Fact]
+	public void ABulletBreaksADestructibleCrateAndARewindMendsIt()
+	{
+		BulletBase.Initialize();
+		BulletSparks.LoadParticle();
+		var cells = new Grid(20, 10);
+		cells[new GridPoint(10, 5)] = GridSpaceOrientation.Alone;
+		var stream = new MemoryStream();
+		cells.Serialize(new BinaryWriter(stream));
+		stream.Position = 0;
+		var crates = new DestructibleBlockGrid(new BinaryReader(stream));
+		ThemeSettings theme = ThemeSettings.LoadSettings("Theme_City");
+		crates.Initialize(LevelItemSettings.settings.destructibleBlockPrefab, theme.destructibleCollection, theme.destructibleCollectionDestroyed);
+		DestructibleBlock crate = Object.FindObjectOfType<DestructibleBlock>();
+		Assert.Equal(new Vector3(0.5f, 0.5f, 0f), crate.transform.position);
+		crates.StartTurn();
+
+		var bullet = (Bullet)Object.Instantiate(Resources.Load<Bullet>("Bullets/Bullet"));
+		bullet.Fire(new Vector3(-5f, 0.5f, 0f), Vector3.right, GridUtils.GetGridBounds(20, 10), null);
+		PlayerLoop.RunSeconds(0.3f);
+		Assert.True(crate.destroyed);
+		Assert.False(crate.GetComponent<Collider>().enabled);
+		Assert.True(bullet.transform.position.x < -1f); // bounced back off the crate
+
+		crates.Rewind();
+		Assert.False(crate.destroyed);
+		Assert.True(crate.GetComponent<Collider>().enabled);
+	}
+
 	// Level one of the game, started the way the host starts the game and the menu starts a level.
 	static LevelManager PlayLevelOne()
 	{

@@ -67,11 +67,10 @@ public class BulletMoveSettingsForce : BulletMoveSettings {
 		RaycastHit hit;
 		if (Physics.Raycast(position, move.normalized, out hit, move.magnitude, collisionMask.value)) {
 			h = hit;
+			t.position = hit.point;
 			if ((terminateMask.value & (1 << hit.collider.gameObject.layer)) != 0) {
-				t.position = hit.point;
 				f = Vector3.zero;
 			} else {
-				t.position = hit.point + hit.normal * 0.01f;
 				f = Vector3.Reflect(f, hit.normal) * bounceMultiplier;
 			}
 			return true;
