@@ -86,10 +86,17 @@ public static partial class SceneBuilder
 
 		menu.titleScreen = Child<TweenVisible>(root, "titleScreen");
 		menu.playButton = ButtonOn(menu.titleScreen.gameObject, "playButton", menu.OnHideTitleScreenClicked).gameObject;
+		UIAndroidQuitButton quit = Child<UIAndroidQuitButton>(menu.titleScreen.gameObject, "quitButton");
+		Add(quit.gameObject, typeof(Button)).GetComponent<Button>().onClick.AddListener(quit.OnClick);
 
 		GameObject options = Child(root, "options");
-		Child<UISoundButton>(options, "sound");
-		Child<UIMuteButton>(options, "music");
+		UISoundButton sound = Child<UISoundButton>(options, "sound");
+		Add(sound.gameObject, typeof(Button)).GetComponent<Button>().onClick.AddListener(sound.Click);
+		UIMuteButton music = Child<UIMuteButton>(options, "music");
+		music.prefsKey = "music";
+		music.languageKey = "MUSIC";
+		music.sound = menu.music;
+		Add(music.gameObject, typeof(Button)).GetComponent<Button>().onClick.AddListener(music.Click);
 	}
 
 	static void BuildGame()
