@@ -31,7 +31,8 @@ public static partial class SceneBuilder
 		p.currency = Child<UICurrencyDisplay>(ui, "currency");
 		p.currency.currencyCount = Child<Text>(p.currency.gameObject, "gold");
 
-		p.energyPopup = Hidden(Child<UIEnergyPopup>(ui, "energyPopup"));
+		p.energyPopup = Popup<UIEnergyPopup>(ui, "energyPopup");
+		ButtonOn(p.energyPopup.gameObject, "Refill", p.energyPopup.Purchase);
 		p.punchCard = Hidden(Child<UIPunchCard>(ui, "punchCard"));
 		p.punchCard.rewards = new UIPunchCardReward[5];
 		for (int i = 0; i < p.punchCard.rewards.Length; i++)
@@ -126,8 +127,31 @@ public static partial class SceneBuilder
 		for (int i = 0; i < hud.goalSummary.goalImages.Length; i++)
 			hud.goalSummary.goalImages[i] = Child<UIZombieGoal>(hud.goalSummary.gameObject, "summaryGoal" + i);
 
+		hud.menuButton = ButtonOn(root, "menuButton", hud.ShowMenu);
+		hud.rewindButton = ButtonOn(root, "rewindButton", hud.Rewind);
+		hud.restartButton = ButtonOn(root, "restartButton", hud.Restart);
+		hud.quitLevel = Popup<UIQuitLevel>(root, "quitLevel");
+		ButtonOn(hud.quitLevel.gameObject, "Quit", hud.quitLevel.Accept);
+		hud.levelWin = Popup<UILevelWin>(root, "levelWin");
+		ButtonOn(hud.levelWin.gameObject, "Next", hud.levelWin.Next);
+		hud.levelLose = Popup<UILevelLose>(root, "levelLose");
+		ButtonOn(hud.levelLose.gameObject, "Restart", hud.levelLose.Restart);
+		hud.continueScreen = Hidden(Child<UIContinueScreen>(root, "continueScreen"));
+		hud.continueScreen.closeButton = ButtonOn(hud.continueScreen.gameObject, "Close", hud.continueScreen.Close);
+		ButtonOn(hud.continueScreen.gameObject, "Continue", hud.continueScreen.Purchase);
+		hud.rewindScreen = Popup<UIRewind>(root, "rewindScreen");
+		ButtonOn(hud.rewindScreen.gameObject, "Rewind", hud.rewindScreen.Purchase);
+
 		GameObject init = Root("LevelInit");
 		init.AddComponent<LevelInit>().hud = hud;
+	}
+
+	/// <summary>A popup, saved hidden, with its close button.</summary>
+	static T Popup<T>(GameObject parent, string name) where T : UIPopup
+	{
+		T popup = Hidden(Child<T>(parent, name));
+		ButtonOn(popup.gameObject, "Close", popup.Close);
+		return popup;
 	}
 
 	static void MainCamera()
