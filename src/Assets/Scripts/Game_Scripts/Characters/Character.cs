@@ -236,7 +236,7 @@ public class Character : MonoBehaviour {
     firing = false;
     Bullet b = Instantiate(bulletPrefab) as Bullet;
     _manager.FireBullet(b);
-    b.Fire(firePos, dir, GridUtils.GetGridBounds(_manager.grid.width, _manager.grid.height), _drawer);
+    b.Fire(firePos, dir, GridUtils.GetGridBounds(_manager.grid.width * _manager.grid.scale, _manager.grid.height * _manager.grid.scale), _drawer);
     yield return new WaitForSeconds(1f);
     _waiting = false;
   }
