@@ -100,6 +100,12 @@ public static partial class SceneBuilder
 		return b;
 	}
 
+	/// <summary>Makes the object of a script a button that calls it.</summary>
+	static void ButtonFor(Component c, UnityAction onClick)
+	{
+		((Button)Add(c.gameObject, typeof(Button))).onClick.AddListener(onClick);
+	}
+
 	static Text TextOn(GameObject parent, string name, string text)
 	{
 		Text t = Child<Text>(parent, name);

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public static partial class SceneBuilder
 {
 	/// <summary>Levels placed on the map's path (and the gate after them).</summary>
-	public static int mapLevels = 5;
+	public const int mapLevels = 5;
 
 	static void BuildStart()
 	{
@@ -65,6 +65,7 @@ public static partial class SceneBuilder
 		map.scroll = Child<ScrollRect>(mapGo, "scroll");
 		map.scrollParent = Rect(Child(map.scroll.gameObject, "content"));
 		map.scrollParent.sizeDelta = new Vector2(4000f, 1280f);
+		map.scroll.content = map.scrollParent;
 
 		UILevelLayout layout = Child<UILevelLayout>(map.scrollParent.gameObject, "levelLayout");
 		map.levelLayout = layout;
@@ -88,16 +89,16 @@ public static partial class SceneBuilder
 		menu.titleScreen = Child<TweenVisible>(root, "titleScreen");
 		menu.playButton = ButtonOn(menu.titleScreen.gameObject, "playButton", menu.OnHideTitleScreenClicked).gameObject;
 		UIAndroidQuitButton quit = Child<UIAndroidQuitButton>(menu.titleScreen.gameObject, "quitButton");
-		Add(quit.gameObject, typeof(Button)).GetComponent<Button>().onClick.AddListener(quit.OnClick);
+		ButtonFor(quit, quit.OnClick);
 
 		GameObject options = Child(root, "options");
 		UISoundButton sound = Child<UISoundButton>(options, "sound");
-		Add(sound.gameObject, typeof(Button)).GetComponent<Button>().onClick.AddListener(sound.Click);
+		ButtonFor(sound, sound.Click);
 		UIMuteButton music = Child<UIMuteButton>(options, "music");
 		music.prefsKey = "music";
 		music.languageKey = "MUSIC";
 		music.sound = menu.music;
-		Add(music.gameObject, typeof(Button)).GetComponent<Button>().onClick.AddListener(music.Click);
+		ButtonFor(music, music.Click);
 	}
 
 	static void BuildGame()
