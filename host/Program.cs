@@ -123,14 +123,15 @@ public static class Program
 		go.SendMessage("OnClick", input, SendMessageOptions.DontRequireReceiver);
 	}
 
-	/// <summary>What the renderer would draw: active texts, images, toggles and buttons.</summary>
-	public static IEnumerable<Behaviour> Shown()
+	/// <summary>What the renderer would draw: active texts, images, toggles, buttons and world renderers.</summary>
+	public static IEnumerable<Component> Shown()
 	{
-		foreach (Behaviour b in UnityEngine.Object.FindObjectsOfType<Behaviour>())
+		foreach (Component c in UnityEngine.Object.FindObjectsOfType<Component>())
 		{
-			if (!(b is Text || b is Image || b is Selectable) || !b.isActiveAndEnabled || Hidden(b.transform))
-				continue;
-			yield return b;
+			bool shows = c is Text || c is Image || c is Selectable ? ((Behaviour)c).isActiveAndEnabled
+				: c is Renderer && ((Renderer)c).enabled && c.gameObject.activeInHierarchy;
+			if (shows && !Hidden(c.transform))
+				yield return c;
 		}
 	}
 
@@ -151,17 +152,24 @@ public static class Program
 	public static List<string> Screen()
 	{
 		List<string> lines = new List<string>();
-		foreach (Behaviour b in Shown())
+		foreach (Component c in Shown())
 		{
-			string name = b.name;
-			if (b is Text)
-				lines.Add(name + ": text \"" + ((Text)b).text + "\"");
-			else if (b is Toggle)
-				lines.Add(name + ": toggle " + (((Toggle)b).isOn ? "on" : "off"));
-			else if (b is Selectable)
-				lines.Add(name + ": button" + (((Selectable)b).interactable ? "" : " (disabled)"));
-			else if (b.GetComponent<Selectable>() == null)
-				lines.Add(name + ": image " + (((Image)b).sprite != null ? ((Image)b).sprite.name : "-"));
+			string name = c.name;
+			if (c is Text)
+				lines.Add(name + ": text \"" + ((Text)c).text + "\"");
+			else if (c is Toggle)
+				lines.Add(name + ": toggle " + (((Toggle)c).isOn ? "on" : "off"));
+			else if (c is Selectable)
+				lines.Add(name + ": button" + (((Selectable)c).interactable ? "" : " (disabled)"));
+			else if (c is Image && c.GetComponent<Selectable>() == null)
+				lines.Add(name + ": image " + (((Image)c).sprite != null ? ((Image)c).sprite.name : "-"));
+			else if (c is Renderer)
+			{
+				Material m = ((Renderer)c).sharedMaterial;
+				Vector3 p = c.transform.position;
+				lines.Add(name + ": " + (c is LineRenderer ? "line " : c is SpriteRenderer ? "sprite " : "mesh ") + (m != null ? m.name : "-")
+					+ string.Format(CultureInfo.InvariantCulture, " at ({0:0.#}, {1:0.#})", p.x, p.y));
+			}
 		}
 		return lines;
 	}
