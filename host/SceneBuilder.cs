@@ -35,6 +35,7 @@ public static partial class SceneBuilder
 			case firstScene: BuildStart(); break;
 			case "menu": BuildMenu(); break;
 			case "game": BuildGame(); break;
+			case levelEditor: BuildLevelEditor(); break;
 			default: Debug.LogError("Scene '" + scene + "' couldn't be loaded: it isn't in the build."); return;
 		}
 		// placeholders first, then wake the scene up root by root, as a loaded scene wakes
@@ -98,12 +99,6 @@ public static partial class SceneBuilder
 		if (onClick != null)
 			b.onClick.AddListener(onClick);
 		return b;
-	}
-
-	/// <summary>Makes the object of a script a button that calls it.</summary>
-	static void ButtonFor(Component c, UnityAction onClick)
-	{
-		((Button)Add(c.gameObject, typeof(Button))).onClick.AddListener(onClick);
 	}
 
 	static Text TextOn(GameObject parent, string name, string text)

@@ -19,6 +19,7 @@ public static partial class SceneBuilder
 
 		GameObject ui = Root("UIPersistentElements", true);
 		UIPersistentElements p = ui.AddComponent<UIPersistentElements>();
+		ui.AddComponent<UILanguageSelector>();
 		Child<EventSystem>(ui, "EventSystem");
 
 		p.loadingScreen = Hidden(Child<TweenVisible>(ui, "loadingScreen"));
@@ -88,24 +89,21 @@ public static partial class SceneBuilder
 
 		menu.titleScreen = Child<TweenVisible>(root, "titleScreen");
 		menu.playButton = ButtonOn(menu.titleScreen.gameObject, "playButton", menu.OnHideTitleScreenClicked).gameObject;
-		UIAndroidQuitButton quit = Child<UIAndroidQuitButton>(menu.titleScreen.gameObject, "quitButton");
-		ButtonFor(quit, quit.OnClick);
 
-		GameObject options = Child(root, "options");
-		UISoundButton sound = Child<UISoundButton>(options, "sound");
-		ButtonFor(sound, sound.Click);
-		UIMuteButton music = Child<UIMuteButton>(options, "music");
-		music.prefsKey = "music";
-		music.languageKey = "MUSIC";
-		music.sound = menu.music;
-		ButtonFor(music, music.Click);
+		BuildOptions(root, menu);
 	}
 
 	static void BuildGame()
 	{
 		MainCamera();
 
-		GameObject root = Root("HUD", true);
+		_TEMP_Hud hud = Hud(Root("HUD", true));
+		GameObject init = Root("LevelInit");
+		init.AddComponent<LevelInit>().hud = hud;
+	}
+
+	static _TEMP_Hud Hud(GameObject root)
+	{
 		_TEMP_Hud hud = root.AddComponent<_TEMP_Hud>();
 		GameObject prefabs = Prefabs(root);
 
@@ -128,11 +126,9 @@ public static partial class SceneBuilder
 		for (int i = 0; i < hud.goalSummary.goalImages.Length; i++)
 			hud.goalSummary.goalImages[i] = Child<UIZombieGoal>(hud.goalSummary.gameObject, "summaryGoal" + i);
 
-		hud.menuButton = ButtonOn(root, "menuButton", hud.ShowMenu);
+		BuildQuitLevel(root, hud);
 		hud.rewindButton = ButtonOn(root, "rewindButton", hud.Rewind);
 		hud.restartButton = ButtonOn(root, "restartButton", hud.Restart);
-		hud.quitLevel = Popup<UIQuitLevel>(root, "quitLevel");
-		ButtonOn(hud.quitLevel.gameObject, "Quit", hud.quitLevel.Accept);
 		hud.levelWin = Popup<UILevelWin>(root, "levelWin");
 		ButtonOn(hud.levelWin.gameObject, "Next", hud.levelWin.Next);
 		hud.levelLose = Popup<UILevelLose>(root, "levelLose");
@@ -142,9 +138,7 @@ public static partial class SceneBuilder
 		ButtonOn(hud.continueScreen.gameObject, "Continue", hud.continueScreen.Purchase);
 		hud.rewindScreen = Popup<UIRewind>(root, "rewindScreen");
 		ButtonOn(hud.rewindScreen.gameObject, "Rewind", hud.rewindScreen.Purchase);
-
-		GameObject init = Root("LevelInit");
-		init.AddComponent<LevelInit>().hud = hud;
+		return hud;
 	}
 
 	/// <summary>A popup, saved hidden, with its close button.</summary>
