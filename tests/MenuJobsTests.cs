@@ -2,10 +2,8 @@
 // through the host's scenes and the game data.
 using System;
 using System.IO;
-using System.Linq;
+using System.Reflection;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
 public class MenuJobsTests : IDisposable
@@ -43,6 +41,8 @@ public class MenuJobsTests : IDisposable
 			if (g && g.transform.parent == null)
 				UnityEngine.Object.DestroyImmediate(g);
 		PlayerLoop.Reset();
+		Input.ClearTouches();
+		typeof(InputManager).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 	}
 
 	static void Relaunch()
@@ -61,6 +61,16 @@ public class MenuJobsTests : IDisposable
 	{
 		Program.Run("back");
 		PlayerLoop.RunSeconds(1f);
+	}
+
+	// level 1 starts with the first-shot tutorial
+	static LevelManager PlayLevel1()
+	{
+		Tap("1");
+		Tap("Play");
+		PlayerLoop.RunSeconds(2f);
+		Assert.Equal("game", Application.loadedLevelName);
+		return Find<LevelManager>();
 	}
 
 	static T Find<T>() where T : UnityEngine.Object
@@ -106,6 +116,46 @@ public class MenuJobsTests : IDisposable
 		Language.SwitchLanguage(LanguageCode.EN);
 	}
 
+	[Fact]
+	public void TheTutorialShowsEachStepAndHoldsFiringUntilTheHold()
+	{
+		LevelManager m = PlayLevel1();
+		UITutorialText tutorial = m.hud.tutorialText;
+		Assert.True(tutorial.visible);
+		Assert.Equal("Touch and drag to aim", tutorial.instructionsText.text);
+		Assert.False(m.character.allowFiring);
+		Vector2 fire = Camera.main.WorldToScreenPoint(m.character.transform.position);
+		Input.SetTouch(fire + new Vector2(150f, 200f), TouchPhase.Began);
+		PlayerLoop.RunSeconds(0.5f);
+		Input.SetTouch(fire + new Vector2(300f, 250f), TouchPhase.Moved);
+		PlayerLoop.RunSeconds(1f);
+		Assert.Equal("Let go to fire", tutorial.instructionsText.text);
+		Assert.True(m.character.allowFiring);
+		Input.SetTouch(fire + new Vector2(300f, 250f), TouchPhase.Ended);
+		PlayerLoop.RunSeconds(1f);
+		Assert.False(tutorial.visible);
+		Assert.Equal(m.totalShots - 1, m.shotsRemaining);
+	}
+
+	[Fact]
+	public void TheHudAsksBeforeQuittingAndQuittingReturnsToTheMenu()
+	{
+		PlayLevel1();
+		Tap("menuButton");
+		UIQuitLevel prompt = Find<UIQuitLevel>();
+		Assert.True(prompt.visible);
+		Assert.Equal(0f, Time.timeScale);
+		Tap("keepPlaying");
+		Assert.False(prompt.visible);
+		Assert.Equal(1f, Time.timeScale);
+		Back();
+		Assert.True(prompt.visible);
+		Tap("quit");
+		PlayerLoop.RunSeconds(2f);
+		Assert.Equal("menu", Application.loadedLevelName);
+		Assert.False(Find<Menu>().titleScreen.visible);
+	}
+
 	// Holidays reads the system clock (DateTime.Now), so these follow today's real date
 	static string Season(DateTime d)
 	{
@@ -119,13 +169,26 @@ public class MenuJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void TodaysSeasonPicksTheThemeAndAllowsSpookyModeOnlyAtHalloween()
+	public void TodaysSeasonDressesTheLevelAndKeepsTheJumpScareForHalloween()
 	{
 		string season = Season(DateTime.Now);
-		Assert.Equal(season, ThemeSettings.LoadSettings("Theme_City").displayName);
+		LevelManager m = PlayLevel1();
+		Assert.Equal(season, m.themeSettings.displayName);
+		Zombie zombie = Find<Zombie>();
+		Assert.Equal(season == "Halloween", zombie.halloweenHat != null);
+		Assert.Equal(season == "Christmas", zombie.christmasHat != null);
+		Assert.Equal(season == "Easter", zombie.easterHat != null);
+		Assert.Equal(season == "Halloween", m.hud.jumpScare != null);
+	}
+
+	[Fact]
+	public void SpookyModeHoldsOnlyAtHalloweenAndTheOptionsOfferItOnlyThen()
+	{
+		bool halloween = Season(DateTime.Now) == "Halloween";
 		UIJumpScare.spookyMode = true;
-		Assert.Equal(season == "Halloween", UIJumpScare.spookyMode);
+		Assert.Equal(halloween, UIJumpScare.spookyMode);
+		UIJumpScare.OnShowSpookyModePrompt();
 		Tap("optionsButton");
-		Assert.Equal(season == "Halloween" && UIJumpScare.hasShownSpookyModePrompt, Find<UIOptionsPopup>().spookyModeParent.activeSelf);
+		Assert.Equal(halloween, Find<UIOptionsPopup>().spookyModeParent.activeSelf);
 	}
 }
