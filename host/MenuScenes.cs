@@ -63,8 +63,8 @@ public static partial class SceneBuilder
 		hud.menuButton = ButtonOn(root, "menuButton", hud.ShowMenu);
 		hud.quitLevel = Hidden(Child<UIQuitLevel>(root, "quitLevel"));
 		TextOn(hud.quitLevel.gameObject, "question", "Quit the level?");
-		ButtonOn(hud.quitLevel.gameObject, "quit", hud.quitLevel.Accept);
-		ButtonOn(hud.quitLevel.gameObject, "keepPlaying", hud.quitLevel.Close);
+		ButtonOn(hud.quitLevel.gameObject, "Quit", hud.quitLevel.Accept);
+		ButtonOn(hud.quitLevel.gameObject, "Close", hud.quitLevel.Close);
 	}
 
 	static void Clicked(GameObject go, UnityAction onClick)

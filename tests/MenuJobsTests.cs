@@ -145,12 +145,12 @@ public class MenuJobsTests : IDisposable
 		UIQuitLevel prompt = Find<UIQuitLevel>();
 		Assert.True(prompt.visible);
 		Assert.Equal(0f, Time.timeScale);
-		Tap("keepPlaying");
+		Tap("Close");
 		Assert.False(prompt.visible);
 		Assert.Equal(1f, Time.timeScale);
 		Back();
 		Assert.True(prompt.visible);
-		Tap("quit");
+		Tap("Quit");
 		PlayerLoop.RunSeconds(2f);
 		Assert.Equal("menu", Application.loadedLevelName);
 		Assert.False(Find<Menu>().titleScreen.visible);
