@@ -46,6 +46,21 @@ public static partial class SceneBuilder
 		UIVersionButton version = Child<UIVersionButton>(options.gameObject, "version");
 		version.versionText = Child<Text>(version.gameObject, "versionText");
 
+		// the star rating row: world buttons (the game's UIButton takes the InputManager's press and click)
+		GameObject rating = new GameObject("rating");
+		rating.transform.SetParent(options.transform, false);
+		rating.AddComponent<UIRatingPopup>();
+		UIRadioButtonManager stars = rating.AddComponent<UIRadioButtonManager>();
+		stars.buttons = new UIRadioButton[5];
+		for (int i = 0; i < stars.buttons.Length; i++)
+		{
+			UIRatingButton star = Child<UIRatingButton>(rating, "star" + (i + 1));
+			star.rating = (i + 1).ToString();
+			star.selectedIcon = Child<Image>(star.gameObject, "selected").gameObject;
+			star.unselectedIcon = Child<Image>(star.gameObject, "unselected").gameObject;
+			stars.buttons[i] = star;
+		}
+
 		UISurvey survey = Hidden(Child<UISurvey>(root, "survey"));
 		ButtonOn(options.gameObject, "rateButton", () => survey.Show());
 		survey.ratingButtons = survey.gameObject.AddComponent<ToggleGroup>();

@@ -108,6 +108,11 @@ public class MenuJobsTests : IDisposable
 		Assert.Equal("Sound : Off", Find<UISoundButton>().buttonText.text);
 		Assert.Equal(0f, AudioListener.volume);
 		Assert.True(Find<Menu>().music.mute);
+		Tap("star2");
+		Tap("star4");
+		UIRadioButtonManager stars = Find<UIRadioButtonManager>();
+		Assert.Equal("4", ((UIRatingButton)stars.selectedButton).rating);
+		Assert.False(((UIRatingButton)stars.buttons[1]).selectedIcon.activeSelf);
 		Tap("ZH");
 		Relaunch();
 		Assert.Equal(LanguageCode.ZH, Language.CurrentLanguage());
