@@ -79,4 +79,48 @@ public class EditorToolsTests : IDisposable
 		PlayerLoop.RunSeconds(1f);
 		Assert.Equal(2, Object.FindObjectOfType<LevelManager>().pathPoints.Length);
 	}
+
+	static GridSelection Cells(int x, int y, int w, int h)
+	{
+		return new GridSelection { start = new GridPoint(x, y), end = new GridPoint(x + w - 1, y + h - 1), width = w, height = h };
+	}
+
+	[Fact]
+	public void SelectionsMoveAndDuplicateGridSpawnsAndItems()
+	{
+		LevelSettings s = Open("level_1");
+		LevelSettingsSelections sel = s.selections_data;
+		LevelSpawns spawns = s.spawnManager.zombieSpawns[0].spawns;
+		Transform item = Item(s, 6);
+		Vector3 at = item.position;
+
+		sel.AddSelection(Cells(5, 0, 3, 4));
+		sel.ShiftSelection(s.transform, s.grid, s.destructibleGrid, s.spawnManager, Cells(5, 3, 3, 4), 0);
+		Assert.True(spawns[new GridPoint(5, 4)]);
+		Assert.False(spawns[new GridPoint(5, 1)]);
+		Assert.Equal(GridSpaceOrientation.None, s.grid[new GridPoint(10, 0)]);
+		Assert.NotEqual(GridSpaceOrientation.None, s.grid[new GridPoint(10, 6)]);
+		Assert.Equal(at + new Vector3(0f, 6f, 0f), item.position);
+
+		sel.DuplicateSelection(s.grid, s.destructibleGrid, s.spawnManager, Cells(16, 3, 3, 4), 0);
+		Assert.True(spawns[new GridPoint(16, 4)] && spawns[new GridPoint(5, 4)]);
+		Assert.NotEqual(GridSpaceOrientation.None, s.grid[new GridPoint(32, 6)]);
+		Assert.Equal(2, sel.count);
+	}
+
+	[Fact]
+	public void EditedSpawnsKeepTheirCellsWhenTheLevelGrows()
+	{
+		LevelSettings s = Open("level_1");
+		LevelSpawns spawns = s.spawnManager.zombieSpawns[0].spawns;
+		int count = spawns.spawnCount;
+		spawns[new GridPoint(0, 5)] = true;
+		spawns[new GridPoint(5, 1)] = false;
+
+		s.spawnManager.settings = LevelBaseSettings.LoadSettings("Areas_3");
+		Assert.Equal(5, spawns.segmentCount);
+		Assert.Equal(count, spawns.spawnCount);
+		Assert.True(spawns[new GridPoint(0, 5)] && spawns[new GridPoint(6, 1)]);
+		Assert.False(spawns[new GridPoint(5, 1)]);
+	}
 }

@@ -93,7 +93,7 @@ public class LevelSpawns
             for (int segInd = 0; segInd < this._segments.Length; segInd++)
             {
                 foreach (int index in _segments[segInd].indices)
-                    spawns.Add(GridUtils.IndexToPoint(_settings.width, _settings.height, index));
+                    spawns.Add(GridUtils.IndexToPoint(oldSettings.width, oldSettings.height, index));
             }
             
             _segments		= newSegments;
