@@ -1,5 +1,5 @@
 // The level editor's scene (job 35): a level of the game data opened for editing, as the editor
-// saves it: LevelSettings holding the level file's data, the HUD
+// saves it: the back button register the HUD joins, LevelSettings holding the level file's data, the HUD
 // prefab it plays the level with, then the main camera. Pressing play wakes it: LevelSettings.Start.
 using System.IO;
 using UnityEngine;
@@ -13,6 +13,7 @@ public static partial class SceneBuilder
 
 	static void BuildLevelEditor()
 	{
+		Root("BackButtonRegister").AddComponent<BackButtonRegister>();
 		GameObject root = Root("LevelSettings");
 		LevelSettings settings = root.AddComponent<LevelSettings>();
 		settings.levelName = editedLevel;

@@ -16,6 +16,9 @@ public class EditorToolsTests : IDisposable
 
 	public void Dispose()
 	{
+		// the scene ends as Unity ends it (OnDestroy: the cameras leave the input manager's list)
+		foreach (GameObject g in Object.FindObjectsOfType<GameObject>())
+			Object.DestroyImmediate(g);
 		PlayerLoop.Reset();
 	}
 
@@ -122,5 +125,29 @@ public class EditorToolsTests : IDisposable
 		Assert.Equal(count, spawns.spawnCount);
 		Assert.True(spawns[new GridPoint(0, 5)] && spawns[new GridPoint(6, 1)]);
 		Assert.False(spawns[new GridPoint(5, 1)]);
+	}
+
+	[Fact]
+	public void PhysicsSimulatorSimulatesABouncingPointAndPlaysItBack()
+	{
+		LevelSettings s = Open("level_1");
+		for (int i = 2; i <= 12; i++)
+			s.grid[new GridPoint(2, i)] = s.grid[new GridPoint(12, i)] = s.grid[new GridPoint(i, 12)] = GridSpaceOrientation.Alone;
+		PhysicsSimulator sim = new GameObject("simulator").AddComponent<PhysicsSimulator>();
+		sim.Init(s);
+		GridPhysicsPoint point = new GameObject("point").AddComponent<GridPhysicsPoint>();
+		point.Fire(GridPhysicsObject.unitsPerTick, GridPhysicsObject.unitsPerTick, new GridPoint(5, 3));
+		sim.Simulate(point);
+
+		bool done = false;
+		sim.Playback(() => done = true);
+		PlayerLoop.RunSeconds(0.5f);
+		Assert.NotEqual(GridUtils.PositionAtPoint(s.grid.width, s.grid.height, new GridPoint(5, 3)), point.transform.position);
+		for (int i = 0; i < 600 && !done; i++)
+			PlayerLoop.Step();
+		Assert.True(done);
+		GridPoint end = GridUtils.PointAtPosition(s.grid.width, s.grid.height, point.transform.position);
+		Assert.InRange(end.x, 3, 11);
+		Assert.InRange(end.y, 2, 11);
 	}
 }
