@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -149,5 +150,39 @@ public class EditorToolsTests : IDisposable
 		GridPoint end = GridUtils.PointAtPosition(s.grid.width, s.grid.height, point.transform.position);
 		Assert.InRange(end.x, 3, 11);
 		Assert.InRange(end.y, 2, 11);
+	}
+
+	static T Bone<T>(Transform parent, string name) where T : Component
+	{
+		T t = new GameObject(name).AddComponent<T>();
+		t.transform.SetParent(parent, false);
+		return t;
+	}
+
+	[Fact]
+	public void SampleNodesGivesAFireNodePerRagdollJointWithACollider()
+	{
+		Zombie z = Object.Instantiate(Resources.Load<GameObject>("Zombies/Zombie")).GetComponent<Zombie>();
+		ZombieJoint spine = Bone<ZombieJoint>(z.transform, "spine"), head = Bone<ZombieJoint>(spine.transform, "head");
+		spine.jointName = "spine";
+		head.jointName = "head";
+		z.joints = new[] { spine, head };
+		ZombieRagdoll r = z.ragdollPrefab = Object.Instantiate(z.ragdollPrefab);
+		ZombieRagdollSection section = Bone<ZombieRagdollSection>(r.transform, "body");
+		r.sections = new[] { section };
+		section.ragdollJoints = new[] { "spine", "head", "arm" }.Select(n => Bone<ZombieRagdollJoint>(section.transform, n)).ToArray();
+		foreach (ZombieRagdollJoint j in section.ragdollJoints)
+			j.jointName = j.name;
+		section.ragdollJoints[0].gameObject.AddComponent<CapsuleCollider>();
+		section.ragdollJoints[1].gameObject.AddComponent<SphereCollider>().radius = 0.5f;
+
+		z.fire.SampleNodes();
+		z.fire.SampleNodes();
+		Assert.Equal(2, z.GetComponentsInChildren<ZombieFireNode>().Length);
+		ZombieFireNode[] nodes = z.fire.fireNodes;
+		Assert.Same(head.transform, nodes[1].transform.parent);
+		Assert.Equal(0.75f, nodes[1].GetComponent<SphereCollider>().radius);
+		Assert.Equal(new[] { nodes[1] }, nodes[0].connectedNodes);
+		Assert.Equal(new[] { nodes[0] }, nodes[1].connectedNodes);
 	}
 }
