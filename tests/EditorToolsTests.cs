@@ -1,3 +1,4 @@
+#define UNITY_EDITOR // the test does the editor's part: its calls to the editor-only sampling stay
 using System;
 using System.IO;
 using System.Linq;
@@ -184,5 +185,35 @@ public class EditorToolsTests : IDisposable
 		Assert.Equal(0.75f, nodes[1].GetComponent<SphereCollider>().radius);
 		Assert.Equal(new[] { nodes[1] }, nodes[0].connectedNodes);
 		Assert.Equal(new[] { nodes[0] }, nodes[1].connectedNodes);
+	}
+
+	static AnimationCurve Step(float from, float to)
+	{
+		return new AnimationCurve(new Keyframe(0f, from), new Keyframe(14f, from), new Keyframe(16f, to), new Keyframe(30f, to));
+	}
+
+	[Fact]
+	public void MovesetSamplingMeasuresItsSegments()
+	{
+		AnimationSegmentFall jump = ScriptableObject.CreateInstance<AnimationSegmentFall>();
+		jump.animationName = "jump";
+		jump.fallStartFrame = 6;
+		jump.fallEndFrame = 15;
+		AnimationSegmentClip walk = ScriptableObject.CreateInstance<AnimationSegmentClip>();
+		walk.movementType = AnimationMovementType.WALK;
+		walk.data = ScriptableObject.CreateInstance<AnimationData>();
+		walk.data.clipName = "walk";
+		walk.data.speed = 2f;
+		walk.data.rightFoot = Step(1f, 0f);
+		walk.data.leftFoot = Step(0f, 1f);
+		CharacterMoveset moveset = new CharacterMoveset { intros = new AnimationSegment[] { jump }, exits = new AnimationSegment[0], loop = walk };
+		moveset.Sample(new GameObject("character").AddComponent<Animation>(), new GameObject("left").transform, new GameObject("right").transform, 0.05f);
+		Assert.Equal(1f, jump.length);
+		Assert.Equal(0.3f, jump.fallLength, 4);
+		Assert.Equal(0.5f, walk.length);
+		Assert.Equal(0.1f, walk.distance, 4);
+		Assert.Equal(0.5f, walk.GetTimeToDistance(walk.distance), 4);
+		Assert.True(walk.CheckEvent(0.2f, 0.3f));
+		Assert.False(walk.CheckEvent(0.3f, 0.45f));
 	}
 }

@@ -19,11 +19,14 @@ public class CharacterMoveset {
   [Conditional("UNITY_EDITOR")]
   public void Sample(Animation anim, Transform leftFoot, Transform rightFoot, float increment) {
     for (int i = 0; i < intros.Length; ++i) {
+      intros[i].SampleData(anim, leftFoot, rightFoot, increment);
     }
     for (int i = 0; i < exits.Length; ++i) {
+      exits[i].SampleData(anim, leftFoot, rightFoot, increment);
     }
 
     if (loop != null) {
+      loop.SampleData(anim, leftFoot, rightFoot, increment);
     }
   }
 }
