@@ -3,6 +3,8 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -215,5 +217,85 @@ public class EditorToolsTests : IDisposable
 		Assert.Equal(0.5f, walk.GetTimeToDistance(walk.distance), 4);
 		Assert.True(walk.CheckEvent(0.2f, 0.3f));
 		Assert.False(walk.CheckEvent(0.3f, 0.45f));
+	}
+
+	// job 36: the debug tools
+
+	static void StartGame()
+	{
+		Application.LoadLevel(SceneBuilder.firstScene);
+		PlayerLoop.RunSeconds(3f);
+	}
+
+	[Fact]
+	public void UnlockAllLevelsAndCheatsRefillLivesAndGiveGold()
+	{
+		StartGame();
+		Menu menu = Object.FindObjectOfType<Menu>();
+		menu.UnlockAllLevels();
+		PlayerLoop.RunSeconds(1f);
+		Assert.Equal(1000, _TEMP_Progress.progress.currentLevel);
+		Assert.NotSame(menu, Object.FindObjectOfType<Menu>());
+
+		_TEMP_Progress.energy.Use();
+		int gold = _TEMP_Progress.progress.gold.amount;
+		UIPersistentElements.instance.EnergyCheat();
+		UIPersistentElements.instance.CurrencyCheat();
+		Assert.True(_TEMP_Progress.energy.energyFull);
+		Assert.Equal(gold + 50, _TEMP_Progress.progress.gold.amount);
+	}
+
+	[Fact]
+	public void ChallengePickerPlaysTheChosenLevel()
+	{
+		StartGame();
+		_TEMP_UITestChallenges picker = new GameObject("picker").AddComponent<_TEMP_UITestChallenges>();
+		picker.numberInput = new GameObject("number").AddComponent<InputField>();
+		picker.Show(null, 0f);
+		Assert.Equal("0", picker.numberInput.text);
+
+		picker.numberInput.text = "1";
+		picker.PlaySelectedLevel();
+		PlayerLoop.RunSeconds(3f);
+		Assert.Equal("game", Application.loadedLevelName);
+		Assert.Equal(_TEMP_Progress.levelsDirectory.singleLevels[1].levelId, LevelConfig.levelId);
+		Assert.Equal(1, PlayerPrefs.GetInt("TEMP_TESTCHALLENGENUMBER"));
+	}
+
+	[Fact]
+	public void ValidityCheckOpensTheMenuOfAGenuineBuild()
+	{
+		GameObject go = new GameObject("check");
+		go.SetActive(false);
+		GameObject message = go.AddComponent<_TEMP_CheckValid>().invalidMessage = new GameObject("invalid");
+		go.SetActive(true);
+		PlayerLoop.Step();
+		Assert.Equal("menu", Application.loadedLevelName);
+		Assert.False(message.activeSelf);
+		Assert.Equal(210, Shader.globalMaximumLOD);
+	}
+
+	[Fact]
+	public void TestScriptsLogWhatTheyCheckAndTheAnimationFixEmptiesAnimations()
+	{
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		new GameObject("events").AddComponent<EventSystem>();
+		new GameObject("input").AddComponent<_TEMP_InputTest>();
+		new GameObject("angles").AddComponent<_TEMP_AngleCalculator>();
+		GameObject refill = new GameObject("refill").AddComponent<_TEMP_Energy_Refill>().gameObject;
+		PlayerLoop.Step();
+		Console.SetOut(console);
+		Assert.Matches("10\\s+angles.*\\s+1.5\\s+.*\\s+Callback Successful\\s+15\\s", log.ToString());
+		Assert.Contains("False", log.ToString());
+		Assert.True(refill == null);
+
+		Animation anim = new GameObject("anim").AddComponent<Animation>();
+		anim.Play("walk");
+		anim.Play("run");
+		_TEMP_IL2CPPAnimationFix.AddAnimation(anim);
+		_TEMP_IL2CPPAnimationFix.CleanupAnimations();
+		Assert.Empty(anim.Cast<AnimationState>());
 	}
 }
