@@ -1,5 +1,5 @@
 // Stands in for Unity IAP (UnityEngine.Purchasing): a billing stand-in. Products load from the builder's ids without prices;
-// every purchase fails as unpaid, unless a test has called UnityPurchasing.PayNextPurchase. Answers come on a later frame.
+// every purchase fails as unpaid, unless a test has called UnityPurchasing.PayNextPurchase. Purchase answers come on a later frame.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,7 +61,7 @@ namespace UnityEngine.Purchasing
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
 		{
-			products.Add(new ProductDefinition { id = id, type = type });
+			products.Add(new ProductDefinition { id = id });
 			return this;
 		}
 	}
@@ -69,7 +69,6 @@ namespace UnityEngine.Purchasing
 	public class ProductDefinition
 	{
 		public string id { get; internal set; }
-		public ProductType type { get; internal set; }
 	}
 
 	public class ProductMetadata
@@ -111,7 +110,7 @@ namespace UnityEngine.Purchasing
 		{
 			var controller = new Controller { listener = listener, products = new ProductCollection {
 				all = builder.products.Select(d => new Product { definition = d, metadata = new ProductMetadata() }).ToArray() } };
-			UnityMainThreadDispatcher.Post(() => listener.OnInitialized(controller, controller));
+			listener.OnInitialized(controller, controller);
 		}
 
 		class Controller : IStoreController, IExtensionProvider
