@@ -219,6 +219,25 @@ public class EditorToolsTests : IDisposable
 		Assert.False(walk.CheckEvent(0.3f, 0.45f));
 	}
 
+	[Fact]
+	public void PathEditingAddsMovesAndRemovesFiringPointsWithTheirPaths()
+	{
+		LevelSettings s = Open("level_1");
+		PlayerPath path = s.path;
+		path.AddPoint(1);
+		Assert.Equal(2, path[1]);
+		Assert.Equal(2, path.GetEnabledPathCount(0, 0));
+		int cell = path[1, 1];
+		path.SetFiringPointPosition(1, 1, path.GetFiringPointPosition(1, 1) + new Vector3(0f, 4f, 0f));
+		Assert.NotEqual(cell, path[1, 1]);
+
+		path.RemovePoint(1, 0);
+		Assert.Equal(1, path[1]);
+		Assert.Equal(1, path.GetEnabledPathCount(0, 0));
+		PlayerLoop.RunSeconds(1f);
+		Assert.Equal(2, Object.FindObjectOfType<LevelManager>().pathPoints.Length);
+	}
+
 	// job 36: the debug tools
 
 	static void StartGame()
