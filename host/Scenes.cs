@@ -48,6 +48,7 @@ public static partial class SceneBuilder
 			info.goalImages[i] = Child<Image>(info.gameObject, "goal" + i);
 		ButtonOn(info.gameObject, "Play", info.Play);
 		ButtonOn(info.gameObject, "Close", info.Close);
+		BuildEconomy(ui, p, dim);
 	}
 
 	static void BuildMenu()

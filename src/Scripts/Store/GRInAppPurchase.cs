@@ -132,12 +132,11 @@ public class GRInAppPurchase : IStoreListener
 		}
 
 		IAPItem item = items[id] as IAPItem;
-		if(item == null)
-			return;
-		if(item.purchased && !item.consumable && !checkCooldown)
+		if(item != null && item.purchased && !item.consumable && !checkCooldown)
 			return;
 
 		items[id].PurchaseComplete();
+		_file.Save();
 		if(onItemPurchased != null)
 			onItemPurchased(items[id]);
 	}

@@ -45,12 +45,12 @@ public class SZ3ConflictProgressData : SZ3ProgressData
 			_TEMP_Progress.levelsDirectory.levels[u].score = this._file.GetFloat(SZ3ProgressData.levelScoreKey + _TEMP_Progress.levelsDirectory.levels[u].levelId, 0f);
 		}
 
-		for(int u = 0; u < _TEMP_Progress.levelsDirectory.levels.Length; u++)
+		for(int u = 0; u < _TEMP_Progress.levelsDirectory.singleLevels.Length; u++)
 		{
-			if(_TEMP_Progress.levelsDirectory.levels[u].levelId < 0)
+			if(_TEMP_Progress.levelsDirectory.singleLevels[u].levelId < 0)
 				continue;
 
-			_TEMP_Progress.levelsDirectory.levels[u].score = this._file.GetFloat(SZ3ProgressData.levelScoreKey + _TEMP_Progress.levelsDirectory.levels[u].levelId, 0f);
+			_TEMP_Progress.levelsDirectory.singleLevels[u].score = this._file.GetFloat(SZ3ProgressData.levelScoreKey + _TEMP_Progress.levelsDirectory.singleLevels[u].levelId, 0f);
 		}
 
 		bool isNewer = false;

@@ -48,7 +48,7 @@ public abstract class SZ3ProgressData
 	public virtual void CopyFrom(SZ3ProgressData data)
 	{
 		this.currentLevel = data.currentLevel;
-		this.currentGateLevel = -1;
+		this.currentGateLevel = data.currentGateLevel;
 
 		this.unlockedRewind = data.unlockedRewind;
 		this.unlockedContinue = data.unlockedContinue;
@@ -66,7 +66,7 @@ public abstract class SZ3ProgressData
 	protected virtual void InitializeValues(SaveFile file)
 	{
 		this.currentLevel = file.GetInt(currentLevelKey, 0);
-		this.currentGateLevel = -1;
+		this.currentGateLevel = file.GetInt(currentGateLevelKey, -1);
 
 		this.unlockedRewind = file.GetBool(unlockedRewindKey, false);
 		this.unlockedContinue = file.GetBool(unlockedContinueKey, false);

@@ -107,7 +107,7 @@ public class SZ3SavedProgressData : SZ3ProgressData
 	public LevelEndData FinishLevel(int levelNumber, float levelCompletion, float fooCompletion)
 	{
 		// check correct level
-		if(levelNumber < 0 || levelNumber < this.currentLevel)
+		if(levelNumber < 0 ? currentGateLevel < 0 : levelNumber < this.currentLevel)
 		{
 			return new LevelEndData(false, 0, 0);
 		}
@@ -137,8 +137,11 @@ public class SZ3SavedProgressData : SZ3ProgressData
 				if(_TEMP_Progress.levelsDirectory.organizedGates.ContainsKey(currentLevel))
 				{
 					levelNumber = -1;
+					currentGateLevel = 0;
 				}
 			}
+			else
+				currentGateLevel++;
 			
 			if(levelNumber < 0 && currentGateLevel >= 3)
 			{

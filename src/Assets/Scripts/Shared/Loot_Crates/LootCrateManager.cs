@@ -49,7 +49,7 @@ public static class LootCrateManager
 
     public static LootCrate DropLevelWinCrate()
     {
-        return DropCrate(loseLevelPoints);
+        return DropCrate(winLevelPoints);
     }
 
     public static LootCrate DropChallengeWinCrate()

@@ -1,0 +1,111 @@
+// The first scene's economy items: store, lives and punch card buttons, gate, daily level, loot crate and churn
+// reward popups, and the cloud sync display with its conflict window (Unity's inspector wiring written out).
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class SceneBuilder
+{
+	static void BuildEconomy(GameObject ui, UIPersistentElements p, TweenVisible dim)
+	{
+		UIIAPMenu iap = Hidden(Child<UIIAPMenu>(ui, "iapMenu"));
+		p.iapMenu = iap;
+		iap.backgroundDim = dim;
+		iap.items = new UIIAPItem[SZ3IAP.goldCount];
+		for (int i = 0; i < iap.items.Length; i++)
+		{
+			UIIAPItem item = iap.items[i] = Child<UIIAPItem>(iap.gameObject, "goldPack" + i);
+			item.toggle = Child<Toggle>(item.gameObject, "select" + i);
+			item.amount = Child<Text>(item.gameObject, "goldAmount" + i);
+		}
+		iap.purchaseButton = ButtonOn(iap.gameObject, "Buy", iap.PurchaseSelectedItem).gameObject;
+		ButtonOn(iap.gameObject, "CloseStore", iap.Close);
+		ButtonOn(p.currency.gameObject, "addGold", () => iap.Show("top_bar"));
+
+		ButtonOn(p.energy.gameObject, "addLives", () => p.energyPopup.Show("top_bar"));
+		p.energyPopup.backgroundDim = dim;
+		p.energyPopup.cost = Child<Text>(p.energyPopup.gameObject, "refillCost");
+		p.energyPopup.purchaseButton = ButtonOn(p.energyPopup.gameObject, "Refill", p.energyPopup.Purchase).gameObject;
+		ButtonOn(p.energyPopup.gameObject, "CloseLives", p.energyPopup.Close);
+
+		p.punchCardButton = Child<UIPunchCardButton>(ui, "punchCardButton");
+		Add(p.punchCardButton.gameObject, typeof(Button));
+		p.punchCardButton.GetComponent<Button>().onClick.AddListener(() => p.punchCard.Show());
+		p.punchCard.backgroundDim = dim;
+		p.punchCard.claimButton = ButtonOn(p.punchCard.gameObject, "Claim", p.punchCard.CollectReward).gameObject;
+		ButtonOn(p.punchCard.gameObject, "ClosePunchCard", p.punchCard.Close);
+
+		UIGateInfo gate = p.gateInfo = Hidden(Child<UIGateInfo>(ui, "gateInfo"));
+		gate.backgroundDim = dim;
+		gate.cost = Child<Text>(gate.gameObject, "skipCost");
+		gate.level0Marker = Child<Image>(gate.gameObject, "played0").gameObject;
+		gate.level1Marker = Child<Image>(gate.gameObject, "played1").gameObject;
+		gate.level2Marker = Child<Image>(gate.gameObject, "played2").gameObject;
+		gate.playButton = ButtonOn(gate.gameObject, "PlayGate", gate.Play).gameObject;
+		ButtonOn(gate.gameObject, "SkipGate", gate.Purchase);
+		ButtonOn(gate.gameObject, "InviteFriends", gate.Invite);
+		ButtonOn(gate.gameObject, "CloseGate", gate.Close);
+
+		UIDailyLevel daily = p.dailyLevel = Hidden(Child<UIDailyLevel>(ui, "dailyLevel"));
+		daily.backgroundDim = dim;
+		daily.levelButtons = new UIDailyLevelButton[DailyLevelManager.dailyLevelCount];
+		for (int i = 0; i < daily.levelButtons.Length; i++)
+		{
+			int n = i;
+			daily.levelButtons[i] = Child<UIDailyLevelButton>(daily.gameObject, "daily" + i);
+			((Button)Add(daily.levelButtons[i].gameObject, typeof(Button))).onClick.AddListener(() => daily.OnLevelButtonClicked(n));
+			daily.levelButtons[i].stars = new GameObject[3];
+			for (int s = 0; s < 3; s++)
+				daily.levelButtons[i].stars[s] = Child<Image>(daily.levelButtons[i].gameObject, "star" + s).gameObject;
+		}
+		ButtonOn(daily.gameObject, "CloseDaily", daily.Close);
+		Button dailyButton = ButtonOn(ui, "dailyLevelsButton", p.ShowDailyLevels);
+		p.dailyLevelsButton = dailyButton.gameObject;
+		UIShowDailyLevelsButton stars = Child<UIShowDailyLevelsButton>(dailyButton.gameObject, "starsCount");
+		stars.highlight = Highlight(stars.gameObject, "highlight");
+		stars.otherHighlight = Highlight(stars.gameObject, "otherHighlight");
+
+		UILootCratePopup crate = p.cratePopup = Hidden(Child<UILootCratePopup>(ui, "cratePopup"));
+		crate.background = dim;
+		crate.amount = Child<Text>(crate.gameObject, "crateGold");
+		crate.price = Child<Text>(crate.gameObject, "cratePrice");
+		crate.purchaseButton = ButtonOn(crate.gameObject, "OpenCrate", crate.OnBuyClicked).gameObject;
+		ButtonOn(crate.gameObject, "CloseCrate", crate.Close);
+		p.lootCrateButton = Child<UILootCrateButton>(ui, "lootCrateButton").gameObject;
+		Add(p.lootCrateButton, typeof(Button));
+
+		UIChurnReward churn = p.churnReward = Hidden(Child<UIChurnReward>(ui, "churnReward"));
+		churn.backgroundDim = dim;
+		churn.excuse = Child<Text>(churn.gameObject, "excuse");
+		churn.amount = Child<Text>(churn.gameObject, "churnGold");
+		ButtonOn(churn.gameObject, "CollectChurn", churn.Close);
+
+		GameObject syncRoot = Root("UISyncDisplay", true);
+		UISyncDisplay sync = syncRoot.AddComponent<UISyncDisplay>();
+		sync.backgroundDim = Hidden(Child<TweenVisible>(syncRoot, "syncDim"));
+		sync.syncDisplay = Hidden(Child<TweenVisible>(syncRoot, "syncDisplay"));
+		TextOn(sync.syncDisplay.gameObject, "syncText", "Syncing...");
+		UIConflictWindow conflict = sync.conflictWindow = Hidden(Child<UIConflictWindow>(syncRoot, "conflictWindow"));
+		conflict.backgroundDim = sync.backgroundDim;
+		conflict.localData = ProgressData(conflict, "Local");
+		conflict.remoteData = ProgressData(conflict, "Cloud");
+	}
+
+	// a serialized curve is never null in Unity: an empty one
+	static UIButtonHighlight Highlight(GameObject parent, string name)
+	{
+		UIButtonHighlight h = Child<UIButtonHighlight>(parent, name);
+		h.sheenAnimation = new AnimationCurve();
+		h.pulseAnimation = new AnimationCurve();
+		return h;
+	}
+
+	static UISZ3ProgressData ProgressData(UIConflictWindow window, string name)
+	{
+		UISZ3ProgressData data = Child<UISZ3ProgressData>(window.gameObject, name.ToLower() + "Data");
+		data.conflictWindow = window;
+		data.levelIndex = Child<Text>(data.gameObject, name.ToLower() + "Level");
+		data.gold = Child<Text>(data.gameObject, name.ToLower() + "Gold");
+		ButtonOn(data.gameObject, "Keep" + name, data.Choose);
+		return data;
+	}
+}
