@@ -19,6 +19,7 @@ public static partial class SceneBuilder
 
 		GameObject ui = Root("UIPersistentElements", true);
 		UIPersistentElements p = ui.AddComponent<UIPersistentElements>();
+		ui.AddComponent<UILanguageSelector>();
 		Child<EventSystem>(ui, "EventSystem");
 
 		p.loadingScreen = Hidden(Child<TweenVisible>(ui, "loadingScreen"));
@@ -88,16 +89,20 @@ public static partial class SceneBuilder
 		menu.titleScreen = Child<TweenVisible>(root, "titleScreen");
 		menu.playButton = ButtonOn(menu.titleScreen.gameObject, "playButton", menu.OnHideTitleScreenClicked).gameObject;
 
-		GameObject options = Child(root, "options");
-		Child<UISoundButton>(options, "sound");
-		Child<UIMuteButton>(options, "music");
+		BuildOptions(root, menu);
 	}
 
 	static void BuildGame()
 	{
 		MainCamera();
 
-		GameObject root = Root("HUD", true);
+		_TEMP_Hud hud = Hud(Root("HUD", true));
+		GameObject init = Root("LevelInit");
+		init.AddComponent<LevelInit>().hud = hud;
+	}
+
+	static _TEMP_Hud Hud(GameObject root)
+	{
 		_TEMP_Hud hud = root.AddComponent<_TEMP_Hud>();
 		GameObject prefabs = Prefabs(root);
 
@@ -111,13 +116,17 @@ public static partial class SceneBuilder
 			g.goalText = Child<Text>(g.gameObject, "goalCount" + i);
 			hud.goals.goalImages[i] = g;
 		}
+		SoundCollection sounds = Resources.Load<SoundCollection>("Sounds/HUD");
+		hud.points = Child<UIPointManager>(root, "points");
+		hud.points.pointSounds = sounds;
 		hud.goalSummary = Child<UIGoalSummary>(root, "goalSummary");
+		hud.goalSummary.sounds = sounds;
 		hud.goalSummary.goalImages = new UIZombieGoal[3];
 		for (int i = 0; i < hud.goalSummary.goalImages.Length; i++)
 			hud.goalSummary.goalImages[i] = Child<UIZombieGoal>(hud.goalSummary.gameObject, "summaryGoal" + i);
 
-		GameObject init = Root("LevelInit");
-		init.AddComponent<LevelInit>().hud = hud;
+		BuildQuitLevel(root, hud);
+		return hud;
 	}
 
 	static void MainCamera()

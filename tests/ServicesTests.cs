@@ -6,39 +6,59 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
+// Jobs 19, 21, 27-32 and 34: cloud save, store, Facebook, friends' scores, achievements, ads, analytics, notifications and server calls
+// through the game's own service code and its outside-library stand-ins.
 public class ServicesTests
 {
-	// A fresh device: its own data folder, the services started in Initializer's order
-	static string StartDevice(Action beforeStart = null)
+	static string NewDevice()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "services-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 		PlayerLoop.Reset();
+		return dir;
+	}
+
+	// A fresh device: its own data folder, the services started in Initializer's order
+	static string StartDevice(Action beforeStart = null)
+	{
+		string dir = NewDevice();
 		if(beforeStart != null)
 			beforeStart();
 		GRCognito.Initialize();
 		SZ3Analytics.Initialize();
 		SZ3Dynamo.Initialize();
 		_TEMP_Progress.Initialize();
-		SZ3Friends.Initialize();
 		SZ3Facebook.Initialize();
 		SZ3IAP.Initialize();
 		SZ3Achievements.Initialize();
 		return dir;
 	}
 
+	static string Logged(Action action)
+	{
+		var log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		action();
+		Console.SetOut(console);
+		return log.ToString();
+	}
+
+	// the cloud copy of another device's progress
+	static void OtherDeviceSynced(int level, int gold)
+	{
+		Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "remote"));
+		File.WriteAllText(Path.Combine(Application.persistentDataPath, "remote", SZ3SavedProgressData.fileNameSmall + ".json"),
+			"{\"currentLevel\":{\"Value\":\"" + level + "\",\"SyncCount\":1},\"gold\":{\"Value\":\"" + gold + "\",\"SyncCount\":1},\"deviceId\":{\"Value\":\"other\",\"SyncCount\":1}}");
+	}
+
 	[Fact]
 	public void ProgressSyncsThroughCognitoAndTheConflictGoesThePlayersWay()
 	{
 		SZ3ProgressData conflict = null;
-		StartDevice(() =>
-		{
-			// another device got further with less gold
-			Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "remote"));
-			File.WriteAllText(Path.Combine(Application.persistentDataPath, "remote", SZ3SavedProgressData.fileNameSmall + ".json"),
-				"{\"currentLevel\":{\"Value\":\"5\",\"SyncCount\":1},\"gold\":{\"Value\":\"10\",\"SyncCount\":1},\"deviceId\":{\"Value\":\"other\",\"SyncCount\":1}}");
-		});
+		// another device got further with less gold
+		StartDevice(() => OtherDeviceSynced(5, 10));
 		_TEMP_Progress.progress.onSyncConflict += c => conflict = c;
 		PlayerLoop.RunFrames(3);
 		Assert.NotNull(conflict);
@@ -48,6 +68,18 @@ public class ServicesTests
 		PlayerLoop.RunFrames(3);
 		Assert.Equal(5, _TEMP_Progress.progress.currentLevel);
 		Assert.Equal(10, _TEMP_Progress.progress.gold.amount);
+	}
+
+	[Fact]
+	public void ACloudCopyAheadInEverythingIsTakenWithoutAsking()
+	{
+		bool asked = false;
+		StartDevice(() => OtherDeviceSynced(3, 80));
+		_TEMP_Progress.progress.onSyncConflict += c => asked = true;
+		PlayerLoop.RunFrames(3);
+		Assert.False(asked);
+		Assert.Equal(3, _TEMP_Progress.progress.currentLevel);
+		Assert.Equal(80, _TEMP_Progress.progress.gold.amount);
 	}
 
 	[Fact]
@@ -96,5 +128,69 @@ public class ServicesTests
 		SZ3Achievements.ReportAchievements();
 		SZ3Achievements.ReportAchievements();
 		Assert.Equal(3, PlayGamesPlatform.Instance.GetAchievement(SZ3Achievements.killedZombiesId).CurrentSteps);
+	}
+
+	[Fact]
+	public void FacebookLogInGivesTheLocalUserACancelledInviteFailsAndLogOutForgetsHim()
+	{
+		StartDevice();
+		SZ3Facebook.Login("test");
+		PlayerLoop.RunFrames(3);
+		Assert.True(GRFacebook.loggedIn);
+		Assert.Equal("Local", SZ3Facebook.user.firstName);
+		Assert.Empty(SZ3Facebook.facebookFriends);
+
+		bool failed = false;
+		SZ3Facebook.Invite3FriendsDialogue(null, () => failed = true, "test");
+		PlayerLoop.RunFrames(2);
+		Assert.True(failed);
+
+		GRFacebook.Logout();
+		Assert.False(GRFacebook.loggedIn);
+		Assert.Null(SZ3Facebook.user);
+	}
+
+	[Fact]
+	public void AWatchedVideoPaysAndAnInterstitialPausesTheGameUntilItCloses()
+	{
+		NewDevice();
+		GRAds.Initialize();
+		SZ3Ads.Initialize();
+		bool watched = false;
+		GRAds.ShowVideoAd((success, loaded) => watched = success);
+		Assert.True(SZ3Ads.NextLevel(true));
+		Assert.Equal(0f, Time.timeScale);
+		PlayerLoop.RunFrames(2);
+		Assert.True(watched);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void AnalyticsEventsReachFlurryWithTheirValues()
+	{
+		Assert.Contains("gate_unlocked level=4, unlock_type=purchased", Logged(() => SZ3Analytics.GateUnlockedEvent(4, "purchased")));
+	}
+
+	[Fact]
+	public void LeavingWithNoLivesSchedulesTheLivesFullNotification()
+	{
+		StartDevice();
+		while(!_TEMP_Progress.energy.energyEmpty)
+			_TEMP_Progress.energy.Use();
+		Assert.Contains("Notification " + SZ3Notifications.livesFullID + " scheduled", Logged(() => PlayerLoop.SendApplicationPause(true)));
+	}
+
+	[Fact]
+	public void ServerCallsAnswerWithoutACodeOrAVerdict()
+	{
+		NewDevice();
+		GRCognito.Initialize();
+		string code = null;
+		GR_IAP_Validation verdict = GR_IAP_Validation.SUCCESS;
+		Lambda_DLPromoCodes.Invoke(c => code = c);
+		GRInAppPurchaseLambda.Invoke("ValidateReceipt", "order", "receipt", "signature", v => verdict = v);
+		PlayerLoop.RunFrames(2);
+		Assert.Equal(string.Empty, code);
+		Assert.Equal(GR_IAP_Validation.UNKNOWN, verdict);
 	}
 }
