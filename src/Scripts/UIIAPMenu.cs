@@ -18,8 +18,8 @@ public class UIIAPMenu : UIPopup {
     protected bool _dimBackground;
 
 
-    protected override void Start() {
-        base.Start();
+    protected override void Awake() {
+        base.Awake();
         SZ3IAP.onRefresh += Refresh;
         for (int i = 0; i < items.Length; i++) {
             items[i].Initialize(SZ3IAP.gold[i], this);
