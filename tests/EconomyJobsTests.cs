@@ -1,0 +1,204 @@
+// Jobs 19 and 21-26 through the first scene and the menu of the host's builder: cloud conflict window, freebies and
+// the old store front, loot crates, punch card and churn reward, gates, daily levels.
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+
+public class EconomyJobsTests : IDisposable
+{
+	public EconomyJobsTests()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("econjobs").FullName);
+	}
+
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
+	}
+
+	// the game started (again) on this device: memory gone, save files kept
+	static void Launch()
+	{
+		PlayerLoop.SendApplicationQuit();
+		PlayerLoop.Reset();
+		SceneBuilder.Register();
+		Application.LoadLevel(SceneBuilder.firstScene);
+		PlayerLoop.Step();
+		PlayerLoop.RunSeconds(3f);
+	}
+
+	// another device synced this progress to the cloud
+	static void Cloud(int level, int gateLevel, int gold)
+	{
+		string dir = Path.Combine(Application.persistentDataPath, "remote");
+		Directory.CreateDirectory(dir);
+		File.WriteAllText(Path.Combine(dir, SZ3SavedProgressData.fileNameSmall + ".json"), "{\"currentLevel\":{\"Value\":\"" + level
+			+ "\",\"SyncCount\":9},\"currentGateLevel\":{\"Value\":\"" + gateLevel + "\",\"SyncCount\":9},\"gold\":{\"Value\":\"" + gold + "\",\"SyncCount\":9}}");
+	}
+
+	static void Tap(string name)
+	{
+		Assert.True(Program.Find(name) != null, name);
+		Program.Run("tap " + name);
+		PlayerLoop.RunSeconds(1f);
+	}
+
+	static string Shown(string name)
+	{
+		GameObject go = Program.Find(name);
+		return go != null && go.activeInHierarchy ? go.GetComponent<Text>().text : null;
+	}
+
+	static SZ3SavedProgressData progress { get { return _TEMP_Progress.progress; } }
+
+	[Fact]
+	public void Job19_AConflictShowsBothProgressesAndKeepingLocalSendsItToTheCloud()
+	{
+		Cloud(3, -1, 10);
+		Launch();
+		Assert.Equal("4", Shown("cloudLevel"));
+		Assert.Equal("50", Shown("localGold"));
+
+		Tap("KeepLocal");
+		Assert.Null(Shown("cloudLevel"));
+		Assert.Equal(0, progress.currentLevel);
+		Assert.Equal(50, progress.gold.amount);
+		Assert.Contains("\"gold\":{\"Value\":\"50\"", File.ReadAllText(Path.Combine(Application.persistentDataPath, "remote", SZ3SavedProgressData.fileNameSmall + ".json")));
+	}
+
+	[Fact]
+	public void CloudProgressFurtherOnBothCountsIsMergedWithoutAskingAndKeepsItsGate()
+	{
+		Cloud(5, 1, 60);
+		Launch();
+		Assert.Null(Shown("cloudLevel"));
+		Assert.Equal(5, progress.currentLevel);
+		Assert.Equal(1, progress.currentGateLevel);
+		Assert.Equal(60, progress.gold.amount);
+	}
+
+	[Fact]
+	public void Job21_FreebiesGiveTheirGoldAndTheOldStoreFrontGivesNothingUnpaid()
+	{
+		Launch();
+		StoreItem like = GRInAppPurchase.items["FREE_FACEBOOK"];
+		StoreItem video = GRInAppPurchase.items["FREE_VIDEO"];
+		int gold = progress.gold.amount;
+		like.Purchase();
+		video.Purchase();
+		PlayerLoop.RunSeconds(1f);
+		Assert.Equal(gold + like.amount + video.amount, progress.gold.amount);
+		Assert.False(like.available);
+		Assert.True(video.available);
+
+		bool answered = false;
+		Deprecated.SZ3IAP.onRefresh += () => answered = true;
+		Deprecated.SZ3IAP.Initialize();
+		Assert.True(answered);
+		Deprecated.GRInAppPurchaseAndroid.PurchaseItem((IAPItem)Deprecated.SZ3IAP.gold[0]);
+		Assert.Equal(gold + like.amount + video.amount, progress.gold.amount);
+	}
+
+	[Fact]
+	public void Job22_FiveWinsEarnACrateOfferedUntilOpenedWithAPaidPurchase()
+	{
+		Launch();
+		LootCrateManager.lootCrateEnabled = true;
+		for (int i = 0; i < 4; i++)
+			Assert.Null(LootCrateManager.DropLevelWinCrate());
+		LootCrate crate = LootCrateManager.DropLevelWinCrate();
+		Assert.NotNull(crate);
+		Assert.Null(LootCrateManager.DropLevelWinCrate());
+
+		int gold = progress.gold.amount;
+		UIPersistentElements.instance.cratePopup.Show(crate, null, null, true);
+		PlayerLoop.RunSeconds(1f);
+		Tap("OpenCrate");
+		Assert.Same(crate, LootCrateManager.currentCrate);
+		UnityPurchasing.PayNextPurchase();
+		Tap("OpenCrate");
+		Assert.Equal(gold + crate.item.amount, progress.gold.amount);
+		Assert.Null(LootCrateManager.currentCrate);
+		Assert.Null(Shown("crateGold"));
+	}
+
+	[Fact]
+	public void Job23_ThePunchCardRewardIsClaimedWithAVideoAndWaitsAnHourForTheNext()
+	{
+		Launch();
+		PlayerLoop.SendApplicationQuit();
+		PlayerLoop.Reset();
+		ObfuscatedFile save = new ObfuscatedFile(_TEMP_Progress.saveFileName);
+		save.SetDateTime("punchCard" + PunchCard.cooldownKey, DateTime.UtcNow.AddSeconds(-1));
+		save.Save();
+		Launch();
+
+		int gold = progress.gold.amount;
+		Tap("punchCardButton");
+		Tap("Claim");
+		Assert.Equal(gold + 1, progress.gold.amount);
+		Assert.Equal(1, _TEMP_Progress.punchCard.progress);
+		Assert.InRange(_TEMP_Progress.punchCard.cooldownTimer.TotalSeconds, 3590, 3600);
+		Assert.Null(Program.Find("Claim"));
+	}
+
+	[Fact]
+	public void Job23_AChurnRewardIsGivenOnceOnTheMenu()
+	{
+		Launch();
+		Launch();
+		ChurnReward.rewardEnabled = true;
+		int gold = progress.gold.amount;
+		Tap("playButton");
+		Assert.Equal("x" + ChurnReward.rewardAmount, Shown("churnGold"));
+		Assert.Equal(gold + ChurnReward.rewardAmount, progress.gold.amount);
+		Tap("CollectChurn");
+		Assert.Null(Shown("churnGold"));
+		Assert.Equal(0, ChurnReward.GiveReward());
+	}
+
+	[Fact]
+	public void Job24_TheGateAfterTheLastLevelWaitsForThreeGateLevelsADayApart()
+	{
+		Launch();
+		GateInfo gate = _TEMP_Progress.levelsDirectory.gates[0];
+		_TEMP_Progress.FinishLevel(gate.level - 1, _TEMP_Progress.levelsDirectory.levels[gate.level - 1].levelId, 1f, 1f, 1f);
+		Assert.Equal(gate.level, progress.currentLevel);
+		Launch();
+		Assert.Equal(0, progress.currentGateLevel);
+
+		_TEMP_Progress.FinishLevel(-1, gate.level0.levelId, 1f, 1f, 1f);
+		Assert.Equal(1, progress.currentGateLevel);
+		Assert.True(_TEMP_Progress.gateEnergy.energyEmpty);
+		_TEMP_Progress.FinishLevel(-1, gate.level1.levelId, 1f, 1f, 1f);
+		_TEMP_Progress.FinishLevel(-1, gate.level2.levelId, 1f, 1f, 1f);
+		Assert.Equal(-1, progress.currentGateLevel);
+	}
+
+	[Fact]
+	public void Job24_TheGateIsSkippedForGold()
+	{
+		Cloud(5, 0, 60);
+		Launch();
+		Tap("gateButton(Clone)");
+		Assert.Equal("9", Shown("skipCost"));
+		Tap("SkipGate");
+		Assert.Equal(-1, progress.currentGateLevel);
+		Assert.Equal(51, progress.gold.amount);
+		Assert.Null(Program.Find("gateButton(Clone)"));
+	}
+
+	[Fact]
+	public void Job25_ADailyLevelIsPickedFromTheDaysLevelsAndPlayed()
+	{
+		Launch();
+		Tap("dailyLevelsButton");
+		Tap("daily1");
+		Assert.Equal(DailyLevelManager.dailyLevels[1].levelId, LevelConfig.levelId);
+		Assert.Equal(-1, DailyLevelManager.dailyLevels[1].index);
+		Assert.Equal("game", Application.loadedLevelName);
+	}
+}
