@@ -58,7 +58,7 @@ public class HostStartTests : IDisposable
 	}
 
 	[Fact]
-	public void LoadingAScenePassesThroughTheLoadingScreenAndKeepsThePersistentUI()
+	public void ScenesLoadBehindTheLoadingScreenAndKeepThePersistentUI()
 	{
 		ToMenu();
 		UIPersistentElements ui = UIPersistentElements.instance;
@@ -69,6 +69,12 @@ public class HostStartTests : IDisposable
 		Assert.Equal("game", Application.loadedLevelName);
 		Assert.Same(ui, UIPersistentElements.instance);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<Menu>());
+
+		// back from the level: the menu lifts the loading screen
+		ui.LoadMenu();
+		PlayerLoop.RunSeconds(3f);
+		Assert.Equal("menu", Application.loadedLevelName);
+		Assert.False(ui.loadingScreen.visible);
 	}
 
 	[Fact]
