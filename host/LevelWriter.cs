@@ -5,14 +5,18 @@ using UnityEngine;
 
 public static class LevelWriter
 {
-	/// <summary>Writes level_1 (2 areas, 5 zombies needed, the first-shot tutorial) and level_2 (3 areas, 8) into a Resources folder.</summary>
+	/// <summary>The constructs a level file names, as Resources/Constructs holds them.</summary>
+	static readonly string[] constructs = { "MovingPlatform", "Barrel" };
+
+	/// <summary>Writes level_1 (2 areas, 5 zombies needed in 3 shots: won, the first-shot tutorial) and level_2 (3 areas,
+	/// 30 zombies in 4 shots: lost; 2 puppies, a moving platform and an explosive barrel) into a Resources folder.</summary>
 	public static void Write(string resources)
 	{
-		WriteLevel(resources, "level_1", "Areas_2", 5, "FirstShot");
-		WriteLevel(resources, "level_2", "Areas_3", 8, null);
+		WriteLevel(resources, "level_1", "Areas_2", 5, "FirstShot", false);
+		WriteLevel(resources, "level_2", "Areas_3", 30, null, true);
 	}
 
-	static void WriteLevel(string resources, string name, string baseSettings, int needed, string tutorial)
+	static void WriteLevel(string resources, string name, string baseSettings, int needed, string tutorial, bool extras)
 	{
 		LevelBaseSettings s = LevelBaseSettings.LoadSettings(baseSettings);
 		LevelData d = new LevelData();
@@ -49,6 +53,14 @@ public static class LevelWriter
 			.GetField("_collections", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(d.path);
 		collections[0].tutorial = TutorialQueue.Load(tutorial);
 		d.levelGoals = new LevelGoal[0];
+		if (extras)
+		{
+			LevelGoal puppies = new LevelGoal();
+			puppies.settings = LevelGoalSettings.LoadSettings("Puppy");
+			puppies.needed = 2;
+			puppies.spawnCount = s.areas; // one on each walk, as many as there are areas
+			d.levelGoals = new[] { puppies };
+		}
 		d.threeStarPercent = 1.5f;
 		d.twoStarPercent = 1.25f;
 		d.starSettings = StarSettings.LoadSettings("Stars");
@@ -60,8 +72,21 @@ public static class LevelWriter
 		LevelSettings settings = editor.AddComponent<LevelSettings>();
 		settings.levelName = name;
 		settings.data = d;
+		if (extras)
+		{
+			// placed in the editor as the level's children: a platform sliding over the first area, a barrel among its zombies
+			MovingPlatform platform = (MovingPlatform)Place(editor, constructs[0], new Vector3(-30f, -8f, 0f));
+			platform.width = 4;
+			platform.moveType = PlatformMoveType.HORIZONTAL;
+			platform.moveAmount = 4;
+			platform.moveSettings.duration = 2f;
+			platform.moveSettings.loopType = GoKitLite.LoopType.PingPong;
+			platform.moveSettings.loopCount = -1;
+			platform.autoActivatePosition = true;
+			platform.bulletActivate = true;
+			Place(editor, constructs[1], new Vector3(-44f, -18f, 0f));
+		}
 		settings.AnalyzeLevel();
-		Object.DestroyImmediate(editor);
 		string weights = Path.Combine(resources, LevelSpawnManager.settingsDirectory, name);
 		Directory.CreateDirectory(weights);
 		foreach (string f in Directory.GetFiles(Path.Combine(Application.dataPath, "Resources", LevelSpawnManager.settingsDirectory, name)))
@@ -70,10 +95,32 @@ public static class LevelWriter
 		using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(resources, LevelsDirectory.levelFilesPath, name + ".bytes"))))
 		{
 			d.Serialize(writer);
-			writer.Write((byte)0); // no constructs (LevelInfo.Load reads their names, then the placed objects)
-			writer.Write((ushort)0);
+			// the constructs' names, then the placed objects, as LevelInfo.Load reads them
+			SaveableObject[] placed = editor.GetComponentsInChildren<SaveableObject>();
+			writer.Write((byte)constructs.Length);
+			foreach (string c in constructs)
+				writer.Write(c);
+			writer.Write((ushort)placed.Length);
+			for (int i = 0; i < placed.Length; i++)
+				placed[i].objectIndex = i;
+			foreach (SaveableObject o in placed)
+			{
+				writer.Write((byte)System.Array.IndexOf(constructs, o.name));
+				writer.Write(o.versionNumber);
+				o.SerializeData(writer);
+			}
 		}
+		Object.DestroyImmediate(editor);
 		Debug.Log("Wrote level " + name);
+	}
+
+	static SaveableObject Place(GameObject level, string construct, Vector3 position)
+	{
+		GameObject go = (GameObject)Object.Instantiate(Resources.Load("Constructs/" + construct));
+		go.name = construct;
+		go.transform.SetParent(level.transform, false);
+		go.transform.localPosition = position;
+		return go.GetComponent<SaveableObject>();
 	}
 
 	static BinaryReader Read(System.Action<BinaryWriter> write)
