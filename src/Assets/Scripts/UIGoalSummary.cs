@@ -22,7 +22,8 @@ public class UIGoalSummary : TweenVisibleContainer {
 		playerName.text = c.displayName;
 		_onFinish = onDone;
 		gameObject.SetActive(true);
-		Show();
+		// the level is built: the loading screen goes, then the goals are introduced
+		UIPersistentElements.instance.FinishLoadScene(Show);
 	}
 
     public override void Show(System.Action callback, float additionalDelay)
