@@ -238,6 +238,38 @@ public class EditorToolsTests : IDisposable
 		Assert.Equal(2, Object.FindObjectOfType<LevelManager>().pathPoints.Length);
 	}
 
+	// the rules the editing rests on
+
+	[Fact]
+	public void SectionRemovalRefusesMismatchedSettingsAndBadSections()
+	{
+		LevelSettings s = Open("level_2");
+		LevelBaseSettings two = LevelBaseSettings.LoadSettings("Areas_2");
+		Assert.False(s.RemoveSections(s.spawnManager.settings, new[] { 1 }));
+		Assert.False(s.RemoveSections(two, new[] { 5 }));
+		Assert.False(s.RemoveSections(two, new[] { 1, 1 }));
+		two.segmentWidth = 10;
+		Assert.False(s.RemoveSections(two, new[] { 1 }));
+		Assert.Equal(3, s.path.collections);
+	}
+
+	[Fact]
+	public void SelectionsMayNotOverlapNorLeaveTheGrid()
+	{
+		LevelSettings s = Open("level_1");
+		LevelSettingsSelections sel = s.selections_data;
+		sel.AddSelection(Cells(5, 0, 3, 4));
+		sel.AddSelection(Cells(6, 2, 3, 4));
+		Assert.Equal(1, sel.count);
+
+		sel.AddSelection(Cells(16, 0, 3, 4));
+		sel.DuplicateSelection(s.grid, s.destructibleGrid, s.spawnManager, Cells(17, 1, 3, 4), 0);
+		sel.ShiftSelection(s.transform, s.grid, s.destructibleGrid, s.spawnManager, Cells(-1, 0, 3, 4), 0);
+		Assert.Equal(2, sel.count);
+		Assert.Equal(5, sel[0].start.x);
+		Assert.True(s.spawnManager.zombieSpawns[0].spawns[new GridPoint(5, 1)]);
+	}
+
 	// job 36: the debug tools
 
 	static void StartGame()
@@ -279,6 +311,22 @@ public class EditorToolsTests : IDisposable
 		Assert.Equal("game", Application.loadedLevelName);
 		Assert.Equal(_TEMP_Progress.levelsDirectory.singleLevels[1].levelId, LevelConfig.levelId);
 		Assert.Equal(1, PlayerPrefs.GetInt("TEMP_TESTCHALLENGENUMBER"));
+	}
+
+	[Fact]
+	public void ChallengePickerIgnoresWhatIsNotALevelNumber()
+	{
+		StartGame();
+		_TEMP_UITestChallenges picker = new GameObject("picker").AddComponent<_TEMP_UITestChallenges>();
+		picker.numberInput = new GameObject("number").AddComponent<InputField>();
+		foreach (string text in new[] { "one", "-1", _TEMP_Progress.levelsDirectory.singleLevels.Length.ToString() })
+		{
+			picker.numberInput.text = text;
+			picker.PlaySelectedLevel();
+		}
+		PlayerLoop.RunSeconds(3f);
+		Assert.Equal("menu", Application.loadedLevelName);
+		Assert.False(PlayerPrefs.HasKey("TEMP_TESTCHALLENGENUMBER"));
 	}
 
 	[Fact]
