@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public static partial class SceneBuilder
 {
 	/// <summary>Levels placed on the map's path (and the gate after them).</summary>
-	public static int mapLevels = 5;
+	public const int mapLevels = 5;
 
 	static void BuildStart()
 	{
@@ -32,7 +32,8 @@ public static partial class SceneBuilder
 		p.currency = Child<UICurrencyDisplay>(ui, "currency");
 		p.currency.currencyCount = Child<Text>(p.currency.gameObject, "gold");
 
-		p.energyPopup = Hidden(Child<UIEnergyPopup>(ui, "energyPopup"));
+		p.energyPopup = Popup<UIEnergyPopup>(ui, "energyPopup");
+		ButtonOn(p.energyPopup.gameObject, "Refill", p.energyPopup.Purchase);
 		p.punchCard = Hidden(Child<UIPunchCard>(ui, "punchCard"));
 		p.punchCard.rewards = new UIPunchCardReward[5];
 		for (int i = 0; i < p.punchCard.rewards.Length; i++)
@@ -49,6 +50,7 @@ public static partial class SceneBuilder
 			info.goalImages[i] = Child<Image>(info.gameObject, "goal" + i);
 		ButtonOn(info.gameObject, "Play", info.Play);
 		ButtonOn(info.gameObject, "Close", info.Close);
+		BuildEconomy(ui, p, dim);
 	}
 
 	static void BuildMenu()
@@ -65,6 +67,7 @@ public static partial class SceneBuilder
 		map.scroll = Child<ScrollRect>(mapGo, "scroll");
 		map.scrollParent = Rect(Child(map.scroll.gameObject, "content"));
 		map.scrollParent.sizeDelta = new Vector2(4000f, 1280f);
+		map.scroll.content = map.scrollParent;
 
 		UILevelLayout layout = Child<UILevelLayout>(map.scrollParent.gameObject, "levelLayout");
 		map.levelLayout = layout;
@@ -125,7 +128,26 @@ public static partial class SceneBuilder
 			hud.goalSummary.goalImages[i] = Child<UIZombieGoal>(hud.goalSummary.gameObject, "summaryGoal" + i);
 
 		BuildQuitLevel(root, hud);
+		hud.rewindButton = ButtonOn(root, "rewindButton", hud.Rewind);
+		hud.restartButton = ButtonOn(root, "restartButton", hud.Restart);
+		hud.levelWin = Popup<UILevelWin>(root, "levelWin");
+		ButtonOn(hud.levelWin.gameObject, "Next", hud.levelWin.Next);
+		hud.levelLose = Popup<UILevelLose>(root, "levelLose");
+		ButtonOn(hud.levelLose.gameObject, "Restart", hud.levelLose.Restart);
+		hud.continueScreen = Hidden(Child<UIContinueScreen>(root, "continueScreen"));
+		hud.continueScreen.closeButton = ButtonOn(hud.continueScreen.gameObject, "Close", hud.continueScreen.Close);
+		ButtonOn(hud.continueScreen.gameObject, "Continue", hud.continueScreen.Purchase);
+		hud.rewindScreen = Popup<UIRewind>(root, "rewindScreen");
+		ButtonOn(hud.rewindScreen.gameObject, "Rewind", hud.rewindScreen.Purchase);
 		return hud;
+	}
+
+	/// <summary>A popup, saved hidden, with its close button.</summary>
+	static T Popup<T>(GameObject parent, string name) where T : UIPopup
+	{
+		T popup = Hidden(Child<T>(parent, name));
+		ButtonOn(popup.gameObject, "Close", popup.Close);
+		return popup;
 	}
 
 	static void MainCamera()
