@@ -179,6 +179,7 @@ public class MenuJobsTests : IDisposable
 		string season = Season(DateTime.Now);
 		LevelManager m = PlayLevel1();
 		Assert.Equal(season, m.themeSettings.displayName);
+		Assert.Equal(season == "City" ? "city" : "city_" + season.ToLower(), _TEMP_Progress.levelsDirectory.levels[0].themeMenuSettings.backgroundName);
 		Zombie zombie = Find<Zombie>();
 		Assert.Equal(season == "Halloween", zombie.halloweenHat != null);
 		Assert.Equal(season == "Christmas", zombie.christmasHat != null);
