@@ -8,7 +8,8 @@ public static partial class SceneBuilder
 	/// <summary>The title screen's quit button and the options popup with what it switches.</summary>
 	static void BuildOptions(GameObject root, Menu menu)
 	{
-		ButtonOn(menu.titleScreen.gameObject, "quitButton", null).gameObject.AddComponent<UIAndroidQuitButton>();
+		Button quitButton = ButtonOn(menu.titleScreen.gameObject, "quitButton", null);
+		quitButton.onClick.AddListener(quitButton.gameObject.AddComponent<UIAndroidQuitButton>().OnClick);
 
 		UISpookyModePopup spooky = Hidden(Child<UISpookyModePopup>(root, "spookyModePopup"));
 		spooky.background = Hidden(Child<TweenVisible>(root, "spookyBackground"));
