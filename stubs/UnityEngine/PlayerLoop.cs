@@ -50,6 +50,9 @@ namespace UnityEngine
 			Resume(c => c.frame < Time.frameCount && (c.wait is WaitForSeconds w ? c.until <= Time.time
 				: c.wait is Coroutine o ? o.done : c.wait is AsyncOperation a ? a.isDone
 				: !(c.wait is WaitForFixedUpdate || c.wait is WaitForEndOfFrame)));
+			// the animators' IK pass: scripts beside an enabled Animator get OnAnimatorIK for the base layer
+			foreach (var c in behaviours.ToArray())
+				if (c.live && c.started && !c.destroyed && c.go.GetComponent<Animator>() is Animator a && a.enabled) Call(c, "OnAnimatorIK", 0);
 			Pass("LateUpdate");
 			Resume(c => c.wait is WaitForEndOfFrame);
 			foreach (var d in destroyQueue.ToArray())
