@@ -181,6 +181,7 @@ public class LevelPlayTests
 	public void AfterThePointsLastShotTheShooterWalksToTheNextPoint()
 	{
 		LevelManager m = PlayLevelOne();
+		Assert.True(m.hud.topBar.visible); // the goal summary introduced the level and handed over to the HUD
 		Transform shooter = m.character.transform;
 		float start = shooter.position.x, next = m.pathPoints[1].position.x;
 		Shoot(m);
