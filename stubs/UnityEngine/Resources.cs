@@ -147,7 +147,7 @@ namespace UnityEngine
 			return o;
 		}
 
-		// A type by name in any loaded assembly (the game's is Assembly-CSharp).
+		// An engine or game object type by name in any loaded assembly (the game's is Assembly-CSharp).
 		internal static Type FindType(string name)
 		{
 			if (types.TryGetValue(name, out var t)) return t;
@@ -156,7 +156,7 @@ namespace UnityEngine
 			{
 				Type[] all;
 				try { all = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { all = e.Types.Where(x => x != null).ToArray(); }
-				t = all.FirstOrDefault(x => x.FullName == name) ?? all.FirstOrDefault(x => x.Name == name);
+				t = all.FirstOrDefault(x => x.FullName == name) ?? all.FirstOrDefault(x => x.Name == name && typeof(Object).IsAssignableFrom(x));
 				if (t != null) break;
 			}
 			return types[name] = t;
