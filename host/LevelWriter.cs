@@ -8,12 +8,12 @@ public static class LevelWriter
 	/// <summary>The constructs a level file names, as Resources/Constructs holds them.</summary>
 	static readonly string[] constructs = { "MovingPlatform", "Barrel" };
 
-	/// <summary>Writes level_1 (2 areas, 5 zombies needed in 3 shots: won, the first-shot tutorial) and level_2 (3 areas,
-	/// 30 zombies in 4 shots: lost; 2 puppies, a moving platform and an explosive barrel) into a Resources folder.</summary>
+	/// <summary>Writes level_1 (2 areas, 5 zombies needed in 3 shots, the first-shot tutorial) and level_2 (3 areas, 12 zombies
+	/// and a puppy in 4 shots, a moving platform and an explosive barrel) into a Resources folder.</summary>
 	public static void Write(string resources)
 	{
 		WriteLevel(resources, "level_1", "Areas_2", 5, "FirstShot", false);
-		WriteLevel(resources, "level_2", "Areas_3", 30, null, true);
+		WriteLevel(resources, "level_2", "Areas_3", 12, null, true);
 	}
 
 	static void WriteLevel(string resources, string name, string baseSettings, int needed, string tutorial, bool extras)
@@ -57,7 +57,7 @@ public static class LevelWriter
 		{
 			LevelGoal puppies = new LevelGoal();
 			puppies.settings = LevelGoalSettings.LoadSettings("Puppy");
-			puppies.needed = 2;
+			puppies.needed = 1;
 			puppies.spawnCount = s.areas; // one on each walk, as many as there are areas
 			d.levelGoals = new[] { puppies };
 		}

@@ -48,6 +48,8 @@ public static partial class SceneBuilder
 		info.goalImages = new Image[3];
 		for (int i = 0; i < info.goalImages.Length; i++)
 			info.goalImages[i] = Child<Image>(info.gameObject, "goal" + i);
+		info.scoreList = Child<UIScoreList>(info.gameObject, "scoreList");
+		info.scoreList.elementPrefab = Child<UIScoreListElement>(Prefabs(info.gameObject), "score").gameObject;
 		ButtonOn(info.gameObject, "Play", info.Play);
 		ButtonOn(info.gameObject, "Close", info.Close);
 		BuildEconomy(ui, p, dim);
@@ -129,6 +131,8 @@ public static partial class SceneBuilder
 
 		BuildQuitLevel(root, hud);
 		hud.rewindButton = ButtonOn(root, "rewindButton", hud.Rewind);
+		hud.rewindButtonHighlight = (UIButtonHighlight)Add(hud.rewindButton.gameObject, typeof(UIButtonHighlight));
+		hud.rewindButtonHighlight.sheenAnimation = hud.rewindButtonHighlight.pulseAnimation = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 		hud.restartButton = ButtonOn(root, "restartButton", hud.Restart);
 		hud.levelWin = Popup<UILevelWin>(root, "levelWin");
 		ButtonOn(hud.levelWin.gameObject, "Next", hud.levelWin.Next);

@@ -59,6 +59,7 @@ public class LevelGoalPuppySettings : LevelGoalSettings
 			spawned[g.spawnCount - howMany] = SpawnItem(m, viableAreas[i]);
 			howMany--;
 		}
+		System.Array.Resize(ref spawned, g.spawnCount - howMany); // fewer walks than puppies: no empty slots
 		
 		return spawned;
 	}
