@@ -129,6 +129,22 @@ public static partial class SceneBuilder
 		for (int i = 0; i < hud.goalSummary.goalImages.Length; i++)
 			hud.goalSummary.goalImages[i] = Child<UIZombieGoal>(hud.goalSummary.gameObject, "summaryGoal" + i);
 
+		hud.rampage = Child<UIRampage>(root, "rampage");
+		hud.rampage.duration = 1.5f;
+		hud.rampage.description = Hidden(Child<TweenVisible>(hud.rampage.gameObject, "description"));
+		TextOn(hud.rampage.description.gameObject, "rampageText", "RAMPAGE!");
+		hud.lastStand = Child<UILastStand>(root, "lastStand");
+		hud.lastStand.lastText = TextOn(hud.lastStand.gameObject, "last", "LAST").GetComponent<RectTransform>();
+		hud.lastStand.standText = TextOn(hud.lastStand.gameObject, "stand", "STAND").GetComponent<RectTransform>();
+		hud.powerups = Child<UIPowerupInGameManager>(root, "powerups");
+		SelectablePowerupExplosive bomb = ScriptableObject.CreateInstance<SelectablePowerupExplosive>();
+		bomb.radius = 5f;
+		bomb.instructions = "Touch where the bomb goes off";
+		bomb.indicatorPrefab = Child(prefabs, "bombIndicator").transform;
+		hud.powerups.explosionPowerup = bomb;
+		hud.powerups.explosionButton = Child<UIPowerupInGameButton>(root, "explosivePowerup");
+		hud.powerups.instructions = Child<Text>(root, "powerupInstructions");
+
 		BuildQuitLevel(root, hud);
 		hud.rewindButton = ButtonOn(root, "rewindButton", hud.Rewind);
 		hud.rewindButtonHighlight = (UIButtonHighlight)Add(hud.rewindButton.gameObject, typeof(UIButtonHighlight));

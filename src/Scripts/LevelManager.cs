@@ -724,6 +724,7 @@ public class LevelManager : MonoBehaviour {
 	}
 	
 	public void UsePowerup() {
+		selectedPowerup = null;
 	}
 	
 	public void Rewind() {

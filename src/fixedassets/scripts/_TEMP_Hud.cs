@@ -30,11 +30,13 @@ public class _TEMP_Hud : MonoBehaviour, IBackButtonListener
 	public CanvasGroup bottomBarGroup;
 	public TweenVisible finishGameBackgroundDim;
 	public UIJumpScare jumpScare;
+	public UIPowerupInGameManager powerups;
 	
 	public void Initialize(LevelManager m, IGoal[] goals, int shots){
 		_manager = m;
 		_goals = goals;
 		shotCounter.Initialize(shots);
+		powerups.Initialize(m);
 		rewindButton.gameObject.SetActive(!m.singleScreen);
 		restartButton.gameObject.SetActive(m.singleScreen);
 	}
