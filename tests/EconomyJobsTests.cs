@@ -201,4 +201,32 @@ public class EconomyJobsTests : IDisposable
 		Assert.Equal(-1, DailyLevelManager.dailyLevels[1].index);
 		Assert.Equal("game", Application.loadedLevelName);
 	}
+
+	[Fact]
+	public void Job26_TheRouletteRollsByWeightAndGivesTheRolledShots()
+	{
+		Launch();
+		Tap("playButton");
+		PlayerLoop.RunSeconds(2f);
+		LevelManager level = UnityEngine.Object.FindObjectOfType<LevelManager>();
+		int shots = level.shotsRemaining;
+
+		GameObject go = new GameObject("roulette", typeof(RectTransform));
+		UIBonusRoulette roulette = go.AddComponent<UIBonusRoulette>();
+		roulette.itemParent = go.transform;
+		roulette.marker = new GameObject("marker").transform;
+		roulette.itemPrefab = new GameObject("bonusItem").AddComponent<UIBonusItem>();
+		roulette.itemPrefab.text = roulette.itemPrefab.gameObject.AddComponent<Text>();
+		roulette.itemPrefab.count = new GameObject("count").AddComponent<Text>();
+		roulette.Initialize(level);
+		roulette.Show(BonusSettings.LoadSettings("Bonus"));
+		Assert.Equal(0f, Time.timeScale);
+
+		Program.Run("touch 300 300");
+		roulette.UpdateInput();
+		PlayerLoop.RunSeconds(6f);
+		Assert.Equal(shots + 3, level.shotsRemaining);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(roulette.shown);
+	}
 }

@@ -43,6 +43,7 @@ public class UIBonusRoulette : MonoBehaviour
 	}
 	
 	protected LevelManager				_manager;
+	protected BonusSettings				_settings;
 	protected UIBonusItem[]				_items;
 	protected float						_total;
 	protected bool						_rolled;
@@ -54,10 +55,22 @@ public class UIBonusRoulette : MonoBehaviour
 		gameObject.SetActive(false);
 	}
 	
-	public void Show()
+	public void Show(BonusSettings settings)
 	{
 		gameObject.SetActive(true);
 		marker.gameObject.SetActive(false);
+		
+		var data					= settings.GetData(_manager);
+		_settings					= settings;
+		_items						= new UIBonusItem[data.Length];
+		_total						= 0f;
+		for( int i = 0; i < data.Length; ++i ) {
+			_items[i]				= Instantiate(itemPrefab);
+			_items[i].transform.SetParent(itemParent, false);
+			_items[i].gameObject.SetActive(true);
+			_items[i].SetData(data[i]);
+			_total					+= settings.items[i].weight;
+		}
 		
 		Time.timeScale				= 0f;
 		
@@ -83,6 +96,10 @@ public class UIBonusRoulette : MonoBehaviour
 		var time		= 0f;
 		var roll		= Random.Range(0f, _total);
 		var ind			= 0;
+		while( ind < _items.Length - 1 && roll >= _settings.items[ind].weight ) {
+			roll		-= _settings.items[ind].weight;
+			++ind;
+		}
 		
 		var wait = 0.025f;
 		for (int i = 0; i < 15; ++i) {

@@ -50,7 +50,7 @@ public class UIShotCounter : MonoBehaviour
 			_bullets[i].localScale = Vector3.one;
 		}
 		
-		_bullets[_shotCount - 1].localScale = new Vector3(1.4f, 1.4f, 1.4f);
+		_bullets[Mathf.Min(_shotCount, _bullets.Count) - 1].localScale = new Vector3(1.4f, 1.4f, 1.4f);
 	}
 	
 	protected void OnAnimateShot()
