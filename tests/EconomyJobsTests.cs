@@ -2,6 +2,7 @@
 // the old store front, loot crates, punch card and churn reward, gates, daily levels.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -24,6 +25,7 @@ public class EconomyJobsTests : IDisposable
 	{
 		PlayerLoop.SendApplicationQuit();
 		PlayerLoop.Reset();
+		typeof(InputManager).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		SceneBuilder.Register();
 		Application.LoadLevel(SceneBuilder.firstScene);
 		PlayerLoop.Step();
@@ -123,6 +125,7 @@ public class EconomyJobsTests : IDisposable
 		Assert.Equal(gold + crate.item.amount, progress.gold.amount);
 		Assert.Null(LootCrateManager.currentCrate);
 		Assert.Null(Shown("crateGold"));
+		LootCrateManager.lootCrateEnabled = false;
 	}
 
 	[Fact]
