@@ -1,6 +1,10 @@
+#define UNITY_EDITOR // the test does the editor's part: its calls to the editor-only sampling stay
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -16,6 +20,9 @@ public class EditorToolsTests : IDisposable
 
 	public void Dispose()
 	{
+		// the scene ends as Unity ends it (OnDestroy: the cameras leave the input manager's list)
+		foreach (GameObject g in Object.FindObjectsOfType<GameObject>())
+			Object.DestroyImmediate(g);
 		PlayerLoop.Reset();
 	}
 
@@ -78,5 +85,284 @@ public class EditorToolsTests : IDisposable
 		Assert.Equal(spawns - 6, s.spawnManager.zombieSpawns[0].spawns.spawnCount);
 		PlayerLoop.RunSeconds(1f);
 		Assert.Equal(2, Object.FindObjectOfType<LevelManager>().pathPoints.Length);
+	}
+
+	static GridSelection Cells(int x, int y, int w, int h)
+	{
+		return new GridSelection { start = new GridPoint(x, y), end = new GridPoint(x + w - 1, y + h - 1), width = w, height = h };
+	}
+
+	[Fact]
+	public void SelectionsMoveAndDuplicateGridSpawnsAndItems()
+	{
+		LevelSettings s = Open("level_1");
+		LevelSettingsSelections sel = s.selections_data;
+		LevelSpawns spawns = s.spawnManager.zombieSpawns[0].spawns;
+		Transform item = Item(s, 6);
+		Vector3 at = item.position;
+
+		sel.AddSelection(Cells(5, 0, 3, 4));
+		sel.ShiftSelection(s.transform, s.grid, s.destructibleGrid, s.spawnManager, Cells(5, 3, 3, 4), 0);
+		Assert.True(spawns[new GridPoint(5, 4)]);
+		Assert.False(spawns[new GridPoint(5, 1)]);
+		Assert.Equal(GridSpaceOrientation.None, s.grid[new GridPoint(10, 0)]);
+		Assert.NotEqual(GridSpaceOrientation.None, s.grid[new GridPoint(10, 6)]);
+		Assert.Equal(at + new Vector3(0f, 6f, 0f), item.position);
+
+		sel.DuplicateSelection(s.grid, s.destructibleGrid, s.spawnManager, Cells(16, 3, 3, 4), 0);
+		Assert.True(spawns[new GridPoint(16, 4)] && spawns[new GridPoint(5, 4)]);
+		Assert.NotEqual(GridSpaceOrientation.None, s.grid[new GridPoint(32, 6)]);
+		Assert.Equal(2, sel.count);
+	}
+
+	[Fact]
+	public void EditedSpawnsKeepTheirCellsWhenTheLevelGrows()
+	{
+		LevelSettings s = Open("level_1");
+		LevelSpawns spawns = s.spawnManager.zombieSpawns[0].spawns;
+		int count = spawns.spawnCount;
+		spawns[new GridPoint(0, 5)] = true;
+		spawns[new GridPoint(5, 1)] = false;
+
+		s.spawnManager.settings = LevelBaseSettings.LoadSettings("Areas_3");
+		Assert.Equal(5, spawns.segmentCount);
+		Assert.Equal(count, spawns.spawnCount);
+		Assert.True(spawns[new GridPoint(0, 5)] && spawns[new GridPoint(6, 1)]);
+		Assert.False(spawns[new GridPoint(5, 1)]);
+	}
+
+	[Fact]
+	public void PhysicsSimulatorSimulatesABouncingPointAndPlaysItBack()
+	{
+		LevelSettings s = Open("level_1");
+		for (int i = 2; i <= 12; i++)
+			s.grid[new GridPoint(2, i)] = s.grid[new GridPoint(12, i)] = s.grid[new GridPoint(i, 12)] = GridSpaceOrientation.Alone;
+		PhysicsSimulator sim = new GameObject("simulator").AddComponent<PhysicsSimulator>();
+		sim.Init(s);
+		GridPhysicsPoint point = new GameObject("point").AddComponent<GridPhysicsPoint>();
+		point.Fire(GridPhysicsObject.unitsPerTick, GridPhysicsObject.unitsPerTick, new GridPoint(5, 3));
+		sim.Simulate(point);
+
+		bool done = false;
+		sim.Playback(() => done = true);
+		PlayerLoop.RunSeconds(0.5f);
+		Assert.NotEqual(GridUtils.PositionAtPoint(s.grid.width, s.grid.height, new GridPoint(5, 3)), point.transform.position);
+		for (int i = 0; i < 600 && !done; i++)
+			PlayerLoop.Step();
+		Assert.True(done);
+		GridPoint end = GridUtils.PointAtPosition(s.grid.width, s.grid.height, point.transform.position);
+		Assert.InRange(end.x, 3, 11);
+		Assert.InRange(end.y, 2, 11);
+	}
+
+	static T Bone<T>(Transform parent, string name) where T : Component
+	{
+		T t = new GameObject(name).AddComponent<T>();
+		t.transform.SetParent(parent, false);
+		return t;
+	}
+
+	[Fact]
+	public void SampleNodesGivesAFireNodePerRagdollJointWithACollider()
+	{
+		Zombie z = Object.Instantiate(Resources.Load<GameObject>("Zombies/Zombie")).GetComponent<Zombie>();
+		ZombieJoint spine = Bone<ZombieJoint>(z.transform, "spine"), head = Bone<ZombieJoint>(spine.transform, "head");
+		spine.jointName = "spine";
+		head.jointName = "head";
+		z.joints = new[] { spine, head };
+		ZombieRagdoll r = z.ragdollPrefab = Object.Instantiate(z.ragdollPrefab);
+		ZombieRagdollSection section = Bone<ZombieRagdollSection>(r.transform, "body");
+		r.sections = new[] { section };
+		section.ragdollJoints = new[] { "spine", "head", "arm" }.Select(n => Bone<ZombieRagdollJoint>(section.transform, n)).ToArray();
+		foreach (ZombieRagdollJoint j in section.ragdollJoints)
+			j.jointName = j.name;
+		section.ragdollJoints[0].gameObject.AddComponent<CapsuleCollider>();
+		section.ragdollJoints[1].gameObject.AddComponent<SphereCollider>().radius = 0.5f;
+
+		z.fire.SampleNodes();
+		z.fire.SampleNodes();
+		Assert.Equal(2, z.GetComponentsInChildren<ZombieFireNode>().Length);
+		ZombieFireNode[] nodes = z.fire.fireNodes;
+		Assert.Same(head.transform, nodes[1].transform.parent);
+		Assert.Equal(0.75f, nodes[1].GetComponent<SphereCollider>().radius);
+		Assert.Equal(new[] { nodes[1] }, nodes[0].connectedNodes);
+		Assert.Equal(new[] { nodes[0] }, nodes[1].connectedNodes);
+	}
+
+	static AnimationCurve Step(float from, float to)
+	{
+		return new AnimationCurve(new Keyframe(0f, from), new Keyframe(14f, from), new Keyframe(16f, to), new Keyframe(30f, to));
+	}
+
+	[Fact]
+	public void MovesetSamplingMeasuresItsSegments()
+	{
+		AnimationSegmentFall jump = ScriptableObject.CreateInstance<AnimationSegmentFall>();
+		jump.animationName = "jump";
+		jump.fallStartFrame = 6;
+		jump.fallEndFrame = 15;
+		AnimationSegmentClip walk = ScriptableObject.CreateInstance<AnimationSegmentClip>();
+		walk.movementType = AnimationMovementType.WALK;
+		walk.data = ScriptableObject.CreateInstance<AnimationData>();
+		walk.data.clipName = "walk";
+		walk.data.speed = 2f;
+		walk.data.rightFoot = Step(1f, 0f);
+		walk.data.leftFoot = Step(0f, 1f);
+		CharacterMoveset moveset = new CharacterMoveset { intros = new AnimationSegment[] { jump }, exits = new AnimationSegment[0], loop = walk };
+		moveset.Sample(new GameObject("character").AddComponent<Animation>(), new GameObject("left").transform, new GameObject("right").transform, 0.05f);
+		Assert.Equal(1f, jump.length);
+		Assert.Equal(0.3f, jump.fallLength, 4);
+		Assert.Equal(0.5f, walk.length);
+		Assert.Equal(0.1f, walk.distance, 4);
+		Assert.Equal(0.5f, walk.GetTimeToDistance(walk.distance), 4);
+		Assert.True(walk.CheckEvent(0.2f, 0.3f));
+		Assert.False(walk.CheckEvent(0.3f, 0.45f));
+	}
+
+	[Fact]
+	public void PathEditingAddsMovesAndRemovesFiringPointsWithTheirPaths()
+	{
+		LevelSettings s = Open("level_1");
+		PlayerPath path = s.path;
+		path.AddPoint(1);
+		Assert.Equal(2, path[1]);
+		Assert.Equal(2, path.GetEnabledPathCount(0, 0));
+		int cell = path[1, 1];
+		path.SetFiringPointPosition(1, 1, path.GetFiringPointPosition(1, 1) + new Vector3(0f, 4f, 0f));
+		Assert.NotEqual(cell, path[1, 1]);
+
+		path.RemovePoint(1, 0);
+		Assert.Equal(1, path[1]);
+		Assert.Equal(1, path.GetEnabledPathCount(0, 0));
+		PlayerLoop.RunSeconds(1f);
+		Assert.Equal(2, Object.FindObjectOfType<LevelManager>().pathPoints.Length);
+	}
+
+	// the rules the editing rests on
+
+	[Fact]
+	public void SectionRemovalRefusesMismatchedSettingsAndBadSections()
+	{
+		LevelSettings s = Open("level_2");
+		LevelBaseSettings two = LevelBaseSettings.LoadSettings("Areas_2");
+		Assert.False(s.RemoveSections(s.spawnManager.settings, new[] { 1 }));
+		Assert.False(s.RemoveSections(two, new[] { 5 }));
+		Assert.False(s.RemoveSections(two, new[] { 1, 1 }));
+		two.segmentWidth = 10;
+		Assert.False(s.RemoveSections(two, new[] { 1 }));
+		Assert.Equal(3, s.path.collections);
+	}
+
+	[Fact]
+	public void SelectionsMayNotOverlapNorLeaveTheGrid()
+	{
+		LevelSettings s = Open("level_1");
+		LevelSettingsSelections sel = s.selections_data;
+		sel.AddSelection(Cells(5, 0, 3, 4));
+		sel.AddSelection(Cells(6, 2, 3, 4));
+		Assert.Equal(1, sel.count);
+
+		sel.AddSelection(Cells(16, 0, 3, 4));
+		sel.DuplicateSelection(s.grid, s.destructibleGrid, s.spawnManager, Cells(17, 1, 3, 4), 0);
+		sel.ShiftSelection(s.transform, s.grid, s.destructibleGrid, s.spawnManager, Cells(-1, 0, 3, 4), 0);
+		Assert.Equal(2, sel.count);
+		Assert.Equal(5, sel[0].start.x);
+		Assert.True(s.spawnManager.zombieSpawns[0].spawns[new GridPoint(5, 1)]);
+	}
+
+	// job 36: the debug tools
+
+	static void StartGame()
+	{
+		Application.LoadLevel(SceneBuilder.firstScene);
+		PlayerLoop.RunSeconds(3f);
+	}
+
+	[Fact]
+	public void UnlockAllLevelsAndCheatsRefillLivesAndGiveGold()
+	{
+		StartGame();
+		Menu menu = Object.FindObjectOfType<Menu>();
+		menu.UnlockAllLevels();
+		PlayerLoop.RunSeconds(1f);
+		Assert.Equal(1000, _TEMP_Progress.progress.currentLevel);
+		Assert.NotSame(menu, Object.FindObjectOfType<Menu>());
+
+		_TEMP_Progress.energy.Use();
+		int gold = _TEMP_Progress.progress.gold.amount;
+		UIPersistentElements.instance.EnergyCheat();
+		UIPersistentElements.instance.CurrencyCheat();
+		Assert.True(_TEMP_Progress.energy.energyFull);
+		Assert.Equal(gold + 50, _TEMP_Progress.progress.gold.amount);
+	}
+
+	[Fact]
+	public void ChallengePickerPlaysTheChosenLevel()
+	{
+		StartGame();
+		_TEMP_UITestChallenges picker = new GameObject("picker").AddComponent<_TEMP_UITestChallenges>();
+		picker.numberInput = new GameObject("number").AddComponent<InputField>();
+		picker.Show(null, 0f);
+		Assert.Equal("0", picker.numberInput.text);
+
+		picker.numberInput.text = "1";
+		picker.PlaySelectedLevel();
+		PlayerLoop.RunSeconds(3f);
+		Assert.Equal("game", Application.loadedLevelName);
+		Assert.Equal(_TEMP_Progress.levelsDirectory.singleLevels[1].levelId, LevelConfig.levelId);
+		Assert.Equal(1, PlayerPrefs.GetInt("TEMP_TESTCHALLENGENUMBER"));
+	}
+
+	[Fact]
+	public void ChallengePickerIgnoresWhatIsNotALevelNumber()
+	{
+		StartGame();
+		_TEMP_UITestChallenges picker = new GameObject("picker").AddComponent<_TEMP_UITestChallenges>();
+		picker.numberInput = new GameObject("number").AddComponent<InputField>();
+		foreach (string text in new[] { "one", "-1", _TEMP_Progress.levelsDirectory.singleLevels.Length.ToString() })
+		{
+			picker.numberInput.text = text;
+			picker.PlaySelectedLevel();
+		}
+		PlayerLoop.RunSeconds(3f);
+		Assert.Equal("menu", Application.loadedLevelName);
+		Assert.False(PlayerPrefs.HasKey("TEMP_TESTCHALLENGENUMBER"));
+	}
+
+	[Fact]
+	public void ValidityCheckOpensTheMenuOfAGenuineBuild()
+	{
+		GameObject go = new GameObject("check");
+		go.SetActive(false);
+		GameObject message = go.AddComponent<_TEMP_CheckValid>().invalidMessage = new GameObject("invalid");
+		go.SetActive(true);
+		PlayerLoop.Step();
+		Assert.Equal("menu", Application.loadedLevelName);
+		Assert.False(message.activeSelf);
+		Assert.Equal(210, Shader.globalMaximumLOD);
+	}
+
+	[Fact]
+	public void TestScriptsLogWhatTheyCheckAndTheAnimationFixEmptiesAnimations()
+	{
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		new GameObject("events").AddComponent<EventSystem>();
+		new GameObject("input").AddComponent<_TEMP_InputTest>();
+		new GameObject("angles").AddComponent<_TEMP_AngleCalculator>();
+		GameObject refill = new GameObject("refill").AddComponent<_TEMP_Energy_Refill>().gameObject;
+		PlayerLoop.Step();
+		Console.SetOut(console);
+		Assert.Matches("10\\s+angles.*\\s+1.5\\s+.*\\s+Callback Successful\\s+15\\s", log.ToString());
+		Assert.Contains("False", log.ToString());
+		Assert.True(refill == null);
+
+		Animation anim = new GameObject("anim").AddComponent<Animation>();
+		anim.Play("walk");
+		anim.Play("run");
+		_TEMP_IL2CPPAnimationFix.AddAnimation(anim);
+		_TEMP_IL2CPPAnimationFix.CleanupAnimations();
+		Assert.Empty(anim.Cast<AnimationState>());
 	}
 }
