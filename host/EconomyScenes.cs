@@ -24,8 +24,9 @@ public static partial class SceneBuilder
 		ButtonOn(p.energy.gameObject, "addLives", () => p.energyPopup.Show("top_bar"));
 		p.energyPopup.backgroundDim = dim;
 		p.energyPopup.cost = Child<Text>(p.energyPopup.gameObject, "refillCost");
-		p.energyPopup.purchaseButton = ButtonOn(p.energyPopup.gameObject, "Refill", p.energyPopup.Purchase).gameObject;
-		ButtonOn(p.energyPopup.gameObject, "CloseLives", p.energyPopup.Close);
+		p.energyPopup.purchaseButton = p.energyPopup.transform.Find("Refill").gameObject;
+		p.energyPopup.notifyFull = Child<Toggle>(p.energyPopup.gameObject, "notifyFull");
+		p.energyPopup.notifyFull.onValueChanged.AddListener(on => p.energyPopup.OnNotifyFullClicked());
 
 		p.punchCardButton = Child<UIPunchCardButton>(ui, "punchCardButton");
 		Add(p.punchCardButton.gameObject, typeof(Button));
