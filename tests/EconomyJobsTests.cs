@@ -95,6 +95,11 @@ public class EconomyJobsTests : IDisposable
 		Assert.Equal(gold + like.amount + video.amount, progress.gold.amount);
 		Assert.False(like.available);
 		Assert.True(video.available);
+		// the store's save file (kept where the store first opened it) says so when read again
+		string path = (string)typeof(ObfuscatedFile).GetField("_filePath", BindingFlags.NonPublic | BindingFlags.Instance)
+			.GetValue(typeof(GRInAppPurchase).GetField("_file", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.GetDirectoryName(path));
+		Assert.True(new ObfuscatedFile(GRInAppPurchase.iapFileName).GetBool(like.id + "_purchased", false));
 
 		bool answered = false;
 		Deprecated.SZ3IAP.onRefresh += () => answered = true;
