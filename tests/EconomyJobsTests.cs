@@ -2,6 +2,7 @@
 // the old store front, loot crates, punch card and churn reward, gates, daily levels.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -24,6 +25,7 @@ public class EconomyJobsTests : IDisposable
 	{
 		PlayerLoop.SendApplicationQuit();
 		PlayerLoop.Reset();
+		typeof(InputManager).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		SceneBuilder.Register();
 		Application.LoadLevel(SceneBuilder.firstScene);
 		PlayerLoop.Step();
@@ -93,6 +95,11 @@ public class EconomyJobsTests : IDisposable
 		Assert.Equal(gold + like.amount + video.amount, progress.gold.amount);
 		Assert.False(like.available);
 		Assert.True(video.available);
+		// the store's save file (kept where the store first opened it) says so when read again
+		string path = (string)typeof(ObfuscatedFile).GetField("_filePath", BindingFlags.NonPublic | BindingFlags.Instance)
+			.GetValue(typeof(GRInAppPurchase).GetField("_file", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.GetDirectoryName(path));
+		Assert.True(new ObfuscatedFile(GRInAppPurchase.iapFileName).GetBool(like.id + "_purchased", false));
 
 		bool answered = false;
 		Deprecated.SZ3IAP.onRefresh += () => answered = true;
@@ -123,6 +130,7 @@ public class EconomyJobsTests : IDisposable
 		Assert.Equal(gold + crate.item.amount, progress.gold.amount);
 		Assert.Null(LootCrateManager.currentCrate);
 		Assert.Null(Shown("crateGold"));
+		LootCrateManager.lootCrateEnabled = false;
 	}
 
 	[Fact]
@@ -200,5 +208,33 @@ public class EconomyJobsTests : IDisposable
 		Assert.Equal(DailyLevelManager.dailyLevels[1].levelId, LevelConfig.levelId);
 		Assert.Equal(-1, DailyLevelManager.dailyLevels[1].index);
 		Assert.Equal("game", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void Job26_TheRouletteRollsByWeightAndGivesTheRolledShots()
+	{
+		Launch();
+		Tap("playButton");
+		PlayerLoop.RunSeconds(2f);
+		LevelManager level = UnityEngine.Object.FindObjectOfType<LevelManager>();
+		int shots = level.shotsRemaining;
+
+		GameObject go = new GameObject("roulette", typeof(RectTransform));
+		UIBonusRoulette roulette = go.AddComponent<UIBonusRoulette>();
+		roulette.itemParent = go.transform;
+		roulette.marker = new GameObject("marker").transform;
+		roulette.itemPrefab = new GameObject("bonusItem").AddComponent<UIBonusItem>();
+		roulette.itemPrefab.text = roulette.itemPrefab.gameObject.AddComponent<Text>();
+		roulette.itemPrefab.count = new GameObject("count").AddComponent<Text>();
+		roulette.Initialize(level);
+		roulette.Show(BonusSettings.LoadSettings("Bonus"));
+		Assert.Equal(0f, Time.timeScale);
+
+		Program.Run("touch 300 300");
+		roulette.UpdateInput();
+		PlayerLoop.RunSeconds(6f);
+		Assert.Equal(shots + 3, level.shotsRemaining);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(roulette.shown);
 	}
 }
