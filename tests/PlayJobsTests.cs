@@ -1,0 +1,188 @@
+// Jobs 9 to 14: playing levels 1 and 2 of the game data through the host's scenes, with the game's own HUD.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class PlayJobsTests : IDisposable
+{
+	public PlayJobsTests()
+	{
+		Quit();
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("play").FullName);
+		SceneBuilder.Register();
+		Application.LoadLevel(SceneBuilder.firstScene);
+		PlayerLoop.RunSeconds(3f);
+	}
+
+	public void Dispose()
+	{
+		Quit();
+	}
+
+	static void Quit()
+	{
+		PlayerLoop.Reset();
+		LevelConfig.levelId = -1;
+		typeof(InputManager).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+	}
+
+	static LevelManager Play(int level)
+	{
+		LevelConfig.levelId = level;
+		UIPersistentElements.instance.LoadGame();
+		PlayerLoop.RunSeconds(6f);
+		return Object.FindObjectOfType<LevelManager>();
+	}
+
+	// touch, drag and release at a point of the level, given from the shooter's fire point (held past level 1's tutorial)
+	static void Touch(LevelManager m, Vector3 toward)
+	{
+		Vector2 at = Camera.main.WorldToScreenPoint(m.character.transform.position + new Vector3(0f, 1.5f, 0f) + toward);
+		Input.SetTouch(at, TouchPhase.Began);
+		PlayerLoop.RunSeconds(0.75f);
+		Input.SetTouch(at + Vector2.right, TouchPhase.Moved);
+		PlayerLoop.RunSeconds(0.75f);
+		Input.SetTouch(at + Vector2.right, TouchPhase.Ended);
+		PlayerLoop.Step();
+	}
+
+	// a shot up and back, out of the level: it kills nothing
+	static void Miss(LevelManager m)
+	{
+		Touch(m, new Vector3(-5f, 5f, 0f));
+		PlayerLoop.RunSeconds(20f);
+	}
+
+	static void Tap(Component popup, string button)
+	{
+		EventSystem.Tap(popup.transform.Find(button).gameObject);
+	}
+
+	static Zombie[] Standing()
+	{
+		return Object.FindObjectsOfType<Zombie>().Where(z => z.gameObject.activeInHierarchy).ToArray();
+	}
+
+	[Fact]
+	public void PuppiesWaitOnTheWalksAndKillsAndPickUpsCountOnTheGoals()
+	{
+		LevelManager m = Play(2);
+		Assert.Equal(2, Object.FindObjectsOfType<LevelGoalItemPuppy>().Length); // three asked for, but only two walks
+		UIGoalImage[] shown = m.hud.goals.goalImages;
+		Assert.Equal("0/12", shown[0].goalText.text);
+		Assert.Equal("0/1", shown[1].goalText.text);
+
+		Explosion.CreateExplosion(Standing()[0].transform.position, 1f, 10f, null, null);
+		m.character.Move(m.pathPoints[0].movePoints, null); // the walk to the next firing point passes its puppy
+		PlayerLoop.RunSeconds(12f);
+
+		Assert.Equal(1, m.zombieGoals[0].count);
+		Assert.Equal("1/12", shown[0].goalText.text);
+		Assert.True(m.levelGoals[0].complete);
+		Assert.Equal(1f, shown[1].checkMark.color.a);
+	}
+
+	[Fact]
+	public void AfterTheFirstPointsShotTheLastAreaOpensWithTheLastStand()
+	{
+		LevelManager m = Play(1);
+		Assert.False(m.hud.lastStand.lastText.gameObject.activeSelf);
+		Miss(m);
+
+		Assert.Equal(1, m.currentArea);
+		Assert.True(m.hud.lastStand.lastText.gameObject.activeSelf);
+		Assert.False(m.turnInProgress);
+	}
+
+	[Fact]
+	public void LevelOneWonShowsTheScoreAndKeepsTheStars()
+	{
+		LevelManager m = Play(1);
+		for (int shot = 0; shot < 3; shot++)
+		{
+			foreach (Zombie z in Standing())
+				Explosion.CreateExplosion(z.transform.position, 1f, 10f, null, null);
+			Miss(m);
+		}
+		PlayerLoop.RunSeconds(5f);
+
+		Assert.True(m.hud.levelWin.visible);
+		Assert.StartsWith("Score: ", m.hud.levelWin.scoreText.text);
+		Assert.True(_TEMP_Progress.levelsDirectory.levels[0].stars > 0);
+		Assert.Equal(1, _TEMP_Progress.progress.currentLevel);
+	}
+
+	[Fact]
+	public void TheFreeRewindBringsBackTheBarrelTheShotBlewUp()
+	{
+		LevelManager m = Play(2);
+		GameObject barrel = Object.FindObjectOfType<DestroyNode>().gameObject;
+		int gold = _TEMP_Progress.progress.gold.amount;
+		Touch(m, barrel.transform.position + new Vector3(0f, 0.75f, 0f) - m.character.transform.position - new Vector3(0f, 1.5f, 0f));
+		PlayerLoop.RunSeconds(1f);
+		Assert.False(barrel.activeSelf);
+		PlayerLoop.RunSeconds(20f);
+
+		m.hud.Rewind(); // the rewind button
+		Assert.True(m.hud.rewindScreen.visible);
+		Assert.Equal("Free", m.hud.rewindScreen.cost.text);
+		Tap(m.hud.rewindScreen, "Rewind");
+		PlayerLoop.RunSeconds(15f);
+
+		Assert.True(barrel.activeSelf);
+		Assert.Equal(0, m.currentArea);
+		Assert.Equal(m.totalShots, m.shotsRemaining);
+		Assert.Equal(gold, _TEMP_Progress.progress.gold.amount);
+		Assert.True(_TEMP_Progress.progress.unlockedRewind); // the next one costs gold
+	}
+
+	[Fact]
+	public void OutOfShotsTheFirstContinueIsFreeTheNextCostsGoldAndDecliningLoses()
+	{
+		LevelManager m = Play(2);
+		for (int shot = 0; shot < m.totalShots; shot++)
+			Miss(m);
+		UIContinueScreen prompt = m.hud.continueScreen;
+		Assert.True(prompt.visible);
+		Assert.Equal("Free", prompt.cost.text);
+		Assert.False(prompt.closeButton.gameObject.activeSelf);
+
+		Tap(prompt, "Continue");
+		PlayerLoop.RunSeconds(2f);
+		Assert.Equal(LevelManager.CONTINUE_SHOTS, m.shotsRemaining);
+		Miss(m);
+		Miss(m);
+		Assert.True(prompt.visible);
+		Assert.NotEqual("Free", prompt.cost.text);
+
+		Tap(prompt, "Close");
+		PlayerLoop.RunSeconds(3f);
+		Assert.True(m.hud.levelLose.visible);
+		Assert.Equal(0, _TEMP_Progress.progress.currentLevel);
+	}
+
+	[Fact]
+	public void TheBombPowerupBlowsUpWhereTouchedThenTheShooterAimsAgain()
+	{
+		LevelManager m = Play(1);
+		UIPowerupInGameManager powerups = m.hud.powerups;
+		EventSystem.Tap(powerups.explosionButton.gameObject);
+		Assert.True(powerups.instructions.gameObject.activeSelf);
+		Zombie zombie = Standing()[0];
+
+		Touch(m, zombie.transform.position - m.character.transform.position - new Vector3(0f, 1.5f, 0f));
+		Assert.False(zombie.gameObject.activeSelf);
+		Assert.False(powerups.explosionButton.isOn);
+		Assert.Null(m.selectedPowerup);
+		Assert.Equal(m.totalShots, m.shotsRemaining);
+
+		Touch(m, new Vector3(5f, 5f, 0f));
+		PlayerLoop.RunSeconds(1f);
+		Assert.Equal(m.totalShots - 1, m.shotsRemaining);
+	}
+}
