@@ -134,8 +134,10 @@ public static partial class SceneBuilder
 		hud.rampage.description = Hidden(Child<TweenVisible>(hud.rampage.gameObject, "description"));
 		TextOn(hud.rampage.description.gameObject, "rampageText", "RAMPAGE!");
 		hud.lastStand = Child<UILastStand>(root, "lastStand");
-		hud.lastStand.lastText = TextOn(hud.lastStand.gameObject, "last", "LAST").GetComponent<RectTransform>();
-		hud.lastStand.standText = TextOn(hud.lastStand.gameObject, "stand", "STAND").GetComponent<RectTransform>();
+		TweenVisible framing = Hidden(Child<TweenVisible>(hud.lastStand.gameObject, "framing"));
+		hud.lastStand.framing = framing;
+		hud.lastStand.lastText = TextOn(framing.gameObject, "last", "LAST").GetComponent<RectTransform>();
+		hud.lastStand.standText = TextOn(framing.gameObject, "stand", "STAND").GetComponent<RectTransform>();
 		hud.powerups = Child<UIPowerupInGameManager>(root, "powerups");
 		SelectablePowerupExplosive bomb = ScriptableObject.CreateInstance<SelectablePowerupExplosive>();
 		bomb.radius = 5f;

@@ -73,6 +73,7 @@ public class PlayJobsTests : IDisposable
 	{
 		LevelManager m = Play(2);
 		Assert.Equal(2, Object.FindObjectsOfType<LevelGoalItemPuppy>().Length); // three asked for, but only two walks
+		Assert.DoesNotContain(null, m.levelGoals[0].settings.SpawnItems(m, m.levelGoals[0])); // no empty slot for the HUD to read
 		UIGoalImage[] shown = m.hud.goals.goalImages;
 		Assert.Equal("0/12", shown[0].goalText.text);
 		Assert.Equal("0/1", shown[1].goalText.text);
