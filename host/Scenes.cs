@@ -49,6 +49,7 @@ public static partial class SceneBuilder
 			info.goalImages[i] = Child<Image>(info.gameObject, "goal" + i);
 		ButtonOn(info.gameObject, "Play", info.Play);
 		ButtonOn(info.gameObject, "Close", info.Close);
+		BuildServices(ui, p, dim);
 	}
 
 	static void BuildMenu()
@@ -89,6 +90,7 @@ public static partial class SceneBuilder
 		menu.playButton = ButtonOn(menu.titleScreen.gameObject, "playButton", menu.OnHideTitleScreenClicked).gameObject;
 
 		BuildOptions(root, menu);
+		BuildMenuServices(root);
 	}
 
 	static void BuildGame()

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class LevelServerUpdate
 {
-	public const string serverURL = "https://cdn.example/sz3/level_data.bytes";
+	public static string serverURL = "https://cdn.example/sz3/level_data.bytes";
 
 	public static void LoadFile(Action<byte[]> success, Action fail)
 	{

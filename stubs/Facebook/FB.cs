@@ -1,5 +1,5 @@
-// Stands in for the Facebook SDK for Unity (Facebook.Unity): log-in gives a local user with no friends and no requests,
-// dialogs answer cancelled; answers come on a later frame.
+// Stands in for the Facebook SDK for Unity (Facebook.Unity): log-in gives a local user whose friends and requests are those
+// in FB.friends and FB.requests (none unless a test puts some there), dialogs answer cancelled; answers come on a later frame.
 using System.Collections.Generic;
 using Amazon.Runtime.Internal;
 using UnityEngine;
@@ -48,6 +48,9 @@ namespace Facebook.Unity
 	{
 		internal const string localUserId = "local_player";
 
+		// the local user's friends and app requests on the graph, as graph objects
+		public static readonly List<object> friends = new List<object>(), requests = new List<object>();
+
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
@@ -79,11 +82,11 @@ namespace Facebook.Unity
 			if(!IsLoggedIn)
 				r.Error = "Not logged in";
 			else if(method == HttpMethod.DELETE)
-				r.ResultDictionary = new Dictionary<string, object> { { "success", true } };
+				r.ResultDictionary = new Dictionary<string, object> { { "success", requests.RemoveAll(q => "/" + ((IDictionary<string, object>)q)["id"] == path) > 0 } };
 			else if(path == "/me")
 				r.ResultDictionary = new Dictionary<string, object> { { "id", localUserId }, { "first_name", "Local" }, { "last_name", "Player" }, { "name", "Local Player" } };
 			else if(path == "/me/friends" || path == "/me/apprequests")
-				r.ResultDictionary = new Dictionary<string, object> { { "data", new List<object>() } };
+				r.ResultDictionary = new Dictionary<string, object> { { "data", new List<object>(path == "/me/friends" ? friends : requests) } };
 			else
 				r.Error = "Unknown graph path " + path;
 			Answer(callback, r);
@@ -91,7 +94,7 @@ namespace Facebook.Unity
 
 		public static void AppRequest(string message, IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds, int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)
 		{
-			Debug.Log("Facebook: request dialog \"" + title + "\" cancelled");
+			Debug.Log("Facebook: request dialog \"" + title + "\"" + (to != null ? " to " + string.Join(", ", to) : "") + " cancelled");
 			Answer(callback, new Result { Cancelled = true });
 		}
 

@@ -1,5 +1,5 @@
 // Stands in for the Heyzap ads SDK (Heyzap): an ad is always available; showing one writes a log line and the display listener
-// hears "show", then "incentivized_result_complete" (rewarded video) and "hide", on later frames.
+// hears "show", "audio_starting", then "incentivized_result_complete" (rewarded video), "audio_finished" and "hide", on later frames.
 using Amazon.Runtime.Internal;
 using UnityEngine;
 
@@ -43,7 +43,7 @@ namespace Heyzap
 		public static void Show()
 		{
 			Debug.Log("Heyzap: rewarded video shown");
-			HeyzapAds.Tell(_listener, "default", "show", "incentivized_result_complete", "hide");
+			HeyzapAds.Tell(_listener, "default", "show", "audio_starting", "incentivized_result_complete", "audio_finished", "hide");
 		}
 	}
 
@@ -62,7 +62,7 @@ namespace Heyzap
 		public static void ShowWithOptions(HZShowOptions options)
 		{
 			Debug.Log("Heyzap: interstitial shown (" + options.Tag + ")");
-			HeyzapAds.Tell(_listener, options.Tag, "show", "hide");
+			HeyzapAds.Tell(_listener, options.Tag, "show", "audio_starting", "audio_finished", "hide");
 		}
 	}
 }

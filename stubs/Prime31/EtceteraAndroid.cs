@@ -30,6 +30,7 @@ public class EtceteraAndroid
 
 	public static void cancelNotification(int requestCode)
 	{
-		_notifications.Remove(requestCode);
+		if(_notifications.Remove(requestCode))
+			Debug.Log("Notification " + requestCode + " cancelled");
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.WWW: downloads http(s):// addresses with HttpClient in the background and
-// reads file:// addresses; a coroutine that yields it waits until it is done.
+// Stand-in for UnityEngine.WWW: downloads http(s):// addresses with HttpClient and reads file:// addresses;
+// the frame waits for the answer, so a coroutine that yields it goes on at the next frame however fast frames run.
 using System;
 using System.Collections;
 using System.IO;
@@ -32,7 +32,7 @@ namespace UnityEngine
 				}
 				catch (Exception e) { _error = e.InnerException != null ? e.InnerException.Message : e.Message; }
 				_done = true;
-			});
+			}).Wait();
 		}
 
 		public bool isDone { get { return _done; } }

@@ -66,13 +66,6 @@ public class LevelUpdater
 
 	public static void UpdateLevelData(System.Action success, System.Action fail)
 	{
-		if(success != null)
-		{
-			success();
-
-			return;
-		}
-
 		LevelUpdater._onDataLoadSuccess = success;
 		LevelUpdater._onDataLoadFail = fail;
 
@@ -99,6 +92,7 @@ public class LevelUpdater
 		{
 			Debug.LogWarning("Incorrect version");
 			reader.Close();
+			OnLoadLevelDataFailed();
 			return;
 		}
 

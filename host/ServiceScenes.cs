@@ -1,0 +1,63 @@
+// Scene items for Facebook, friends' scores and achievements (jobs 27-29): the requests inbox on the top bar, the lives
+// request with its friend picker, the level info's score list and log-in, the menu's log-in, log-out, achievements and
+// leaderboard buttons (Unity's inspector wiring written out; list elements are prefabs the lists copy).
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class SceneBuilder
+{
+	static void BuildServices(GameObject ui, UIPersistentElements p, TweenVisible dim)
+	{
+		UIMessagesPopup messages = Hidden(Child<UIMessagesPopup>(ui, "messagesPopup"));
+		messages.backgroundDim = dim;
+		UIRequestList requests = Child<UIRequestList>(messages.gameObject, "requests");
+		requests.elementPrefab = Element<UIRequestListElement>(requests.gameObject, "request");
+		messages.acceptAllButton = ButtonOn(messages.gameObject, "AcceptAll", requests.AcceptAll).gameObject;
+		messages.loginButton = FacebookButton(messages.gameObject, "messagesLogin", "messages");
+		messages.loginMessage = TextOn(messages.gameObject, "loginMessage", "Log in to see your messages").gameObject;
+		messages.noMessagesMessage = TextOn(messages.gameObject, "noMessages", "No messages").gameObject;
+		ButtonOn(messages.gameObject, "CloseMessages", messages.Close);
+		p.messagesButton = ButtonOn(ui, "messagesButton", () => messages.Show()).gameObject;
+		p.messagesButton.AddComponent<UIMessagesButton>();
+
+		UIRequestLives lives = p.energyPopup.requestLives = Hidden(Child<UIRequestLives>(ui, "requestLives"));
+		lives.friendsList = Child<UIFriendSelectorList>(lives.gameObject, "friends");
+		lives.friendsList.elementPrefab = Element<UIFriendSelectorListElement>(lives.friendsList.gameObject, "friend");
+		lives.selectAll = Child<Toggle>(lives.gameObject, "selectAll");
+		lives.selectAll.onValueChanged.AddListener(lives.friendsList.SelectAllUsers);
+		lives.sendButton = ButtonOn(lives.gameObject, "SendLives", lives.RequestLives);
+		lives.inviteDisplay = ButtonOn(lives.gameObject, "InviteForLives", lives.InviteFriends).gameObject;
+		ButtonOn(lives.gameObject, "CloseRequestLives", lives.Close);
+		p.energyPopup.requestButton = ButtonOn(p.energyPopup.gameObject, "RequestLives", p.energyPopup.RequestLives).gameObject;
+		p.energyPopup.notifyFull = Child<Toggle>(p.energyPopup.gameObject, "notifyFull");
+		p.energyPopup.notifyFull.onValueChanged.AddListener(on => p.energyPopup.OnNotifyFullClicked());
+
+		p.levelInfo.scoreList = Child<UIScoreList>(p.levelInfo.gameObject, "scoreList");
+		p.levelInfo.scoreList.elementPrefab = Element<UIScoreListElement>(p.levelInfo.scoreList.gameObject, "score");
+		p.levelInfo.loginButton = FacebookButton(p.levelInfo.gameObject, "levelInfoLogin", "level_info");
+		p.levelInfo.inviteButton = ButtonOn(p.levelInfo.gameObject, "InviteFromLevel", p.levelInfo.InviteFriends).gameObject;
+		ButtonOn(ui, "leaderboardButton", p.ShowStarsLeaderboard);
+	}
+
+	static void BuildMenuServices(GameObject root)
+	{
+		FacebookButton(root, "facebookLogin", "menu");
+		UIFacebookLogoutButton logout = Child<UIFacebookLogoutButton>(root, "facebookLogout");
+		Clicked(logout.gameObject, logout.OnClick);
+		Child<UIAchievementsButton>(root, "achievementsButton").gameObject.AddComponent<Image>();
+	}
+
+	static GameObject FacebookButton(GameObject parent, string name, string path)
+	{
+		UIFacebookButton login = Child<UIFacebookButton>(parent, name);
+		login.path = path;
+		Clicked(login.gameObject, login.OnClick);
+		return login.gameObject;
+	}
+
+	/// <summary>A list's element prefab: its texts, images and toggles are the builder's placeholders.</summary>
+	static GameObject Element<T>(GameObject list, string name) where T : Component
+	{
+		return Child<T>(Prefabs(list), name).gameObject;
+	}
+}
