@@ -8,7 +8,7 @@ public static partial class SceneBuilder
 {
 	static void BuildServices(GameObject ui, UIPersistentElements p, TweenVisible dim)
 	{
-		UIMessagesPopup messages = Hidden(Child<UIMessagesPopup>(ui, "messagesPopup"));
+		UIMessagesPopup messages = Child<UIMessagesPopup>(ui, "messagesPopup");
 		messages.backgroundDim = dim;
 		UIRequestList requests = Child<UIRequestList>(messages.gameObject, "requests");
 		requests.elementPrefab = Element<UIRequestListElement>(requests.gameObject, "request");
@@ -20,7 +20,7 @@ public static partial class SceneBuilder
 		p.messagesButton = ButtonOn(ui, "messagesButton", () => messages.Show()).gameObject;
 		p.messagesButton.AddComponent<UIMessagesButton>();
 
-		UIRequestLives lives = p.energyPopup.requestLives = Hidden(Child<UIRequestLives>(ui, "requestLives"));
+		UIRequestLives lives = p.energyPopup.requestLives = Child<UIRequestLives>(ui, "requestLives");
 		lives.friendsList = Child<UIFriendSelectorList>(lives.gameObject, "friends");
 		lives.friendsList.elementPrefab = Element<UIFriendSelectorListElement>(lives.friendsList.gameObject, "friend");
 		lives.selectAll = Child<Toggle>(lives.gameObject, "selectAll");
@@ -36,7 +36,13 @@ public static partial class SceneBuilder
 		p.levelInfo.scoreList.elementPrefab = Element<UIScoreListElement>(p.levelInfo.scoreList.gameObject, "score");
 		p.levelInfo.loginButton = FacebookButton(p.levelInfo.gameObject, "levelInfoLogin", "level_info");
 		p.levelInfo.inviteButton = ButtonOn(p.levelInfo.gameObject, "InviteFromLevel", p.levelInfo.InviteFriends).gameObject;
+		p.dailyLevel.stars = Child<UIStarsList>(p.dailyLevel.gameObject, "friendsStars");
+		p.dailyLevel.stars.elementPrefab = Element<UIScoreListElement>(p.dailyLevel.stars.gameObject, "friendStars");
 		ButtonOn(ui, "leaderboardButton", p.ShowStarsLeaderboard);
+
+		_hidden.Remove(p.levelInfo);
+		_hidden.Remove(p.dailyLevel);
+		Child<HideOnStart>(ui, "hideOnStart").popups = new TweenVisibleBase[] { messages, lives, p.levelInfo, p.dailyLevel };
 	}
 
 	static void BuildMenuServices(GameObject root)
@@ -45,6 +51,19 @@ public static partial class SceneBuilder
 		UIFacebookLogoutButton logout = Child<UIFacebookLogoutButton>(root, "facebookLogout");
 		Clicked(logout.gameObject, logout.OnClick);
 		Child<UIAchievementsButton>(root, "achievementsButton").gameObject.AddComponent<Image>();
+	}
+
+	/// <summary>Popups holding lists are saved shown and hidden once the scene has started, so their lists start with the
+	/// scene (a list filled before its Start stays empty); this goes last, so its Start comes after theirs.</summary>
+	class HideOnStart : MonoBehaviour
+	{
+		public TweenVisibleBase[] popups;
+
+		void Start()
+		{
+			foreach (TweenVisibleBase popup in popups)
+				popup.visible = false;
+		}
 	}
 
 	static GameObject FacebookButton(GameObject parent, string name, string path)

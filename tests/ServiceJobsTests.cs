@@ -132,7 +132,6 @@ public class ServiceJobsTests : IDisposable
 		PlayerLoop.RunSeconds(1f);
 		Tap("RequestLives");
 		UIRequestLives picker = UIPersistentElements.instance.energyPopup.requestLives;
-		_out.WriteLine(_log.ToString());
 		Assert.True(picker.visible);
 		UIFriendSelectorListElement[] friends = All<UIFriendSelectorListElement>();
 		Assert.Equal(new[] { "Ann", "Bob" }, friends.Select(f => f.user.userName.text).OrderBy(n => n));
@@ -155,10 +154,6 @@ public class ServiceJobsTests : IDisposable
 		Launch();
 		Tap("facebookLogin");
 		Tap("1");
-		_out.WriteLine(_log.ToString());
-		_out.WriteLine("logged " + GRFacebook.loggedIn + " " + FB.friends.Count + " user " + (SZ3Facebook.user == null) + " friends " + SZ3Friends.friends.Count + " fb " + SZ3Facebook.facebookFriends.Count + " scores " + string.Join(",", SZ3Dynamo.scores.Keys) + " cognito " + GRCognito.available + " info " + UIPersistentElements.instance.levelInfo.visible + " items " + UIPersistentElements.instance.levelInfo.scoreList.items.Count);
-		var sl = UIPersistentElements.instance.levelInfo.scoreList; _out.WriteLine("level " + (sl.level == null) + " started " + (typeof(UIScoreList).GetField("_friends", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(sl) == null) + " active " + sl.gameObject.activeInHierarchy + " " + sl.GetInstanceID());
-		foreach(var f in SZ3Friends.friends) _out.WriteLine(f.firstName + " " + f[_TEMP_Progress.levelsDirectory.levels[0]]);
 		UIScoreListElement row = All<UIScoreListElement>().Single();
 		Assert.Equal("1. Ann", row.userName.text);
 		Assert.Equal("500", row.score.text);
@@ -198,12 +193,13 @@ public class ServiceJobsTests : IDisposable
 	{
 		Launch();
 		AudioSource music = All<Menu>().Single().music;
+		float volume = AudioListener.volume;
 		bool mutedWhileShown = false;
 		GRAds.ShowVideoAd((watched, loaded) => mutedWhileShown = watched && music.mute && AudioListener.volume == 0f);
 		PlayerLoop.RunFrames(2);
 		Assert.True(mutedWhileShown);
 		Assert.False(music.mute);
-		Assert.Equal(1f, AudioListener.volume);
+		Assert.Equal(volume, AudioListener.volume);
 	}
 
 	// ---- 32: notifications ----
