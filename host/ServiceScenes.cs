@@ -2,6 +2,7 @@
 // request with its friend picker, the level info's score list and log-in, the menu's log-in, log-out, achievements and
 // leaderboard buttons (Unity's inspector wiring written out; list elements are prefabs the lists copy).
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static partial class SceneBuilder
@@ -12,6 +13,8 @@ public static partial class SceneBuilder
 		messages.backgroundDim = dim;
 		UIRequestList requests = Child<UIRequestList>(messages.gameObject, "requests");
 		requests.elementPrefab = Element<UIRequestListElement>(requests.gameObject, "request");
+		SavedButton(requests.elementPrefab, "Accept");
+		SavedButton(requests.elementPrefab, "Delete");
 		messages.acceptAllButton = ButtonOn(messages.gameObject, "AcceptAll", requests.AcceptAll).gameObject;
 		messages.loginButton = FacebookButton(messages.gameObject, "messagesLogin", "messages");
 		messages.loginMessage = TextOn(messages.gameObject, "loginMessage", "Log in to see your messages").gameObject;
@@ -64,6 +67,25 @@ public static partial class SceneBuilder
 			foreach (TweenVisibleBase popup in popups)
 				popup.visible = false;
 		}
+	}
+
+	/// <summary>A button's call saved in a prefab (Unity's persistent listener): each copy calls its own copy of the target.</summary>
+	class SavedCall : MonoBehaviour, IPointerClickHandler
+	{
+		public GameObject target;
+		public string method;
+
+		public void OnPointerClick(PointerEventData eventData)
+		{
+			target.SendMessage(method);
+		}
+	}
+
+	static void SavedButton(GameObject target, string method)
+	{
+		SavedCall call = Child<Button>(target, method).gameObject.AddComponent<SavedCall>();
+		call.target = target;
+		call.method = method;
 	}
 
 	static GameObject FacebookButton(GameObject parent, string name, string path)

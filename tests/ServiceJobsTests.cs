@@ -85,10 +85,15 @@ public class ServiceJobsTests : IDisposable
 
 	// ---- 27: Facebook ----
 
-	[Fact]
-	public void LoggingInFromTheInboxListsAFriendsLifeAcceptAllGivesItAndLogOutEmptiesTheInbox()
+	static Dictionary<string, object> Request(string id)
 	{
-		FB.requests.Add(new Dictionary<string, object> { { "id", "r1" }, { "from", Ann }, { "message", "Have a life!" } });
+		return new Dictionary<string, object> { { "id", id }, { "from", Ann }, { "message", "Have a life!" } };
+	}
+
+	[Fact]
+	public void LoggingInFromTheInboxListsAFriendsLifeAcceptGivesItAndLogOutEmptiesTheInbox()
+	{
+		FB.requests.Add(Request("r1"));
 		Launch();
 		_TEMP_Progress.energy.Use();
 		Tap("messagesButton");
@@ -97,7 +102,7 @@ public class ServiceJobsTests : IDisposable
 		Assert.Equal("Ann", request.sender.userName.text);
 		Assert.Equal("Have a life!", request.message.text);
 
-		Tap("AcceptAll");
+		Tap("Accept");
 		Assert.Equal(5, _TEMP_Progress.energy.energy);
 		Assert.Empty(FB.requests);
 		Assert.Empty(All<UIRequestListElement>());
@@ -108,17 +113,33 @@ public class ServiceJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void ARequestAcceptedWhoseDeletionDidNotReachFacebookIsNotRedeemedAgain()
+	public void ADeletedRequestGivesNoLife()
 	{
-		var request = new Dictionary<string, object> { { "id", "r1" }, { "from", Ann }, { "message", "Have a life!" } };
-		FB.requests.Add(request);
+		FB.requests.Add(Request("r1"));
 		Launch();
-		Tap("facebookLogin");
+		_TEMP_Progress.energy.Use();
+		Tap("messagesButton");
+		Tap("messagesLogin");
+		Tap("Delete");
+		Assert.Equal(4, _TEMP_Progress.energy.energy);
+		Assert.Empty(FB.requests);
+	}
+
+	[Fact]
+	public void AnAcceptedRequestWhoseDeletionDidNotReachFacebookIsNotRedeemedAgain()
+	{
+		FB.requests.Add(Request("r1"));
+		Launch();
+		_TEMP_Progress.energy.Use();
+		_TEMP_Progress.energy.Use();
+		SZ3Facebook.Login("test");
+		PlayerLoop.RunFrames(3);
 		SZ3Facebook.AcceptAllRequests();
-		FB.requests.Add(request);
+		FB.requests.Add(Request("r1"));
 		SZ3Facebook.RefreshUserRequests();
 		PlayerLoop.RunFrames(2);
 		Assert.Empty(SZ3Facebook.facebookRequests);
+		Assert.Equal(4, _TEMP_Progress.energy.energy);
 	}
 
 	[Fact]
