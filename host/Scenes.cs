@@ -101,6 +101,7 @@ public static partial class SceneBuilder
 		MainCamera();
 
 		_TEMP_Hud hud = Hud(Root("HUD", true));
+		BuildWinServices(hud);
 		GameObject init = Root("LevelInit");
 		init.AddComponent<LevelInit>().hud = hud;
 	}

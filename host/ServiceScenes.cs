@@ -1,6 +1,7 @@
 // Scene items for Facebook, friends' scores and achievements (jobs 27-29): the requests inbox on the top bar, the lives
-// request with its friend picker, the level info's score list and log-in, the menu's log-in, log-out, achievements and
-// leaderboard buttons (Unity's inspector wiring written out; list elements are prefabs the lists copy).
+// request with its friend picker, the level info's, win popup's and daily levels' friends' lists with log-in and invite,
+// the menu's log-in, log-out, achievements and leaderboard buttons (Unity's inspector wiring written out; list elements
+// are prefabs the lists copy).
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -46,6 +47,18 @@ public static partial class SceneBuilder
 		_hidden.Remove(p.levelInfo);
 		_hidden.Remove(p.dailyLevel);
 		Child<HideOnStart>(ui, "hideOnStart").popups = new TweenVisibleBase[] { messages, lives, p.levelInfo, p.dailyLevel };
+	}
+
+	/// <summary>The win popup's friends' score list, log-in and invite buttons.</summary>
+	static void BuildWinServices(_TEMP_Hud hud)
+	{
+		UILevelWin win = hud.levelWin;
+		win.scoreList = Child<UIScoreList>(win.gameObject, "winScoreList");
+		win.scoreList.elementPrefab = Element<UIScoreListElement>(win.scoreList.gameObject, "winScore");
+		win.loginButton = FacebookButton(win.gameObject, "levelWinLogin", "level_win");
+		win.inviteButton = ButtonOn(win.gameObject, "InviteFromWin", win.InviteFriends).gameObject;
+		_hidden.Remove(win);
+		Child<HideOnStart>(hud.gameObject, "hideOnStart").popups = new TweenVisibleBase[] { win };
 	}
 
 	static void BuildMenuServices(GameObject root)
