@@ -22,7 +22,10 @@ public class ServiceJobsTests : IDisposable
 	{
 		End();
 		FB.LogOut();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("servjobs").FullName);
+		string dir = Directory.CreateTempSubdirectory("servjobs").FullName;
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+		// no update on this "server" (the game's own address is tried once, in UiWidgetTests)
+		LevelServerUpdate.serverURL = new Uri(Path.Combine(dir, "none.bytes")).AbsoluteUri;
 		Console.SetOut(_log);
 	}
 
