@@ -33,8 +33,6 @@ public static partial class SceneBuilder
 		lives.inviteDisplay = ButtonOn(lives.gameObject, "InviteForLives", lives.InviteFriends).gameObject;
 		ButtonOn(lives.gameObject, "CloseRequestLives", lives.Close);
 		p.energyPopup.requestButton = ButtonOn(p.energyPopup.gameObject, "RequestLives", p.energyPopup.RequestLives).gameObject;
-		p.energyPopup.notifyFull = Child<Toggle>(p.energyPopup.gameObject, "notifyFull");
-		p.energyPopup.notifyFull.onValueChanged.AddListener(on => p.energyPopup.OnNotifyFullClicked());
 
 		p.levelInfo.scoreList = Child<UIScoreList>(p.levelInfo.gameObject, "scoreList");
 		p.levelInfo.scoreList.elementPrefab = Element<UIScoreListElement>(p.levelInfo.scoreList.gameObject, "score");
