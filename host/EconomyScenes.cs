@@ -7,7 +7,7 @@ public static partial class SceneBuilder
 {
 	static void BuildEconomy(GameObject ui, UIPersistentElements p, TweenVisible dim)
 	{
-		UIIAPMenu iap = Hidden(Child<UIIAPMenu>(ui, "iapMenu"));
+		UIIAPMenu iap = Child<UIIAPMenu>(ui, "iapMenu");
 		p.iapMenu = iap;
 		iap.backgroundDim = dim;
 		iap.items = new UIIAPItem[SZ3IAP.goldCount];
@@ -20,6 +20,7 @@ public static partial class SceneBuilder
 		iap.purchaseButton = ButtonOn(iap.gameObject, "Buy", iap.PurchaseSelectedItem).gameObject;
 		ButtonOn(iap.gameObject, "CloseStore", iap.Close);
 		ButtonOn(p.currency.gameObject, "addGold", () => iap.Show("top_bar"));
+		Child<HideOnStart>(ui, "hideStoreOnStart").popups = new TweenVisibleBase[] { iap };
 
 		ButtonOn(p.energy.gameObject, "addLives", () => p.energyPopup.Show("top_bar"));
 		p.energyPopup.backgroundDim = dim;

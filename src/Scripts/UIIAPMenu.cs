@@ -18,8 +18,8 @@ public class UIIAPMenu : UIPopup {
     protected bool _dimBackground;
 
 
-    protected override void Awake() {
-        base.Awake();
+    protected override void Start() {
+        base.Start();
         SZ3IAP.onRefresh += Refresh;
         for (int i = 0; i < items.Length; i++) {
             items[i].Initialize(SZ3IAP.gold[i], this);
