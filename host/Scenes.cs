@@ -53,6 +53,7 @@ public static partial class SceneBuilder
 		ButtonOn(info.gameObject, "Play", info.Play);
 		ButtonOn(info.gameObject, "Close", info.Close);
 		BuildEconomy(ui, p, dim);
+		BuildServices(ui, p, dim);
 	}
 
 	static void BuildMenu()
@@ -94,6 +95,7 @@ public static partial class SceneBuilder
 		menu.playButton = ButtonOn(menu.titleScreen.gameObject, "playButton", menu.OnHideTitleScreenClicked).gameObject;
 
 		BuildOptions(root, menu);
+		BuildMenuServices(root);
 	}
 
 	static void BuildGame()
@@ -101,6 +103,7 @@ public static partial class SceneBuilder
 		MainCamera();
 
 		_TEMP_Hud hud = Hud(Root("HUD", true));
+		BuildWinServices(hud);
 		GameObject init = Root("LevelInit");
 		init.AddComponent<LevelInit>().hud = hud;
 	}
