@@ -101,7 +101,7 @@ public class PlayJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void LevelOneWonShowsTheScoreAndKeepsTheStars()
+	public void LevelOneWonWithShotsToSpareRampagesThenShowsTheScoreAndKeepsTheStars()
 	{
 		LevelManager m = Play(1);
 		for (int shot = 0; shot < 3; shot++)
@@ -112,6 +112,7 @@ public class PlayJobsTests : IDisposable
 		}
 		PlayerLoop.RunSeconds(5f);
 
+		Assert.True(LevelManager.rampage); // the goal was met with shots to spare
 		Assert.True(m.hud.levelWin.visible);
 		Assert.StartsWith("Score: ", m.hud.levelWin.scoreText.text);
 		Assert.True(_TEMP_Progress.levelsDirectory.levels[0].stars > 0);
