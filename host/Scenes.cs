@@ -163,6 +163,7 @@ public static partial class SceneBuilder
 		hud.continueScreen.closeButton = ButtonOn(hud.continueScreen.gameObject, "Close", hud.continueScreen.Close);
 		ButtonOn(hud.continueScreen.gameObject, "Continue", hud.continueScreen.Purchase);
 		hud.rewindScreen = Popup<UIRewind>(root, "rewindScreen");
+		hud.rewindScreen.closeButton = hud.rewindScreen.transform.Find("Close").GetComponent<Button>();
 		ButtonOn(hud.rewindScreen.gameObject, "Rewind", hud.rewindScreen.Purchase);
 		return hud;
 	}
