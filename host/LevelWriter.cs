@@ -84,7 +84,7 @@ public static class LevelWriter
 			platform.moveSettings.loopCount = -1;
 			platform.autoActivatePosition = true;
 			platform.bulletActivate = true;
-			Place(editor, constructs[1], new Vector3(-44f, -18f, 0f));
+			Place(editor, constructs[1], new Vector3(-46f, -18f, 0f)); // on the cell before the zombies
 		}
 		settings.AnalyzeLevel();
 		string weights = Path.Combine(resources, LevelSpawnManager.settingsDirectory, name);

@@ -78,7 +78,7 @@ public class PlayJobsTests : IDisposable
 		Assert.Equal("0/12", shown[0].goalText.text);
 		Assert.Equal("0/1", shown[1].goalText.text);
 
-		Explosion.CreateExplosion(Standing()[0].transform.position, 1f, 10f, null, null);
+		Explosion.CreateExplosion(Standing().OrderBy(z => z.transform.position.x).Last().transform.position, 1f, 10f, null, null); // past the puppies
 		m.character.Move(m.pathPoints[0].movePoints, null); // the walk to the next firing point passes its puppy
 		PlayerLoop.RunSeconds(12f);
 
