@@ -124,7 +124,7 @@ public class PlayJobsTests : IDisposable
 	{
 		LevelManager m = Play(2);
 		GameObject barrel = Object.FindObjectOfType<DestroyNode>().gameObject;
-		int gold = _TEMP_Progress.progress.gold.amount;
+		int gold = _TEMP_Progress.progress.gold.amount, standing = Standing().Length;
 		Touch(m, barrel.transform.position + new Vector3(0f, 0.75f, 0f) - m.character.transform.position - new Vector3(0f, 1.5f, 0f));
 		PlayerLoop.RunSeconds(1f);
 		Assert.False(barrel.activeSelf);
@@ -137,6 +137,7 @@ public class PlayJobsTests : IDisposable
 		PlayerLoop.RunSeconds(15f);
 
 		Assert.True(barrel.activeSelf);
+		Assert.Equal(standing, Standing().Length); // the zombies the barrel killed and the walk left behind
 		Assert.Equal(0, m.currentArea);
 		Assert.Equal(m.totalShots, m.shotsRemaining);
 		Assert.Equal(gold, _TEMP_Progress.progress.gold.amount);
