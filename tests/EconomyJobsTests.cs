@@ -23,13 +23,8 @@ public class EconomyJobsTests : IDisposable
 	// the game started (again) on this device: memory gone, save files kept
 	static void Launch()
 	{
-		PlayerLoop.SendApplicationQuit();
-		PlayerLoop.Reset();
-		typeof(InputManager).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		SceneBuilder.Register();
-		Application.LoadLevel(SceneBuilder.firstScene);
-		PlayerLoop.Step();
-		PlayerLoop.RunSeconds(3f);
+		App.End();
+		App.Launch();
 	}
 
 	// another device synced this progress to the cloud

@@ -2,7 +2,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -12,7 +11,7 @@ public class HostStartTests : IDisposable
 {
 	public HostStartTests()
 	{
-		Quit();
+		App.End();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("host").FullName);
 		SceneBuilder.Register();
 		Application.LoadLevel(SceneBuilder.firstScene);
@@ -21,15 +20,7 @@ public class HostStartTests : IDisposable
 
 	public void Dispose()
 	{
-		Quit();
-	}
-
-	// the app ends, and the next start is a new process: no level chosen, no input manager yet
-	static void Quit()
-	{
-		PlayerLoop.Reset();
-		LevelConfig.levelId = -1;
-		typeof(InputManager).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		App.End();
 	}
 
 	static void ToMenu()

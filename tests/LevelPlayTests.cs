@@ -1,5 +1,4 @@
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,9 +8,7 @@ public class LevelPlayTests
 	// a fresh start: no objects, no level chosen, no input manager yet
 	public LevelPlayTests()
 	{
-		PlayerLoop.Reset();
-		LevelConfig.levelId = -1;
-		typeof(InputManager).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		App.End();
 	}
 
 	// A 7x5 level grid holding one 3x2 block (cells 2..4 by 1..2), read back from its level bytes.

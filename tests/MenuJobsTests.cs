@@ -2,7 +2,6 @@
 // through the host's scenes and the game data.
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -13,42 +12,22 @@ public class MenuJobsTests : IDisposable
 
 	public MenuJobsTests()
 	{
-		End();
+		App.End();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("menujobs").FullName);
 		Console.SetOut(_log);
-		Launch();
+		App.Launch();
 	}
 
 	public void Dispose()
 	{
-		End();
+		App.End();
 		Console.SetOut(_out);
-	}
-
-	static void Launch()
-	{
-		SceneBuilder.Register();
-		Application.LoadLevel(SceneBuilder.firstScene);
-		PlayerLoop.Step();
-		PlayerLoop.RunSeconds(3f);
-	}
-
-	// the app ends as Unity ends it: OnApplicationQuit, then every object goes
-	static void End()
-	{
-		PlayerLoop.SendApplicationQuit();
-		foreach (GameObject g in UnityEngine.Object.FindObjectsOfType<GameObject>())
-			if (g && g.transform.parent == null)
-				UnityEngine.Object.DestroyImmediate(g);
-		PlayerLoop.Reset();
-		Input.ClearTouches();
-		typeof(InputManager).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 	}
 
 	static void Relaunch()
 	{
-		End();
-		Launch();
+		App.End();
+		App.Launch();
 	}
 
 	static void Tap(string name)

@@ -2,7 +2,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -12,23 +11,14 @@ public class PlayJobsTests : IDisposable
 {
 	public PlayJobsTests()
 	{
-		Quit();
+		App.End();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("play").FullName);
-		SceneBuilder.Register();
-		Application.LoadLevel(SceneBuilder.firstScene);
-		PlayerLoop.RunSeconds(3f);
+		App.Launch();
 	}
 
 	public void Dispose()
 	{
-		Quit();
-	}
-
-	static void Quit()
-	{
-		PlayerLoop.Reset();
-		LevelConfig.levelId = -1;
-		typeof(InputManager).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		App.End();
 	}
 
 	static LevelManager Play(int level)

@@ -20,7 +20,7 @@ public class ServiceJobsTests : IDisposable
 
 	public ServiceJobsTests()
 	{
-		End();
+		App.End();
 		FB.LogOut();
 		string dir = Directory.CreateTempSubdirectory("servjobs").FullName;
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
@@ -31,7 +31,7 @@ public class ServiceJobsTests : IDisposable
 
 	public void Dispose()
 	{
-		End();
+		App.End();
 		FB.friends.Clear();
 		FB.requests.Clear();
 		LevelServerUpdate.serverURL = _server;
@@ -42,17 +42,7 @@ public class ServiceJobsTests : IDisposable
 	static void Launch()
 	{
 		typeof(LevelUpdater).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		SceneBuilder.Register();
-		Application.LoadLevel(SceneBuilder.firstScene);
-		PlayerLoop.Step();
-		PlayerLoop.RunSeconds(3f);
-	}
-
-	static void End()
-	{
-		PlayerLoop.SendApplicationQuit();
-		PlayerLoop.Reset();
-		LevelConfig.levelId = -1;
+		App.Launch();
 	}
 
 	static void Tap(string name)
@@ -269,7 +259,7 @@ public class ServiceJobsTests : IDisposable
 	{
 		LevelServerUpdate.serverURL = UpdateFile(LevelUpdater.fileVersion, 3, 2.5f);
 		Launch();
-		End();
+		App.End();
 		LevelServerUpdate.serverURL = UpdateFile(LevelUpdater.fileVersion, 2, 0.5f);
 		Launch();
 		Assert.Equal(2.5f, LevelUpdater.GetLevelData(1).difficultyModifier);
