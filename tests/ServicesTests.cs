@@ -123,11 +123,13 @@ public class ServicesTests
 	{
 		StartDevice();
 		SZ3Achievements.PromptAuthentication();
+		// the player's steps are kept by the service across launches: count this device's
+		int before = PlayGamesPlatform.Instance.GetAchievement(SZ3Achievements.killedZombiesId).CurrentSteps;
 		for(int i = 0; i < 3; i++)
 			SZ3Achievements.KillZombie();
 		SZ3Achievements.ReportAchievements();
 		SZ3Achievements.ReportAchievements();
-		Assert.Equal(3, PlayGamesPlatform.Instance.GetAchievement(SZ3Achievements.killedZombiesId).CurrentSteps);
+		Assert.Equal(before + 3, PlayGamesPlatform.Instance.GetAchievement(SZ3Achievements.killedZombiesId).CurrentSteps);
 	}
 
 	[Fact]
