@@ -123,9 +123,9 @@ public class ServicesTests
 	{
 		StartDevice();
 		SZ3Achievements.PromptAuthentication();
-		// the player's steps are kept by the service across launches: count this device's
+		// the service keeps the player's steps across launches; this device reports how far its own count is ahead
 		int before = PlayGamesPlatform.Instance.GetAchievement(SZ3Achievements.killedZombiesId).CurrentSteps;
-		for(int i = 0; i < 3; i++)
+		for(int i = 0; i < before + 3; i++)
 			SZ3Achievements.KillZombie();
 		SZ3Achievements.ReportAchievements();
 		SZ3Achievements.ReportAchievements();
