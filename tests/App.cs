@@ -7,6 +7,7 @@ static class App
 {
 	public static void Launch()
 	{
+		Random.InitState(1); // the same zombies and puppies in each run
 		SceneBuilder.Register();
 		Application.LoadLevel(SceneBuilder.firstScene);
 		PlayerLoop.Step();
