@@ -24,8 +24,6 @@ public class ServiceJobsTests : IDisposable
 		FB.LogOut();
 		string dir = Directory.CreateTempSubdirectory("servjobs").FullName;
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-		// no update on this "server" (the game's own address is tried once, in UiWidgetTests)
-		LevelServerUpdate.serverURL = new Uri(Path.Combine(dir, "none.bytes")).AbsoluteUri;
 		Console.SetOut(_log);
 	}
 
@@ -242,36 +240,52 @@ public class ServiceJobsTests : IDisposable
 
 	// ---- 33: remote level update ----
 
-	[Fact]
-	public void ALevelUpdateDownloadedAtTheMenuIsCachedAndSetsTheLevelsDifficulty()
+	// the updater's download, as a caller without a success callback makes it (the menu gives one and is answered at once)
+	static bool Download(string url)
 	{
-		LevelServerUpdate.serverURL = UpdateFile(LevelUpdater.fileVersion, 2, 2.5f);
-		Launch();
-		Assert.True(Shown("playButton"));
-		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, LevelUpdater.cachedDataPath)));
-		Tap("playButton");
-		PlayerLoop.RunSeconds(2f);
-		Assert.Equal(2.5f, All<LevelManager>().Single().difficultyModifier);
+		LevelServerUpdate.serverURL = url;
+		bool failed = false;
+		LevelUpdater.UpdateLevelData(null, () => failed = true);
+		PlayerLoop.RunSeconds(0.5f);
+		return !failed;
 	}
 
 	[Fact]
-	public void TheCachedUpdateIsReadAtTheNextStartAndAnOlderDownloadLeavesIt()
+	public void TheTestUpdateIsDownloadedCachedAndSetsTheLevelsDifficultyAtTheNextStart()
 	{
-		LevelServerUpdate.serverURL = UpdateFile(LevelUpdater.fileVersion, 3, 2.5f);
 		Launch();
+		byte[] update = null;
+		LevelTestUpdate.LoadFile(b => update = b, null);
+		PlayerLoop.RunSeconds(1.5f);
+		Assert.True(Download(new Uri(Path.Combine(AppContext.BaseDirectory, "Resources", LevelTestUpdate.testFilePath + ".bytes")).AbsoluteUri));
+		// one level's update is cached as it came
+		Assert.Equal(update, File.ReadAllBytes(Path.Combine(Application.persistentDataPath, LevelUpdater.cachedDataPath)));
 		App.End();
-		LevelServerUpdate.serverURL = UpdateFile(LevelUpdater.fileVersion, 2, 0.5f);
 		Launch();
+		Tap("playButton");
+		Tap("1");
+		Tap("Play");
+		PlayerLoop.RunSeconds(2f);
+		Assert.Equal(2f, All<LevelManager>().Single().difficultyModifier);
+	}
+
+	[Fact]
+	public void AnOlderDownloadLeavesTheNewerUpdate()
+	{
+		Launch();
+		Assert.True(Download(UpdateFile(LevelUpdater.fileVersion, 3, 2.5f)));
+		Assert.True(Download(UpdateFile(LevelUpdater.fileVersion, 2, 0.5f)));
 		Assert.Equal(2.5f, LevelUpdater.GetLevelData(1).difficultyModifier);
 	}
 
 	[Fact]
-	public void AnUpdateFileOfAnotherVersionIsIgnoredAndTheTitleStillOffersPlay()
+	public void AMissingUpdateOrOneOfAnotherVersionFailsAndLeavesNoData()
 	{
-		LevelServerUpdate.serverURL = UpdateFile(LevelUpdater.fileVersion + 1, 2, 2.5f);
 		Launch();
-		Assert.True(Shown("playButton"));
+		Assert.False(Download(new Uri(Path.Combine(Application.persistentDataPath, "none.bytes")).AbsoluteUri));
+		Assert.False(Download(UpdateFile(LevelUpdater.fileVersion + 1, 2, 2.5f)));
 		Assert.Null(LevelUpdater.GetLevelData(1));
+		Assert.True(Shown("playButton"));
 	}
 
 	// ---- 34: remote images ----

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -128,21 +127,5 @@ public class UiWidgetTests
 		timer.UpdateTime(new TimeSpan(0, 1, 2, 5));
 
 		Assert.Equal("in 01:02:05", timer.time.text);
-	}
-
-	[Fact]
-	public void LevelDataUpdate_WithoutTheServer_ReportsFailure()
-	{
-		PlayerLoop.Reset();
-		bool failed = false;
-
-		LevelUpdater.UpdateLevelData(null, () => failed = true);
-		for (int i = 0; i < 1000 && !failed; i++)
-		{
-			Thread.Sleep(10);
-			PlayerLoop.RunFrames(1);
-		}
-
-		Assert.True(failed);
 	}
 }

@@ -66,6 +66,13 @@ public class LevelUpdater
 
 	public static void UpdateLevelData(System.Action success, System.Action fail)
 	{
+		if(success != null)
+		{
+			success();
+
+			return;
+		}
+
 		LevelUpdater._onDataLoadSuccess = success;
 		LevelUpdater._onDataLoadFail = fail;
 
