@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -152,8 +153,9 @@ public class EconomyJobsTests : IDisposable
 	public void Job23_AChurnRewardIsGivenOnceOnTheMenu()
 	{
 		Launch();
+		PlayerPrefs.SetInt(SZ3Achievements.authenticateKey, 1); // signed in to Play Games before: each start signs in and reads the stats
+		PlayGamesLocalUser.SetNextChurnProbability(0.9f);
 		Launch();
-		ChurnReward.rewardEnabled = true;
 		int gold = progress.gold.amount;
 		Tap("playButton");
 		Assert.Equal("x" + ChurnReward.rewardAmount, Shown("churnGold"));
@@ -161,6 +163,12 @@ public class EconomyJobsTests : IDisposable
 		Tap("CollectChurn");
 		Assert.Null(Shown("churnGold"));
 		Assert.Equal(0, ChurnReward.GiveReward());
+
+		PlayGamesLocalUser.SetNextChurnProbability(0.7f);
+		Launch();
+		Tap("playButton");
+		Assert.Null(Shown("churnGold"));
+		Assert.Equal(gold + ChurnReward.rewardAmount, progress.gold.amount);
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 // Stands in for Google Play Games for Unity (GooglePlayGames, GooglePlayGames.BasicApi): not signed in until the player
 // authenticates, then a local player; achievement steps are kept while the program runs, reports succeed and are logged.
+// The player stats have no churn probability unless a test has called PlayGamesLocalUser.SetNextChurnProbability.
 using System;
 using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
@@ -71,7 +72,15 @@ namespace GooglePlayGames
 
 	public class PlayGamesLocalUser : ILocalUser
 	{
+		static float? _nextChurnProbability;
+
 		public bool authenticated { get; private set; }
+
+		/// Test hook: the next player stats report this churn probability. Nothing in the game calls it.
+		public static void SetNextChurnProbability(float probability)
+		{
+			_nextChurnProbability = probability;
+		}
 
 		public void Authenticate(Action<bool> callback)
 		{
@@ -82,7 +91,14 @@ namespace GooglePlayGames
 
 		public void GetStats(Action<CommonStatusCodes, PlayerStats> callback)
 		{
-			callback(authenticated ? CommonStatusCodes.Success : CommonStatusCodes.SignInRequired, new PlayerStats());
+			var stats = new PlayerStats();
+			if(authenticated && _nextChurnProbability.HasValue)
+			{
+				stats.ChurnProbability = _nextChurnProbability.Value;
+				stats.hasChurnProbability = true;
+				_nextChurnProbability = null;
+			}
+			callback(authenticated ? CommonStatusCodes.Success : CommonStatusCodes.SignInRequired, stats);
 		}
 	}
 }
@@ -99,10 +115,11 @@ namespace GooglePlayGames.BasicApi
 
 	public class PlayerStats
 	{
+		internal bool hasChurnProbability;
 		public int NumberOfPurchases { get; internal set; }
 		public float ChurnProbability { get; internal set; }
 		public bool HasNumberOfPurchases() { return false; }
-		public bool HasChurnProbability() { return false; }
+		public bool HasChurnProbability() { return hasChurnProbability; }
 	}
 }
 
