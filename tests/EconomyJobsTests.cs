@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Facebook.Unity;
 using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -200,6 +201,22 @@ public class EconomyJobsTests : IDisposable
 		Assert.Equal(-1, progress.currentGateLevel);
 		Assert.Equal(51, progress.gold.amount);
 		Assert.Null(Program.Find("gateButton(Clone)"));
+	}
+
+	[Fact]
+	public void Job24_TheGateOpensForThreeInvitedFriends()
+	{
+		FB.LogOut();
+		Cloud(5, 0, 60);
+		Launch();
+		Tap("gateButton(Clone)");
+		Tap("InviteFriends"); // logged out: the first tap logs in
+		FB.SendNextRequestTo("ann", "bob");
+		Tap("InviteFriends");
+		Assert.Equal(0, progress.currentGateLevel);
+		FB.SendNextRequestTo("ann", "bob", "cy");
+		Tap("InviteFriends");
+		Assert.Equal(-1, progress.currentGateLevel);
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 // Stands in for the Facebook SDK for Unity (Facebook.Unity): log-in gives a local user whose friends and requests are those
-// in FB.friends and FB.requests (none unless a test puts some there), dialogs answer cancelled; answers come on a later frame.
+// in FB.friends and FB.requests (none unless a test puts some there), dialogs answer cancelled (unless a test has called
+// FB.SendNextRequestTo); answers come on a later frame.
 using System.Collections.Generic;
 using Amazon.Runtime.Internal;
 using UnityEngine;
@@ -28,7 +29,7 @@ namespace Facebook.Unity
 		public string Error { get; set; }
 		public bool Cancelled { get; set; }
 		public IDictionary<string, object> ResultDictionary { get; set; }
-		public IEnumerable<string> To { get { return new string[0]; } }
+		public IEnumerable<string> To { get; set; } = new string[0];
 		public string Url { get { return string.Empty; } }
 	}
 
@@ -50,6 +51,8 @@ namespace Facebook.Unity
 
 		// the local user's friends and app requests on the graph, as graph objects
 		public static readonly List<object> friends = new List<object>(), requests = new List<object>();
+
+		static string[] _nextRequestTo;
 
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
@@ -92,10 +95,18 @@ namespace Facebook.Unity
 			Answer(callback, r);
 		}
 
+		/// Test hook: the next request dialog is sent to these recipients. Nothing in the game calls it.
+		public static void SendNextRequestTo(params string[] recipients)
+		{
+			_nextRequestTo = recipients;
+		}
+
 		public static void AppRequest(string message, IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds, int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)
 		{
-			Debug.Log("Facebook: request dialog \"" + title + "\"" + (to != null ? " to " + string.Join(", ", to) : "") + " cancelled");
-			Answer(callback, new Result { Cancelled = true });
+			string[] sent = _nextRequestTo;
+			_nextRequestTo = null;
+			Debug.Log("Facebook: request dialog \"" + title + "\"" + (to != null ? " to " + string.Join(", ", to) : "") + (sent != null ? " sent to " + string.Join(", ", sent) : " cancelled"));
+			Answer(callback, sent != null ? new Result { To = sent } : new Result { Cancelled = true });
 		}
 
 		public static void GetAppLink(FacebookDelegate<IAppLinkResult> callback)
