@@ -47,13 +47,14 @@ public class EditorToolsTests : IDisposable
 	public void AnalysisWritesTheSpawnWeightsThePlayedLevelLoads()
 	{
 		LevelSettings s = Open("level_1");
+		for (int y = 2; y < 20; y++) // a wall past the first firing point's section
+			s.grid[new GridPoint(26, y)] = s.grid[new GridPoint(27, y)] = GridSpaceOrientation.Alone;
 		s.levelName = "edited_level";
 		s.AnalyzeLevel();
-		string dir = Path.Combine(Application.dataPath, "Resources", LevelSpawnManager.settingsDirectory);
-		string[] written = Directory.GetFiles(dir + "edited_level");
-		Assert.Equal(2, written.Length);
-		foreach (string f in written)
-			Assert.Equal(File.ReadAllBytes(dir + "level_1/" + Path.GetFileName(f)), File.ReadAllBytes(f));
+		// the first firing point's weights: the 6 spawn cells of its own section, then the 12 of the two behind the wall
+		byte[] w = File.ReadAllBytes(Path.Combine(Application.dataPath, "Resources", LevelSpawnManager.settingsDirectory + "edited_level", "weights_0.bytes"));
+		Assert.Equal(18, w.Length);
+		Assert.True(w.Skip(6).Max() < w.Take(6).Min());
 		PlayerLoop.RunSeconds(1f);
 		Assert.NotEmpty(Object.FindObjectsOfType<Zombie>());
 	}
