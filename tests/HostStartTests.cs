@@ -81,7 +81,7 @@ public class HostStartTests : IDisposable
 	}
 
 	[Fact]
-	public void TappingLevelOneShowsItsGoalsAndPlayLoadsTheGame()
+	public void LevelOnesInfoShowsItsGoalsAndPlayBuildsTheLevelWhereATouchDragReleaseFires()
 	{
 		ToMenu();
 		TapLevel(1);
@@ -92,16 +92,6 @@ public class HostStartTests : IDisposable
 		Assert.False(info.goalImages[1].gameObject.activeSelf);
 		EventSystem.Tap(info.transform.Find("Play").gameObject);
 		Assert.Equal(1, LevelConfig.levelId);
-		PlayerLoop.RunSeconds(2f);
-		Assert.Equal("game", Application.loadedLevelName);
-	}
-
-	[Fact]
-	public void TheGameSceneBuildsTheLevelAndATouchDragReleaseFires()
-	{
-		ToMenu();
-		TapLevel(1);
-		EventSystem.Tap(UIPersistentElements.instance.levelInfo.transform.Find("Play").gameObject);
 		PlayerLoop.RunSeconds(6f);
 		LevelManager m = UnityEngine.Object.FindObjectOfType<LevelManager>();
 		Assert.Equal(2, m.pathPoints.Length);

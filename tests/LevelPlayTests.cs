@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Playing a level through the game's own grid, bullet, zombie, explosion, walking and rewind code.
+// Playing a level through the game's own grid, bullet, zombie, explosion and rewind code.
 public class LevelPlayTests
 {
 	// a fresh start: no objects, no level chosen, no input manager yet
@@ -147,69 +147,5 @@ public class LevelPlayTests
 		crates.Rewind();
 		Assert.False(crate.destroyed);
 		Assert.True(crate.GetComponent<Collider>().enabled);
-	}
-
-	// Level one of the game, started the way the host starts the game and the menu starts a level.
-	static LevelManager PlayLevelOne()
-	{
-		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("level").FullName);
-		SceneBuilder.Register();
-		Application.LoadLevel(SceneBuilder.firstScene);
-		PlayerLoop.RunSeconds(3f);
-		LevelConfig.levelId = 1;
-		UIPersistentElements.instance.LoadGame();
-		PlayerLoop.RunSeconds(6f);
-		return Object.FindObjectOfType<LevelManager>();
-	}
-
-	// Touch, drag and release above the shooter: the level's first shot.
-	static void Shoot(LevelManager m)
-	{
-		Vector2 fire = Camera.main.WorldToScreenPoint(m.character.transform.position);
-		Input.SetTouch(fire + new Vector2(150f, 200f), TouchPhase.Began);
-		PlayerLoop.RunSeconds(1f);
-		Input.SetTouch(fire + new Vector2(300f, 250f), TouchPhase.Moved);
-		PlayerLoop.RunSeconds(1f);
-		Input.SetTouch(fire + new Vector2(300f, 250f), TouchPhase.Ended);
-		PlayerLoop.Step();
-	}
-
-	[Fact]
-	public void AfterThePointsLastShotTheShooterWalksToTheNextPoint()
-	{
-		LevelManager m = PlayLevelOne();
-		Assert.True(m.hud.topBar.visible); // the goal summary introduced the level and handed over to the HUD
-		Transform shooter = m.character.transform;
-		float start = shooter.position.x, next = m.pathPoints[1].position.x;
-		Shoot(m);
-		PlayerLoop.RunSeconds(5f);
-		float walking = shooter.position.x;
-		Assert.InRange(walking, start + 1f, next - 1f);
-		PlayerLoop.RunSeconds(15f);
-
-		Assert.Equal(next, shooter.position.x, 3);
-		Assert.Equal(1, m.currentArea);
-		Assert.False(m.turnInProgress);
-	}
-
-	[Fact]
-	public void RewindBringsBackTheTurnsKilledZombieAndWalksTheShooterBack()
-	{
-		LevelManager m = PlayLevelOne();
-		float start = m.character.transform.position.x;
-		Shoot(m);
-		Zombie zombie = System.Array.Find(Object.FindObjectsOfType<Zombie>(), z => z.gameObject.activeInHierarchy);
-		Explosion.CreateExplosion(zombie.transform.position, 1f, 10f, null, null);
-		Assert.False(zombie.gameObject.activeSelf);
-		PlayerLoop.RunSeconds(20f);
-		Assert.True(m.rewindAvailable);
-
-		m.Rewind();
-		PlayerLoop.RunSeconds(15f);
-
-		Assert.True(zombie.gameObject.activeSelf);
-		Assert.Equal(0, m.currentArea);
-		Assert.Equal(m.totalShots, m.shotsRemaining);
-		Assert.Equal(start, m.character.transform.position.x, 3);
 	}
 }

@@ -79,12 +79,19 @@ public class PlayJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void AfterTheFirstPointsShotTheLastAreaOpensWithTheLastStand()
+	public void AfterTheFirstPointsShotTheShooterWalksToTheLastAreaWhichOpensWithTheLastStand()
 	{
 		LevelManager m = Play(1);
+		Assert.True(m.hud.topBar.visible); // the goal summary introduced the level and handed over to the HUD
 		Assert.False(m.hud.lastStand.lastText.gameObject.activeSelf);
-		Miss(m);
+		Transform shooter = m.character.transform;
+		float start = shooter.position.x, next = m.pathPoints[1].position.x;
+		Touch(m, new Vector3(-5f, 5f, 0f));
+		PlayerLoop.RunSeconds(5f);
+		Assert.InRange(shooter.position.x, start + 1f, next - 1f); // walking there
+		PlayerLoop.RunSeconds(15f);
 
+		Assert.Equal(next, shooter.position.x, 3);
 		Assert.Equal(1, m.currentArea);
 		Assert.True(m.hud.lastStand.lastText.gameObject.activeSelf);
 		Assert.False(m.turnInProgress);
@@ -115,6 +122,7 @@ public class PlayJobsTests : IDisposable
 		LevelManager m = Play(2);
 		GameObject barrel = Object.FindObjectOfType<DestroyNode>().gameObject;
 		int gold = _TEMP_Progress.progress.gold.amount, standing = Standing().Length;
+		float start = m.character.transform.position.x;
 		Touch(m, barrel.transform.position + new Vector3(0f, 0.75f, 0f) - m.character.transform.position - new Vector3(0f, 1.5f, 0f));
 		PlayerLoop.RunSeconds(1f);
 		Assert.False(barrel.activeSelf);
@@ -129,6 +137,7 @@ public class PlayJobsTests : IDisposable
 		Assert.True(barrel.activeSelf);
 		Assert.Equal(standing, Standing().Length); // the zombies the barrel killed and the walk left behind
 		Assert.Equal(0, m.currentArea);
+		Assert.Equal(start, m.character.transform.position.x, 3); // walked back
 		Assert.Equal(m.totalShots, m.shotsRemaining);
 		Assert.Equal(gold, _TEMP_Progress.progress.gold.amount);
 		Assert.True(_TEMP_Progress.progress.unlockedRewind); // the next one costs gold

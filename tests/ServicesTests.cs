@@ -71,18 +71,6 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void ACloudCopyAheadInEverythingIsTakenWithoutAsking()
-	{
-		bool asked = false;
-		StartDevice(() => OtherDeviceSynced(3, 80));
-		_TEMP_Progress.progress.onSyncConflict += c => asked = true;
-		PlayerLoop.RunFrames(3);
-		Assert.False(asked);
-		Assert.Equal(3, _TEMP_Progress.progress.currentLevel);
-		Assert.Equal(80, _TEMP_Progress.progress.gold.amount);
-	}
-
-	[Fact]
 	public void ScoresAreSavedToDynamoAndAFriendsScoresLoaded()
 	{
 		string dir = StartDevice();

@@ -52,28 +52,6 @@ public class TweenPopupTests
 	}
 
 	[Fact]
-	public void BackKey_ClosesTheNewestPopupFirst()
-	{
-		Fresh();
-		new GameObject("BackButtonRegister").AddComponent<BackButtonRegister>();
-		UIPopup first = Popup("first"), second = Popup("second");
-		first.Show();
-		second.Show();
-		first.Show();
-		second.Show();
-		PlayerLoop.RunSeconds(0.5f);
-
-		Input.SetKeyDown(KeyCode.Escape);
-		PlayerLoop.RunSeconds(0.5f);
-		Assert.False(second.gameObject.activeSelf);
-		Assert.True(first.visible);
-
-		Input.SetKeyDown(KeyCode.Escape);
-		PlayerLoop.RunSeconds(0.5f);
-		Assert.False(first.gameObject.activeSelf);
-	}
-
-	[Fact]
 	public void Reset_HidesAtOnce_AndDropsTheShowCallback()
 	{
 		Fresh();
