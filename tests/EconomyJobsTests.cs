@@ -3,6 +3,8 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Facebook.Unity;
+using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -152,8 +154,9 @@ public class EconomyJobsTests : IDisposable
 	public void Job23_AChurnRewardIsGivenOnceOnTheMenu()
 	{
 		Launch();
+		PlayerPrefs.SetInt(SZ3Achievements.authenticateKey, 1); // signed in to Play Games before: each start signs in and reads the stats
+		PlayGamesLocalUser.SetNextChurnProbability(0.9f);
 		Launch();
-		ChurnReward.rewardEnabled = true;
 		int gold = progress.gold.amount;
 		Tap("playButton");
 		Assert.Equal("x" + ChurnReward.rewardAmount, Shown("churnGold"));
@@ -161,6 +164,12 @@ public class EconomyJobsTests : IDisposable
 		Tap("CollectChurn");
 		Assert.Null(Shown("churnGold"));
 		Assert.Equal(0, ChurnReward.GiveReward());
+
+		PlayGamesLocalUser.SetNextChurnProbability(0.7f);
+		Launch();
+		Tap("playButton");
+		Assert.Null(Shown("churnGold"));
+		Assert.Equal(gold + ChurnReward.rewardAmount, progress.gold.amount);
 	}
 
 	[Fact]
@@ -192,6 +201,22 @@ public class EconomyJobsTests : IDisposable
 		Assert.Equal(-1, progress.currentGateLevel);
 		Assert.Equal(51, progress.gold.amount);
 		Assert.Null(Program.Find("gateButton(Clone)"));
+	}
+
+	[Fact]
+	public void Job24_TheGateOpensForThreeInvitedFriends()
+	{
+		FB.LogOut();
+		Cloud(5, 0, 60);
+		Launch();
+		Tap("gateButton(Clone)");
+		Tap("InviteFriends"); // logged out: the first tap logs in
+		FB.SendNextRequestTo("ann", "bob");
+		Tap("InviteFriends");
+		Assert.Equal(0, progress.currentGateLevel);
+		FB.SendNextRequestTo("ann", "bob", "cy");
+		Tap("InviteFriends");
+		Assert.Equal(-1, progress.currentGateLevel);
 	}
 
 	[Fact]
