@@ -103,6 +103,7 @@ public class ServiceJobsTests : IDisposable
 
 		Tap("facebookLogout");
 		Assert.True(Shown("messagesLogin"));
+		Assert.DoesNotContain("Exception", _log.ToString()); // the highlighted inbox button
 	}
 
 	[Fact]

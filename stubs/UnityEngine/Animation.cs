@@ -27,6 +27,8 @@ namespace UnityEngine
 		public Keyframe[] keys;
 		public WrapMode preWrapMode, postWrapMode;
 
+		/// <summary>An empty curve, as Unity gives a serialized curve that was never set.</summary>
+		public AnimationCurve() : this(new Keyframe[0]) { }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
 
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
