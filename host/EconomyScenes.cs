@@ -23,6 +23,9 @@ public static partial class SceneBuilder
 		Child<HideOnStart>(ui, "hideStoreOnStart").popups = new TweenVisibleBase[] { iap };
 
 		ButtonOn(p.energy.gameObject, "addLives", () => p.energyPopup.Show("top_bar"));
+		p.energy.rechargeTime = Timer(p.energy.gameObject, "rechargeTime", UIDateTimePrecision.Minutes);
+		p.energyPopup.energyDisplay = Child<UIEnergyDisplay>(p.energyPopup.gameObject, "energyDisplay");
+		p.energyPopup.energyDisplay.rechargeTime = Timer(p.energyPopup.energyDisplay.gameObject, "rechargeTime", UIDateTimePrecision.Minutes);
 		p.energyPopup.backgroundDim = dim;
 		p.energyPopup.cost = Child<Text>(p.energyPopup.gameObject, "refillCost");
 		p.energyPopup.purchaseButton = p.energyPopup.transform.Find("Refill").gameObject;
@@ -32,6 +35,8 @@ public static partial class SceneBuilder
 		p.punchCardButton = Child<UIPunchCardButton>(ui, "punchCardButton");
 		Add(p.punchCardButton.gameObject, typeof(Button));
 		p.punchCardButton.GetComponent<Button>().onClick.AddListener(() => p.punchCard.Show());
+		p.punchCardButton.refreshTime = Timer(p.punchCardButton.gameObject, "refreshTime", UIDateTimePrecision.Hours);
+		p.punchCard.refreshTime = Timer(p.punchCard.gameObject, "refreshTime", UIDateTimePrecision.Hours);
 		p.punchCard.backgroundDim = dim;
 		p.punchCard.claimButton = ButtonOn(p.punchCard.gameObject, "Claim", p.punchCard.CollectReward).gameObject;
 		ButtonOn(p.punchCard.gameObject, "ClosePunchCard", p.punchCard.Close);
@@ -39,6 +44,7 @@ public static partial class SceneBuilder
 		UIGateInfo gate = p.gateInfo = Hidden(Child<UIGateInfo>(ui, "gateInfo"));
 		gate.backgroundDim = dim;
 		gate.cost = Child<Text>(gate.gameObject, "skipCost");
+		gate.waitTime = Timer(gate.gameObject, "waitTime", UIDateTimePrecision.Hours);
 		gate.level0Marker = Child<Image>(gate.gameObject, "played0").gameObject;
 		gate.level1Marker = Child<Image>(gate.gameObject, "played1").gameObject;
 		gate.level2Marker = Child<Image>(gate.gameObject, "played2").gameObject;
@@ -49,6 +55,7 @@ public static partial class SceneBuilder
 
 		UIDailyLevel daily = p.dailyLevel = Hidden(Child<UIDailyLevel>(ui, "dailyLevel"));
 		daily.backgroundDim = dim;
+		daily.timer = Timer(daily.gameObject, "timer", UIDateTimePrecision.Hours);
 		daily.levelButtons = new UIDailyLevelButton[DailyLevelManager.dailyLevelCount];
 		for (int i = 0; i < daily.levelButtons.Length; i++)
 		{
@@ -70,6 +77,7 @@ public static partial class SceneBuilder
 		crate.background = dim;
 		crate.amount = Child<Text>(crate.gameObject, "crateGold");
 		crate.price = Child<Text>(crate.gameObject, "cratePrice");
+		crate.crateTime = Timer(crate.gameObject, "crateTime", UIDateTimePrecision.Hours);
 		crate.purchaseButton = ButtonOn(crate.gameObject, "OpenCrate", crate.OnBuyClicked).gameObject;
 		ButtonOn(crate.gameObject, "CloseCrate", crate.Close);
 		p.lootCrateButton = Child<UILootCrateButton>(ui, "lootCrateButton").gameObject;
@@ -99,6 +107,14 @@ public static partial class SceneBuilder
 		h.sheenAnimation = new AnimationCurve();
 		h.pulseAnimation = new AnimationCurve();
 		return h;
+	}
+
+	// a countdown showing the fields its wait needs (Unity's inspector sets the precision)
+	static UIDateTime Timer(GameObject parent, string name, UIDateTimePrecision precision)
+	{
+		UIDateTime timer = Child<UIDateTime>(parent, name);
+		timer.precision = precision;
+		return timer;
 	}
 
 	static UISZ3ProgressData ProgressData(UIConflictWindow window, string name)

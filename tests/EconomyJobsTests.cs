@@ -145,6 +145,7 @@ public class EconomyJobsTests : IDisposable
 		Assert.Equal(gold + 1, progress.gold.amount);
 		Assert.Equal(1, _TEMP_Progress.punchCard.progress);
 		Assert.InRange(_TEMP_Progress.punchCard.cooldownTimer.TotalSeconds, 3590, 3600);
+		Assert.StartsWith("00:59:", UIPersistentElements.instance.punchCardButton.refreshTime.time.text);
 		Assert.Null(Program.Find("Claim"));
 	}
 

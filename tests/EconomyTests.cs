@@ -92,6 +92,8 @@ public class EconomyTests : IDisposable
 		Start();
 		Assert.Equal(4, _TEMP_Progress.energy.energy);
 		Assert.InRange(_TEMP_Progress.energy.rechargeTimer.TotalSeconds, 1780, 1790);
+		PlayerLoop.RunSeconds(3f); // the menu's top bar
+		Assert.StartsWith("29:", UIPersistentElements.instance.energy.rechargeTime.time.text);
 
 		UIEnergyPopup popup = UIPersistentElements.instance.energyPopup;
 		popup.Purchase();
