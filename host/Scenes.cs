@@ -157,6 +157,7 @@ public static partial class SceneBuilder
 		hud.restartButton = ButtonOn(root, "restartButton", hud.Restart);
 		hud.levelWin = Popup<UILevelWin>(root, "levelWin");
 		ButtonOn(hud.levelWin.gameObject, "Next", hud.levelWin.Next);
+		BuildReviewBribe(root, hud);
 		hud.levelLose = Popup<UILevelLose>(root, "levelLose");
 		ButtonOn(hud.levelLose.gameObject, "Restart", hud.levelLose.Restart);
 		hud.continueScreen = Hidden(Child<UIContinueScreen>(root, "continueScreen"));
@@ -166,6 +167,22 @@ public static partial class SceneBuilder
 		hud.rewindScreen.closeButton = hud.rewindScreen.transform.Find("Close").GetComponent<Button>();
 		ButtonOn(hud.rewindScreen.gameObject, "Rewind", hud.rewindScreen.Purchase);
 		return hud;
+	}
+
+	/// <summary>The review bribe after the first win past level 4: asked whether they like the game, the player is offered
+	/// the store's review page or a mail to the studio.</summary>
+	static void BuildReviewBribe(GameObject root, _TEMP_Hud hud)
+	{
+		UIReviewBribe bribe = hud.reviewBribe = Hidden(Child<UIReviewBribe>(root, "reviewBribe"));
+		bribe.bribeScreen = Hidden(Child<TweenVisible>(bribe.gameObject, "bribeScreen"));
+		bribe.reviewScreen = Hidden(Child<TweenVisible>(bribe.gameObject, "reviewScreen"));
+		bribe.emailScreen = Hidden(Child<TweenVisible>(bribe.gameObject, "emailScreen"));
+		TextOn(bribe.bribeScreen.gameObject, "likeQuestion", "Do you like the game?");
+		ButtonOn(bribe.bribeScreen.gameObject, "Yes", () => { bribe.bribeScreen.Hide(); bribe.reviewScreen.Show(); });
+		ButtonOn(bribe.bribeScreen.gameObject, "No", () => { bribe.bribeScreen.Hide(); bribe.emailScreen.Show(); });
+		ButtonOn(bribe.reviewScreen.gameObject, "ReviewApp", bribe.ReviewApp);
+		ButtonOn(bribe.emailScreen.gameObject, "Email", bribe.Email);
+		ButtonOn(bribe.gameObject, "Close", bribe.Close);
 	}
 
 	/// <summary>A popup, saved hidden, with its close button.</summary>

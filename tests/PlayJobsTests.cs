@@ -107,6 +107,15 @@ public class PlayJobsTests : IDisposable
 		Assert.StartsWith("Score: ", m.hud.levelWin.scoreText.text);
 		Assert.True(_TEMP_Progress.levelsDirectory.levels[0].stars > 0);
 		Assert.Equal(1, _TEMP_Progress.progress.currentLevel);
+
+		// the first win past level 4 asks for a review before going on (from level 1: to the map)
+		_TEMP_Progress.progress.UnlockToLevel(5);
+		Tap(m.hud.levelWin, "Next");
+		PlayerLoop.RunSeconds(1f);
+		Assert.True(m.hud.reviewBribe.visible);
+		Tap(m.hud.reviewBribe, "Close");
+		PlayerLoop.RunSeconds(3f);
+		Assert.Equal("menu", Application.loadedLevelName);
 	}
 
 	[Fact]
