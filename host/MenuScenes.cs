@@ -11,7 +11,7 @@ public static partial class SceneBuilder
 		Button quitButton = ButtonOn(menu.titleScreen.gameObject, "quitButton", null);
 		quitButton.onClick.AddListener(quitButton.gameObject.AddComponent<UIAndroidQuitButton>().OnClick);
 
-		UISpookyModePopup spooky = Hidden(Child<UISpookyModePopup>(root, "spookyModePopup"));
+		UISpookyModePopup spooky = HiddenByPose(Child<UISpookyModePopup>(root, "spookyModePopup"));
 		spooky.background = Hidden(Child<TweenVisible>(root, "spookyBackground"));
 		ButtonOn(spooky.gameObject, "yes", spooky.YesClicked);
 		ButtonOn(spooky.gameObject, "no", spooky.NoClicked);

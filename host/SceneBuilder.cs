@@ -18,6 +18,7 @@ public static partial class SceneBuilder
 
 	static readonly List<GameObject> _roots = new List<GameObject>();
 	static readonly List<TweenVisibleBase> _hidden = new List<TweenVisibleBase>();
+	static readonly List<TweenVisibleBase> _posed = new List<TweenVisibleBase>();
 	static readonly Dictionary<Type, Type> _concrete = new Dictionary<Type, Type>();
 	static readonly Assembly _game = typeof(Initializer).Assembly;
 
@@ -46,8 +47,11 @@ public static partial class SceneBuilder
 			root.SetActive(true);
 		foreach (TweenVisibleBase t in _hidden)
 			t.visible = false;
+		foreach (TweenVisibleBase t in _posed)
+			t.gameObject.SetActive(true);
 		_roots.Clear();
 		_hidden.Clear();
+		_posed.Clear();
 	}
 
 	// ---- building blocks ----
@@ -193,6 +197,14 @@ public static partial class SceneBuilder
 	static T Hidden<T>(T t) where T : TweenVisibleBase
 	{
 		_hidden.Add(t);
+		return t;
+	}
+
+	/// <summary>Saved hidden by its pose alone (scaled to nothing, still active), so its Start runs with the scene: for a
+	/// popup that shows itself there.</summary>
+	static T HiddenByPose<T>(T t) where T : TweenVisibleBase
+	{
+		_posed.Add(Hidden(t));
 		return t;
 	}
 

@@ -170,6 +170,8 @@ public class MenuJobsTests : IDisposable
 	public void SpookyModeHoldsOnlyAtHalloweenAndTheOptionsOfferItOnlyThen()
 	{
 		bool halloween = Season(DateTime.Now) == "Halloween";
+		Relaunch(); // not the first launch: at Halloween the menu asks
+		Assert.Equal(halloween, Find<UISpookyModePopup>().visible);
 		UIJumpScare.spookyMode = true;
 		Assert.Equal(halloween, UIJumpScare.spookyMode);
 		UIJumpScare.OnShowSpookyModePrompt();
