@@ -69,9 +69,7 @@ public static partial class SceneBuilder
 		ButtonOn(daily.gameObject, "CloseDaily", daily.Close);
 		Button dailyButton = ButtonOn(ui, "dailyLevelsButton", p.ShowDailyLevels);
 		p.dailyLevelsButton = dailyButton.gameObject;
-		UIShowDailyLevelsButton stars = Child<UIShowDailyLevelsButton>(dailyButton.gameObject, "starsCount");
-		stars.highlight = Highlight(stars.gameObject, "highlight");
-		stars.otherHighlight = Highlight(stars.gameObject, "otherHighlight");
+		Child<UIShowDailyLevelsButton>(dailyButton.gameObject, "starsCount");
 
 		UILootCratePopup crate = p.cratePopup = Hidden(Child<UILootCratePopup>(ui, "cratePopup"));
 		crate.background = dim;
@@ -98,15 +96,6 @@ public static partial class SceneBuilder
 		conflict.backgroundDim = sync.backgroundDim;
 		conflict.localData = ProgressData(conflict, "Local");
 		conflict.remoteData = ProgressData(conflict, "Cloud");
-	}
-
-	// a serialized curve is never null in Unity: an empty one
-	static UIButtonHighlight Highlight(GameObject parent, string name)
-	{
-		UIButtonHighlight h = Child<UIButtonHighlight>(parent, name);
-		h.sheenAnimation = new AnimationCurve();
-		h.pulseAnimation = new AnimationCurve();
-		return h;
 	}
 
 	// a countdown showing the fields its wait needs (Unity's inspector sets the precision)
