@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -177,5 +178,19 @@ public class PlayJobsTests : IDisposable
 		Touch(m, new Vector3(5f, 5f, 0f));
 		PlayerLoop.RunSeconds(1f);
 		Assert.Equal(m.totalShots - 1, m.shotsRemaining);
+	}
+
+	[Fact]
+	public void ShotsTheRouletteAddsAllFireAndTheCounterLosesAnIconEachShot()
+	{
+		LevelManager m = Play(1);
+		m.AddShots(3); // the roulette's More shots
+		for (int shots = 6; shots > 0; shots--)
+		{
+			Assert.Equal(shots, m.shotsRemaining);
+			Assert.Equal(shots, m.hud.shotCounter.GetComponentsInChildren<Image>().Length);
+			Miss(m);
+		}
+		Assert.True(m.hud.continueScreen.visible); // out of shots
 	}
 }

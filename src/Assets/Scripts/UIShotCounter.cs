@@ -15,21 +15,7 @@ public class UIShotCounter : MonoBehaviour
 	{
 		_bullets = new List<Transform>(shots);
 		
-		Transform parent = transform;
-		for (int i = 0; i < shots; ++i)
-		{
-			Transform newBullet = Instantiate(bulletPrefab) as Transform;
-			newBullet.SetParent(parent, false);
-			newBullet.localPosition = new Vector3(i * spacing, 0.0f, 0.0f);
-			
-			newBullet.localScale = Vector3.one;
-		
-			_bullets.Add(newBullet);
-		}
-	
-		_shotCount = shots;
-		
-		_bullets[_shotCount - 1].localScale = new Vector3(1.4f, 1.4f, 1.4f);
+		SetShots(shots);
 	}
 	
 	public void UseShot()
@@ -44,13 +30,23 @@ public class UIShotCounter : MonoBehaviour
 	{
 		_shotCount = shots;
 		
+		Transform parent = transform;
+		for (int i = _bullets.Count; i < shots; ++i)
+		{
+			Transform newBullet = Instantiate(bulletPrefab) as Transform;
+			newBullet.SetParent(parent, false);
+			newBullet.localPosition = new Vector3(i * spacing, 0.0f, 0.0f);
+		
+			_bullets.Add(newBullet);
+		}
+		
 		for (int i = 0; i < _bullets.Count; ++i)
 		{
 			_bullets[i].gameObject.SetActive(i < _shotCount);	
 			_bullets[i].localScale = Vector3.one;
 		}
 		
-		_bullets[Mathf.Min(_shotCount, _bullets.Count) - 1].localScale = new Vector3(1.4f, 1.4f, 1.4f);
+		_bullets[_shotCount - 1].localScale = new Vector3(1.4f, 1.4f, 1.4f);
 	}
 	
 	protected void OnAnimateShot()
