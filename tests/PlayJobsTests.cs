@@ -180,6 +180,40 @@ public class PlayJobsTests : IDisposable
 		Assert.Equal(m.totalShots - 1, m.shotsRemaining);
 	}
 
+	// a shot that misses while every zombie standing is blown up
+	static void KillAll(LevelManager m)
+	{
+		Touch(m, new Vector3(-5f, 5f, 0f));
+		foreach (Zombie z in Standing())
+			Explosion.CreateExplosion(z.transform.position, 1f, 10f, null, null);
+		PlayerLoop.RunSeconds(20f);
+	}
+
+	[Fact]
+	public void RewindTakesBackTheRampageWithTheTurnThatStartedItAndKeepsItAfterALaterTurn()
+	{
+		LevelManager m = Play(1);
+		m.AddShots(3); // the roulette's More shots
+		UIGoalImage goal = m.hud.goals.goalImages[0];
+		KillAll(m);
+		Assert.True(LevelManager.rampage);
+		Assert.Equal(0f, goal.goalText.color.a);
+
+		m.Rewind();
+		PlayerLoop.RunSeconds(15f);
+		Assert.False(LevelManager.rampage);
+		Assert.True(m.hud.goals.visible);
+		Assert.Equal(1f, goal.goalText.color.a); // the count shows again, the check mark goes
+		Assert.Equal(0f, goal.checkMark.color.a);
+
+		KillAll(m);
+		Miss(m);
+		m.Rewind();
+		PlayerLoop.RunSeconds(2f);
+		Assert.True(LevelManager.rampage);
+		Assert.False(m.hud.goals.visible);
+	}
+
 	[Fact]
 	public void ShotsTheRouletteAddsAllFireAndTheCounterLosesAnIconEachShot()
 	{

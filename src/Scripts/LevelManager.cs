@@ -519,6 +519,7 @@ public class LevelManager : MonoBehaviour {
 		lastTurnArea = currentArea;
 		lastTurnRemainingShots = shotsRemaining;
 		lastTurnShots = currentShots;
+		_lastTurnRampage = rampage;
 		
 		spawnManager.StartTurn();
 		hud.UseBullet();

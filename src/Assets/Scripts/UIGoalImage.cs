@@ -88,7 +88,7 @@ public class UIGoalImage : TweenVisible {
 		}
 		else {
 			goalText.text = _goal.count + "/" + _goal.amountNeeded;
-            if (!goalText.gameObject.activeSelf) {
+            if (goalText.color.a == 0) {
                 goalText.color = new Color(1, 1, 1, 1);
                 checkMark.color = new Color(1, 1, 1, 0);
             }
