@@ -232,4 +232,17 @@ public class EconomyJobsTests : IDisposable
 		Assert.Equal(1f, Time.timeScale);
 		Assert.False(roulette.shown);
 	}
+
+	[Fact]
+	public void Job25_ADailyLevelWonAtAGateKeepsItsStarsAndLeavesTheGateAsItWas()
+	{
+		Cloud(5, 0, 60);
+		Launch();
+		LevelInfo daily = _TEMP_Progress.levelsDirectory.singleLevels[0];
+		_TEMP_Progress.FinishLevel(daily.index, daily.levelId, 1f, 1f, 1f);
+		Assert.Equal(1, daily.stars);
+		Assert.Equal(0, progress.currentGateLevel);
+		Tap("gateButton(Clone)");
+		Assert.True(Program.Find("PlayGate").activeInHierarchy);
+	}
 }

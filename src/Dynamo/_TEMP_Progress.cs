@@ -174,11 +174,11 @@ public class _TEMP_Progress : MonoBehaviour
 	
 	public static LevelEndData FinishLevel(int level, int levelId, float levelCompletion, float fooCompletion, float score)
 	{
-		var data	= progress.FinishLevel(level, levelCompletion, fooCompletion);
+		var data	= progress.FinishLevel(level, levelId, levelCompletion, fooCompletion);
 		
 		if( fooCompletion >= 1f && levelCompletion >= 1f )
 		{
-			if( progress.currentGateLevel <= 0 )
+			if( !progress.IsCurrentGateLevel(levelId) )
 			{
 				var previousHighscore	= levelsDirectory.organizedLevels[levelId].score;
 				levelsDirectory.organizedLevels[levelId].score	= score;

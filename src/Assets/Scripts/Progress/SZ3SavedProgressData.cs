@@ -104,10 +104,10 @@ public class SZ3SavedProgressData : SZ3ProgressData
 		_file.Synchronize();
 	}
 
-	public LevelEndData FinishLevel(int levelNumber, float levelCompletion, float fooCompletion)
+	public LevelEndData FinishLevel(int levelNumber, int levelId, float levelCompletion, float fooCompletion)
 	{
 		// check correct level
-		if(levelNumber < 0 ? currentGateLevel < 0 : levelNumber < this.currentLevel)
+		if(levelNumber < 0 ? !IsCurrentGateLevel(levelId) : levelNumber < this.currentLevel)
 		{
 			return new LevelEndData(false, 0, 0);
 		}
@@ -169,6 +169,16 @@ public class SZ3SavedProgressData : SZ3ProgressData
 
 
 	
+	// a level of the gate being played (daily levels have index -1 too)
+	public bool IsCurrentGateLevel(int levelId)
+	{
+		if(currentGateLevel < 0)
+			return false;
+
+		GateInfo gate = _TEMP_Progress.levelsDirectory.organizedGates[currentLevel];
+		return levelId == gate.level0.levelId || levelId == gate.level1.levelId || levelId == gate.level2.levelId;
+	}
+
 	// ACTIONS
 	public void PassCurrentGate(string unlockType)
 	{
