@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -195,5 +196,53 @@ public class PlayJobsTests : IDisposable
 		Touch(m, new Vector3(5f, 5f, 0f));
 		PlayerLoop.RunSeconds(1f);
 		Assert.Equal(m.totalShots - 1, m.shotsRemaining);
+	}
+
+	// a shot that misses while every zombie standing is blown up
+	static void KillAll(LevelManager m)
+	{
+		Touch(m, new Vector3(-5f, 5f, 0f));
+		foreach (Zombie z in Standing())
+			Explosion.CreateExplosion(z.transform.position, 1f, 10f, null, null);
+		PlayerLoop.RunSeconds(20f);
+	}
+
+	[Fact]
+	public void RewindTakesBackTheRampageWithTheTurnThatStartedItAndKeepsItAfterALaterTurn()
+	{
+		LevelManager m = Play(1);
+		m.AddShots(3); // the roulette's More shots
+		UIGoalImage goal = m.hud.goals.goalImages[0];
+		KillAll(m);
+		Assert.True(LevelManager.rampage);
+		Assert.Equal(0f, goal.goalText.color.a);
+
+		m.Rewind();
+		PlayerLoop.RunSeconds(15f);
+		Assert.False(LevelManager.rampage);
+		Assert.True(m.hud.goals.visible);
+		Assert.Equal(1f, goal.goalText.color.a); // the count shows again, the check mark goes
+		Assert.Equal(0f, goal.checkMark.color.a);
+
+		KillAll(m);
+		Miss(m);
+		m.Rewind();
+		PlayerLoop.RunSeconds(2f);
+		Assert.True(LevelManager.rampage);
+		Assert.False(m.hud.goals.visible);
+	}
+
+	[Fact]
+	public void ShotsTheRouletteAddsAllFireAndTheCounterLosesAnIconEachShot()
+	{
+		LevelManager m = Play(1);
+		m.AddShots(3); // the roulette's More shots
+		for (int shots = 6; shots > 0; shots--)
+		{
+			Assert.Equal(shots, m.shotsRemaining);
+			Assert.Equal(shots, m.hud.shotCounter.GetComponentsInChildren<Image>().Length);
+			Miss(m);
+		}
+		Assert.True(m.hud.continueScreen.visible); // out of shots
 	}
 }
