@@ -88,6 +88,20 @@ public class EditorToolsTests : IDisposable
 		Assert.Equal(2, Object.FindObjectOfType<LevelManager>().pathPoints.Length);
 	}
 
+	[Fact]
+	public void RemovingASectionKeepsTheColumnsPastTheLastWholeSection()
+	{
+		LevelData d; // the game's file of level 1: its grid has a border of 5 round the sections
+		using (BinaryReader reader = new BinaryReader(new MemoryStream(Resources.Load<TextAsset>("LevelData/level_1").bytes)))
+			d = new LevelData(reader);
+		int section = LevelBaseSettings.LoadSettings("Areas_2").physicalSegmentWidth, width = d.grid.width;
+		Assert.NotEqual(0, width % section);
+
+		d.grid.RemoveSections(new[] { 1 }, section);
+		Assert.Equal(width - section, d.grid.width);
+		Assert.NotEqual(GridSpaceOrientation.None, d.grid[new GridPoint(d.grid.width - 1, 5)]); // the floor in the right border
+	}
+
 	static GridSelection Cells(int x, int y, int w, int h)
 	{
 		return new GridSelection { start = new GridPoint(x, y), end = new GridPoint(x + w - 1, y + h - 1), width = w, height = h };
@@ -154,6 +168,31 @@ public class EditorToolsTests : IDisposable
 		GridPoint end = GridUtils.PointAtPosition(s.grid.width, s.grid.height, point.transform.position);
 		Assert.InRange(end.x, 3, 11);
 		Assert.InRange(end.y, 2, 11);
+	}
+
+	[Fact]
+	public void PhysicsSimulatorBouncesAPointOffTheBoxItPushesUp()
+	{
+		LevelSettings s = Open("level_1");
+		for (int i = 2; i <= 12; i++)
+			s.grid[new GridPoint(2, i)] = s.grid[new GridPoint(12, i)] = s.grid[new GridPoint(i, 12)] = GridSpaceOrientation.Alone;
+		GridPhysicsBox box = new GameObject("box").AddComponent<GridPhysicsBox>();
+		box.transform.SetParent(s.transform, false);
+		Vector3 boxAt = box.transform.localPosition = GridUtils.PositionAtPoint(s.grid.width, s.grid.height, new GridPoint(5, 7));
+		PhysicsSimulator sim = new GameObject("simulator").AddComponent<PhysicsSimulator>();
+		sim.Init(s);
+		GridPhysicsPoint point = new GameObject("point").AddComponent<GridPhysicsPoint>();
+		point.Fire(0, GridPhysicsObject.unitsPerTick, new GridPoint(5, 3)); // straight up into the box
+		float start = GridUtils.PositionAtPoint(s.grid.width, s.grid.height, new GridPoint(5, 3)).y, lowest = start;
+		sim.Simulate(point);
+
+		bool done = false;
+		sim.Playback(() => done = true);
+		for (int i = 0; i < 600 && !done; i++, lowest = Mathf.Min(lowest, point.transform.position.y))
+			PlayerLoop.Step();
+		Assert.True(done);
+		Assert.True(box.transform.position.y > boxAt.y + 1f);
+		Assert.True(lowest < start - 0.5f); // back down
 	}
 
 	static T Bone<T>(Transform parent, string name) where T : Component
@@ -269,6 +308,20 @@ public class EditorToolsTests : IDisposable
 		Assert.Equal(2, sel.count);
 		Assert.Equal(5, sel[0].start.x);
 		Assert.True(s.spawnManager.zombieSpawns[0].spawns[new GridPoint(5, 1)]);
+
+		sel[0] = Cells(6, 0, 3, 4); // a step that overlaps only its own cells
+		Assert.Equal(6, sel[0].start.x);
+	}
+
+	[Fact]
+	public void FillingAnEmptyPocketStopsAtTheSideOfTheGrid()
+	{
+		LevelSettings s = Open("level_1");
+		int w = s.grid.width;
+		s.grid[new GridPoint(w - 2, 2)] = s.grid[new GridPoint(w - 1, 3)] = GridSpaceOrientation.Alone; // a pocket in the right corner
+		s.grid.FillGridAtIndex(GridUtils.PointToIndex(w, s.grid.height, new GridPoint(w - 1, 2)), true);
+		Assert.NotEqual(GridSpaceOrientation.None, s.grid[new GridPoint(w - 1, 2)]);
+		Assert.Equal(GridSpaceOrientation.None, s.grid[new GridPoint(0, 3)]);
 	}
 
 	// job 36: the debug tools

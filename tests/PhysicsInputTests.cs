@@ -38,6 +38,26 @@ public class PhysicsInputTests
 	}
 
 	[Fact]
+	public void ForceNodeWithADurationActivatesItsNodesOnceWhenTheForceEndsAndWithoutOneAtOnce()
+	{
+		ForceNode Node(float duration, params ConstructNode[] attached)
+		{
+			var node = new GameObject("node").AddComponent<Rigidbody>().gameObject.AddComponent<ForceNode>();
+			node.force = Vector3.up;
+			node.forceDuration = duration;
+			node.attachedNodes = attached;
+			return node;
+		}
+		ForceNode last = Node(0f), kick = Node(0f, last), push = Node(0.5f, kick);
+
+		push.Activate();
+		Assert.Equal(0f, kick.GetComponent<Rigidbody>().velocity.y); // not while the force lasts
+		PlayerLoop.RunSeconds(1f);
+		Assert.Equal(1f, kick.GetComponent<Rigidbody>().velocity.y, 3);
+		Assert.Equal(1f, last.GetComponent<Rigidbody>().velocity.y, 3);
+	}
+
+	[Fact]
 	public void WallCrawlerWalksOnTheGroundLayerAndTurnsDownAtItsEdge()
 	{
 		Box("ground", new Vector3(0f, -0.5f, 0f), new Vector3(4f, 1f, 1f));
@@ -52,6 +72,48 @@ public class PhysicsInputTests
 		for (int i = 0; i < 60 && crawler.transform.eulerAngles.z == 0f; i++) PlayerLoop.RunFrames(1);
 		Assert.Equal(270f, crawler.transform.eulerAngles.z, 2);
 		Assert.InRange(crawler.transform.position.x, 2.5f, 2.8f);
+	}
+
+	[Fact]
+	public void WallCrawlerWithADistanceCrawlsItAgainEachTimeItIsActivated()
+	{
+		Box("ground", new Vector3(0f, -0.5f, 0f), new Vector3(20f, 1f, 1f));
+		var crawler = Box("crawler", new Vector3(0f, 0.6f, 0f), Vector3.one).AddComponent<WallCrawlerNode>();
+		crawler.attachedNodes = new ConstructNode[0];
+		crawler.moveSpeed = 3f;
+		crawler.distance = 1f;
+
+		crawler.Activate();
+		PlayerLoop.RunSeconds(1f);
+		float x = crawler.transform.position.x;
+		Assert.InRange(x, 1f, 1.2f);
+		crawler.Activate();
+		PlayerLoop.RunSeconds(1f);
+		Assert.InRange(crawler.transform.position.x, x + 1f, x + 1.2f);
+	}
+
+	[Fact]
+	public void FlashlightDropsTheShadowOfABoxSwitchedOffOrDestroyedInItsLight()
+	{
+		var light = new GameObject("light");
+		light.AddComponent<SphereCollider>().isTrigger = true;
+		light.GetComponent<SphereCollider>().radius = 5f;
+		light.AddComponent<Rigidbody>().isKinematic = true;
+		light.AddComponent<Flashlight>();
+		var crate = Box("crate", new Vector3(2f, 0f, 0f), Vector3.one);
+		bool Shadowed() { return System.Array.Exists(light.GetComponent<MeshFilter>().sharedMesh.vertices, v => v != Vector3.zero); }
+
+		PlayerLoop.RunFrames(2);
+		Assert.True(Shadowed());
+		crate.SetActive(false);
+		PlayerLoop.RunFrames(2);
+		Assert.False(Shadowed());
+		crate.SetActive(true);
+		PlayerLoop.RunFrames(2);
+		Assert.True(Shadowed());
+		Object.Destroy(crate);
+		PlayerLoop.RunFrames(2);
+		Assert.False(Shadowed());
 	}
 
 	[Fact]

@@ -154,6 +154,43 @@ public class PlayJobsTests : IDisposable
 	}
 
 	[Fact]
+	public void ThePlatformHitAgainAfterARewindKeepsItsPace()
+	{
+		LevelManager m = Play(2);
+		Transform platform = Object.FindObjectOfType<MovingPlatform>().transform; // sliding 4 in 2 seconds, to and fro
+		Vector3 aim = new Vector3(-27.5f, -8f, 0f) - m.character.transform.position - new Vector3(0f, 1.5f, 0f); // the middle of its track
+		Touch(m, aim);
+		PlayerLoop.RunSeconds(20f);
+		m.Rewind();
+		PlayerLoop.RunSeconds(15f);
+
+		Touch(m, aim);
+		for (int i = 0; i < 12; i++)
+		{
+			float x = platform.position.x;
+			PlayerLoop.RunSeconds(0.25f);
+			Assert.InRange(Mathf.Abs(platform.position.x - x), 0f, 0.55f);
+		}
+	}
+
+	[Fact]
+	public void PowerupBoxesRespawnIntoTheirOwnSlots()
+	{
+		var prefabs = new System.Collections.Generic.List<PowerupBox> { new GameObject("double").AddComponent<PowerupBoxDouble>(), new GameObject("nuke").AddComponent<PowerupBoxNuke>() };
+		var boxes = new PowerupBoxSettings(prefabs, 0);
+		Camera eye = new GameObject("eye").AddComponent<Camera>();
+		eye.transform.position = new Vector3(0f, 0f, -10f);
+
+		boxes.SpawnBox(1, Vector3.zero); // the second before the first
+		boxes.SpawnBox(0, new Vector3(-100f, 0f, 0f));
+		boxes.ReclaimBoxes(eye); // the first has left the screen
+		Assert.Equal(1, boxes.neededCount);
+		boxes.SpawnBox(0, Vector3.zero);
+		Assert.True(boxes[0] && boxes[1]);
+		Assert.Equal(0, boxes.neededCount);
+	}
+
+	[Fact]
 	public void OutOfShotsTheFirstContinueIsFreeTheNextCostsGoldAndDecliningLoses()
 	{
 		LevelManager m = Play(2);

@@ -116,6 +116,27 @@ public class UiWidgetTests
 	}
 
 	[Fact]
+	public void SlicedMultiMesh_MovesTheEdgesOfAnOffsetPartBySlicesOfTheWhole()
+	{
+		PlayerLoop.Reset();
+		var frame = new GameObject("frame");
+		frame.SetActive(false);
+		var part = new GameObject("part").AddComponent<MeshFilter>();
+		part.transform.SetParent(frame.transform, false);
+		part.transform.localPosition = new Vector3(2f, 0f, 0f); // its edges at 1 and 3 of the whole
+		part.sharedMesh = new Mesh { vertices = new[] { new Vector3(-1f, 0f, 0f), new Vector3(1f, 0f, 0f) }, triangles = new int[0] };
+		var sliced = frame.AddComponent<SlicedMultiMesh>();
+		sliced.filters = new[] { part };
+		sliced.left = 1.5f;
+		sliced.right = 2.5f;
+		frame.SetActive(true);
+
+		sliced.SetOffsets(0f, 0f, -1f, 1f);
+		Assert.True(Vector3.Distance(new Vector3(-2f, 0f, 0f), part.mesh.vertices[0]) < 1e-4f);
+		Assert.True(Vector3.Distance(new Vector3(2f, 0f, 0f), part.mesh.vertices[1]) < 1e-4f);
+	}
+
+	[Fact]
 	public void CountdownLabel_ShowsHoursMinutesAndSecondsAfterItsPrefix()
 	{
 		PlayerLoop.Reset();

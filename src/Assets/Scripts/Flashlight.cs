@@ -72,6 +72,13 @@ public class Flashlight : MonoBehaviour
 		// reset orientation
 		_transform.forward = Vector3.forward;
 		
+		// a caster destroyed or switched off inside the light sends no exit
+		int count = _boxCasters.Count;
+		_boxCasters.RemoveAll(c => !c || !c.enabled || !c.gameObject.activeInHierarchy);
+		Array.Clear(_shadowVerts, _boxCasters.Count * 4, (count - _boxCasters.Count) * 4);
+		if (count > 0 && _boxCasters.Count == 0)
+			_shadowMesh.vertices = _shadowVerts;
+		
 		if (_boxCasters.Count == 0)
 			return;
 		

@@ -38,11 +38,13 @@ public class SlicedMultiMesh : MonoBehaviour
         protected int[] _rightIndices;
         protected int[] _leftIndices;
         protected Mesh _mesh;
+        protected Matrix4x4 _parentToLocal;
 
         public SampledMesh(float t, float b, float l, float r, MeshFilter f, Transform parent)
         {
             var tr = f.transform;
             _mesh = f.mesh;
+            _parentToLocal = tr.worldToLocalMatrix * parent.localToWorldMatrix;
             _verts = _mesh.vertices;
             _originalVerts = new Vector3[_verts.Length];
             List<int> topIndices = new List<int>(_verts.Length);
@@ -57,6 +59,7 @@ public class SlicedMultiMesh : MonoBehaviour
                 if (wv.x < l) leftIndices.Add(i);
                 if (wv.x > r) rightIndices.Add(i);
                 _originalVerts[i] = wv;
+                _verts[i] = wv;
             }
             _topIndices = topIndices.ToArray();
             _bottomIndices = bottomIndices.ToArray();
@@ -86,7 +89,13 @@ public class SlicedMultiMesh : MonoBehaviour
                 var index = _rightIndices[i];
                 _verts[index].x = _originalVerts[index].x + rightOffset;
             }
-            _mesh.vertices = _verts;
+            // the offsets are in the parent's space, the mesh's vertices in its own
+            var localVerts = new Vector3[_verts.Length];
+            for (int i = 0; i < _verts.Length; i++)
+            {
+                localVerts[i] = _parentToLocal.MultiplyPoint3x4(_verts[i]);
+            }
+            _mesh.vertices = localVerts;
         }
     }
 }

@@ -299,6 +299,7 @@ public class GridPhysicsBox : GridPhysicsObject
     public void Hit(long xV, long yV)
     {
         _xVelocity += xV;
+        _yVelocity += yV;
 
         // Create a new keyframe
         PhysicsKeyframe keyframe;

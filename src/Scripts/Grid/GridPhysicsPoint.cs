@@ -311,7 +311,14 @@ public class GridPhysicsPoint : GridPhysicsObject
             return;
         }
         box.Hit(_xVelocity, _yVelocity);
-        _xVelocity = -_xVelocity;
+        if (_gridX != _lastGridX)
+        {
+            _xVelocity = -_xVelocity;
+        }
+        if (_gridY != _lastGridY)
+        {
+            _yVelocity = -_yVelocity;
+        }
         _gridX = _lastGridX;
         _gridY = _lastGridY;
         _localX = _lastLocalX;

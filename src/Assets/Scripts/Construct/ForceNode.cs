@@ -24,12 +24,12 @@ public class ForceNode : ConstructNode
 		if(forceDuration > 0)
 		{
 			StartCoroutine(ForceDuration(r));
-
-			base.OnActivated();
 		}
 		else
 		{
 			r.AddForce(force, ForceMode.Impulse);
+
+			base.OnActivated();
 		}
 	}
 

@@ -22,6 +22,8 @@ public class WallCrawlerNode : ConstructNode
 
 		int mask = 1;
 
+		_movedDistance = 0.0f;
+
 		while(true)
 		{
 			if(distance > 0)

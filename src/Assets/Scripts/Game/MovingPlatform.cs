@@ -186,6 +186,12 @@ public class MovingPlatform : RewindableSaveableObject
   // Track rotate direction
   protected int _lastTurnRotateDirection;
 
+  // Track whether move was activated.
+  protected bool _lastTurnMoveActivated;
+
+  // Track whether rotate was activated.
+  protected bool _lastTurnRotateActivated;
+
   // Duration to pause the move for after a rewind.
   protected float _movePauseDuration;
 
@@ -374,6 +380,8 @@ public class MovingPlatform : RewindableSaveableObject
     _lastTurnRotateTime = _rotateTime;
     _lastTurnMoveDirection = _moveDirection;
     _lastTurnRotateDirection = _rotateDirection;
+    _lastTurnMoveActivated = _moveActivated;
+    _lastTurnRotateActivated = _rotateActivated;
   }
 
   /// <summary>
@@ -398,8 +406,9 @@ public class MovingPlatform : RewindableSaveableObject
 
     _moveReference.stop (false);
     _rotateReference.stop (false);
-    _moveActivated = false;
-    _rotateActivated = false;
+    // An endless loop going at the start of the turn keeps going, one started since then stops.
+    _moveActivated = _lastTurnMoveActivated && moveSettings.loopCount < 0 && moveSettings.loopType != LoopType.None;
+    _rotateActivated = _lastTurnRotateActivated && rotateSettings.loopCount < 0 && rotateSettings.loopType != LoopType.None;
   }
 
   #endregion
@@ -635,7 +644,7 @@ public class MovingPlatform : RewindableSaveableObject
     var loopType = moveSettings.loopType;
     var duration = moveSettings.duration;
 
-    while (true)
+    while (_moveActivated)
     {
       yield return new WaitForFixedUpdate ();
 
@@ -689,7 +698,7 @@ public class MovingPlatform : RewindableSaveableObject
     var loopType = rotateSettings.loopType;
     var duration = rotateSettings.duration;
 
-    while (true)
+    while (_rotateActivated)
     {
       yield return new WaitForFixedUpdate ();
 

@@ -141,7 +141,7 @@ public class LevelSettingsSelections
 				return;
 			}
 
-			if (!SelectionValid(value))
+			if (!SelectionValid(value, ind))
 			{
 				return;
 			}

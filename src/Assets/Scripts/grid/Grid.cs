@@ -436,14 +436,14 @@ public class Grid
 		
 		int at = 0;
 		
-		for (int s = 0; s < fullSections; ++s)
+		for (int s = 0; s <= fullSections; ++s)
 		{
 			if (System.Array.IndexOf(sections, s) >= 0)
 				continue;
 			
 			int sx = s * sectionWidth;
 			int ati = at * sectionWidth;
-			for (int j = 0; j < sectionWidth; ++j)
+			for (int j = 0; j < sectionWidth && j + sx < _width; ++j)
 			{
 				int x = j + sx;
 				int nx = j + ati;

@@ -850,7 +850,7 @@ public class GridOrientationUtils
             int lowerX = Mathf.Max(j - grid.width + 1, 0);
             int lowerY = Mathf.Min(j, grid.width - 1);
 
-            int max = Mathf.Max(j - maxLength, -1);
+            int max = Mathf.Max(j - maxLength - 1, -1);
             int k = -1;
 
             for (int i = lowerY; i >= max; i--, lowerX++)
@@ -978,6 +978,7 @@ public class GridOrientationUtils
                 end = GridUtils.PositionAtIndex(width, height, checkIndex);
 
                 checkIndex += addVal;
+                check = checkIndex % width != (addVal == width + 1 ? 0 : width - 1); //Stop where a step wraps past the side
             }
         }
 
@@ -1308,7 +1309,7 @@ public class GridOrientationUtils
     {
         int index = x + (y * width);
 
-        if (index >= open.Length || index < 0) return;
+        if (x < 0 || x >= width || index >= open.Length || index < 0) return;
 
         if ((open[index] & checkedBit) == checkedBit) return;
 

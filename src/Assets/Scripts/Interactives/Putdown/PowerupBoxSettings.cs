@@ -73,7 +73,12 @@ public class PowerupBoxSettings
             return;
         }
 
-        _spawnedBoxes.Insert(i, Object.Instantiate(_boxPrefabs[i], pos + new Vector3(0f, 0.5f, 0f), Quaternion.identity) as PowerupBox);
+        while (_spawnedBoxes.Count <= i)
+        {
+            _spawnedBoxes.Add(null);
+        }
+
+        _spawnedBoxes[i] = Object.Instantiate(_boxPrefabs[i], pos + new Vector3(0f, 0.5f, 0f), Quaternion.identity) as PowerupBox;
         _spawnedBoxes[i].Spawn(this);
     }
 
