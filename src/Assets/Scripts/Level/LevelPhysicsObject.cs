@@ -226,7 +226,7 @@ public class LevelPhysicsObject : SaveableAttachment, IRewindable
 		_collider.enabled = false;
 
 		// need to make sure rewinding is false after rewind timer.
-		rewinding = false;
+		rewinding = true;
 
 		GoKitLite.instance.positionTo(_transform, 1.5f, _lastTurnPosition, 0f, GoKitLiteEasing.Quadratic.EaseIn, false, false);
 		GoKitLite.instance.rotationTo(_transform, 1.5f, _lastTurnRotation, 0f, GoKitLiteEasing.Quartic.EaseIn, false, false).setCompletionHandler(OnRewind);

@@ -170,7 +170,7 @@ public class LevelInfo
 	/// </summary>
 	public bool finished
 	{
-		get {return score > 1;}
+		get {return score >= 1;}
 	}
 
 	/// <summary>
