@@ -260,6 +260,21 @@ public class EconomyJobsTests : IDisposable
 	}
 
 	[Fact]
+	public void Job26_PointsForTheLeastNeededGoalGoToAGoalStillNeedingThem()
+	{
+		Launch();
+		Tap("playButton");
+		PlayerLoop.RunSeconds(2f);
+		LevelManager level = UnityEngine.Object.FindObjectOfType<LevelManager>();
+		ZombieGoal met = level.zombieGoals[0];
+		met.needed = 0;
+		level.spawnManager.zombieGoals = new[] { met, new ZombieGoal { settings = met.settings, needed = 5 } };
+		BonusPoints points = ScriptableObject.CreateInstance<BonusPoints>();
+		points.selectionType = BonusPointSelectionType.LEASTNEEDED;
+		Assert.Equal(1, points.GetData(level).index);
+	}
+
+	[Fact]
 	public void Job25_ADailyLevelWonAtAGateKeepsItsStarsAndLeavesTheGateAsItWas()
 	{
 		Cloud(5, 0, 60);

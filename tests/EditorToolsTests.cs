@@ -218,6 +218,7 @@ public class EditorToolsTests : IDisposable
 		Assert.Equal(0.5f, walk.GetTimeToDistance(walk.distance), 4);
 		Assert.True(walk.CheckEvent(0.2f, 0.3f));
 		Assert.False(walk.CheckEvent(0.3f, 0.45f));
+		Assert.True(walk.CheckEvent(0.45f, 0.6f)); // a step into the next loop passes its first footfall
 	}
 
 	[Fact]
@@ -237,6 +238,7 @@ public class EditorToolsTests : IDisposable
 		Assert.Equal(1, path.GetEnabledPathCount(0, 0));
 		PlayerLoop.RunSeconds(1f);
 		Assert.Equal(2, Object.FindObjectOfType<LevelManager>().pathPoints.Length);
+		Assert.Equal(-1, new PlayerFiringPointCollection(path.settings, 1).GetRandomPathIndex(0, null)); // the last section has no path on
 	}
 
 	// the rules the editing rests on
@@ -365,5 +367,6 @@ public class EditorToolsTests : IDisposable
 		_TEMP_IL2CPPAnimationFix.AddAnimation(anim);
 		_TEMP_IL2CPPAnimationFix.CleanupAnimations();
 		Assert.Empty(anim.Cast<AnimationState>());
+		_TEMP_IL2CPPAnimationFix.CleanupAnimations(); // nothing registered since
 	}
 }

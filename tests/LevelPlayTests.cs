@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -57,6 +58,12 @@ public class LevelPlayTests
 		Zombie near = SpawnZombie(new Vector3(2f, 0f, 0f)), far = SpawnZombie(new Vector3(12f, 0f, 0f));
 		int killed = 0;
 		near.onKilled = far.onKilled = (z, bonus, pos) => killed++;
+		ZombieRagdollSection body = near.ragdoll.sections[0];
+		body.attachedJoint = body.ragdollJoints[0].gameObject.AddComponent<CharacterJoint>(); // a part the blast tears off
+		body.ragdollJoints[0].jointName = "hips";
+		ZombieRagdollJoint spine = new GameObject("spine").AddComponent<ZombieRagdollJoint>();
+		spine.jointName = "spine";
+		body.ragdollJoints = new[] { body.ragdollJoints[0], spine };
 		Vector3 heard = Vector3.zero;
 		System.Action<Vector3> onExplosion = p => heard = p;
 		Explosion.onExplosion += onExplosion;
@@ -68,7 +75,22 @@ public class LevelPlayTests
 		Assert.False(near.gameObject.activeSelf);
 		Assert.True(far.gameObject.activeSelf);
 		Assert.True(near.ragdoll.gameObject.activeSelf);
+		Assert.Equal(near.transform.Find("spine").position, spine.transform.position); // posed as the zombie stood
 		Assert.Equal(new Vector3(0f, 1f, 0f), heard);
+	}
+
+	[Fact]
+	public void AnAnchoredWeaponKeepsItsGripAsTheHandsTurn()
+	{
+		var weapon = new GameObject("weapon").AddComponent<WeaponAnchoring>();
+		weapon.leftHand = new GameObject("leftHand").transform;
+		weapon.rightHand = new GameObject("rightHand").transform;
+		weapon.transform.rotation = Quaternion.Euler(0f, 0f, 30f);
+		weapon.anchorBias = 1f;
+		PlayerLoop.RunFrames(2);
+		weapon.leftHand.rotation = weapon.rightHand.rotation = Quaternion.Euler(0f, 0f, 10f);
+		PlayerLoop.RunFrames(1);
+		Assert.Equal(40f, weapon.transform.eulerAngles.z, 3);
 	}
 
 	// The HUD's point manager, counting kills of the given zombie for the level's goal.
@@ -103,11 +125,15 @@ public class LevelPlayTests
 		zombie.onKilled = (z, bonus, pos) => killed = true;
 
 		var prefab = Resources.Load<Bullet>("Bullets/Bullet");
-		BulletPathDrawer path = prefab.bulletMoveSettings.GetPathDrawer(new GameObject("character").transform, prefab, PointManager(Resources.Load<Zombie>("Zombies/Zombie")));
+		Transform shooter = new GameObject("character").transform;
+		BulletPathDrawer path = prefab.bulletMoveSettings.GetPathDrawer(shooter, prefab, PointManager(Resources.Load<Zombie>("Zombies/Zombie")));
 		Vector3 muzzle = new Vector3(-8f, 0f, 0f), reticle = new Vector3(-4f, -4f, 0f);
 		path.Draw(muzzle, reticle);
 		Assert.Equal(new Vector3(-4f, -4f, 0f), path.points[0].end);
 		Assert.True(zombie.targeted);
+		Mesh arc = shooter.GetComponentInChildren<MeshFilter>().sharedMesh;
+		Assert.Equal(arc.vertices.Length - 1, arc.triangles.Max()); // a strip over every segment's pair of vertices
+		new ArcDrawer(shooter, 2, 0.25f, null).ApplySegmentChanges(0); // no segment set: nothing to repeat
 
 		var bullet = (Bullet)Object.Instantiate(prefab);
 		bullet.Fire(muzzle, (reticle - muzzle).normalized, GridUtils.GetGridBounds(20, 10), path);

@@ -101,4 +101,20 @@ public class PhysicsInputTests
 		badge.SetActive(true);
 		Assert.True(Vector3.Distance(new Vector3(5f * 1080f / 1920f, 5f, 3f), badge.transform.position) < 1e-4f);
 	}
+
+	[Fact]
+	public void ScreenBoundsOfTheEditedSpawnsFrameTheCameraAndPanItToAFiringPoint()
+	{
+		LevelBaseSettings settings = LevelBaseSettings.LoadSettings("Areas_2");
+		var screen = new ScreenBounds(new LevelSpawns(settings), settings.segmentWidth, 0);
+		var eye = new GameObject("camera").AddComponent<Camera>();
+		Transform rig = new GameObject("cameraParent").transform;
+		screen.FrameCamera(1, eye, rig);
+		Assert.Equal(33f / eye.aspect, eye.orthographicSize, 3); // three sections of 11 tiles of 2 units, across
+
+		screen.AnimateToFiringPoint(rig, 12, 1f, GoKitLiteEasing.Linear.EaseNone, null);
+		PlayerLoop.RunSeconds(1.5f);
+		screen.FrameFiringPoint(12);
+		Assert.Equal(screen.bounds.center.x, rig.position.x, 3);
+	}
 }

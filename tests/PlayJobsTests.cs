@@ -198,6 +198,21 @@ public class PlayJobsTests : IDisposable
 		Assert.Equal(m.totalShots - 1, m.shotsRemaining);
 	}
 
+	[Fact]
+	public void AZombiePowerupReleasedOnAZombieIsKeptWhileFiringIsHeld()
+	{
+		LevelManager m = Play(2);
+		m.character.allowFiring = false; // as a tutorial step holds it
+		Zombie zombie = Standing()[0];
+		foreach (SelectablePowerup p in new SelectablePowerup[] { ScriptableObject.CreateInstance<SelectablePowerupDouble>(), ScriptableObject.CreateInstance<SelectablePowerupReplace>() })
+		{
+			p.Initialize(m, m.hud.powerups, null);
+			p.Select();
+			Touch(m, zombie.transform.position - m.character.transform.position);
+			Assert.Same(p, m.selectedPowerup);
+		}
+	}
+
 	// a shot that misses while every zombie standing is blown up
 	static void KillAll(LevelManager m)
 	{

@@ -14,6 +14,8 @@ public class _TEMP_IL2CPPAnimationFix
 	// registered Animation components.
 	public static void CleanupAnimations()
 	{
+		if( _animations == null ) { return; }
+		
 		foreach( var a in _animations )
 		{
 			a.Stop();

@@ -405,11 +405,10 @@ public class LevelManager : MonoBehaviour {
 		_currentTutorial = pathPoints[0].GetActiveTutorial(this);
 		
 		// create decorations
-		if (themeSettings.decorations == null) {
-			return;
-		}
-		for (int i = 0; i < themeSettings.decorations.Length; i++) {
-			themeSettings.decorations[i].CreateData(this);
+		if (themeSettings.decorations != null) {
+			for (int i = 0; i < themeSettings.decorations.Length; i++) {
+				themeSettings.decorations[i].CreateData(this);
+			}
 		}
 		
 		// fix breathe multiplier for first frame

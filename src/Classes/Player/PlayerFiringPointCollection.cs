@@ -285,6 +285,10 @@ public class PlayerFiringPointCollection {
 	}
 
 	public int GetRandomPathIndex(int pointIndex, PlayerFiringPointCollection next) {
+		if (next == null) {
+			return -1;
+		}
+		
 		int num = GetEnabledPathCount(pointIndex, next);
 		
 		// We can choose a random number, then find what firing point in the bunch that equates to

@@ -68,7 +68,7 @@ public class WeaponAnchoring : MonoBehaviour
 		this._leftHandPositionOffset = this.leftHand.InverseTransformPoint(this._transform.position);
 		this._rightHandPositionOffset = this.rightHand.InverseTransformPoint(this._transform.position);
 
-		this._leftHandRotationOffset = Quaternion.Inverse(this.leftHand.rotation);
-		this._rightHandRotationOffset = Quaternion.Inverse(this.rightHand.rotation);
+		this._leftHandRotationOffset = Quaternion.Inverse(this.leftHand.rotation) * this._transform.rotation;
+		this._rightHandRotationOffset = Quaternion.Inverse(this.rightHand.rotation) * this._transform.rotation;
 	}
 }

@@ -105,18 +105,21 @@ public class Zombie : MonoBehaviour
 			this.halloweenHat.isKinematic = true;
 		}
 
-		Quaternion headRotationOffset = Quaternion.Euler(this.eyeRotationOffset);
-		Matrix4x4 headMatrix = Matrix4x4.TRS(this.head.position, this.head.rotation * headRotationOffset, Vector3.one);
+		if (this.head != null)
+		{
+			Quaternion headRotationOffset = Quaternion.Euler(this.eyeRotationOffset);
+			Matrix4x4 headMatrix = Matrix4x4.TRS(this.head.position, this.head.rotation * headRotationOffset, Vector3.one);
 
-		this._lookTransform = new GameObject("_lookTransform").transform;
-		this._lookChild = new GameObject("_lookChild").transform;
-		this._lookChild.parent = this._lookTransform;
-		this._lookTransform.parent = this._transform;
+			this._lookTransform = new GameObject("_lookTransform").transform;
+			this._lookChild = new GameObject("_lookChild").transform;
+			this._lookChild.parent = this._lookTransform;
+			this._lookTransform.parent = this._transform;
 
-		this._lookTransform.position = this.head.position;
-		this._lookTransform.forward = headMatrix.MultiplyVector(Vector3.right);
+			this._lookTransform.position = this.head.position;
+			this._lookTransform.forward = headMatrix.MultiplyVector(Vector3.right);
 
-		this._lookChild.rotation = this.head.rotation;
+			this._lookChild.rotation = this.head.rotation;
+		}
 		
 		this._organizedJoints = new Dictionary<string, ZombieJoint>(this.joints.Length);
 		
@@ -520,6 +523,9 @@ public class Zombie : MonoBehaviour
 
 	public void LookDirection(Vector3 dir)
 	{
+		if (this.head == null)
+			return;
+
 		Vector3 currentHeadEulers = this.head.localEulerAngles;
 		this._lookTransform.forward = dir;
 		this.head.rotation = this._lookChild.rotation;

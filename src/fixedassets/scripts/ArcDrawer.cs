@@ -22,12 +22,12 @@ public class ArcDrawer {
 		int[] triangles = new int[(_vertices.Length - 2) * 3];
 		for(int i = 0; i < segments-1; ++i){
 			int ind = i*6;
-			triangles[ind] = i;
-			triangles[ind+1] = i+2;
-			triangles[ind+2] = i+1;
-			triangles[ind+3] = i+1;
-			triangles[ind+4] = i+2;
-			triangles[ind+5] = i+3;
+			triangles[ind] = i*2;
+			triangles[ind+1] = i*2+2;
+			triangles[ind+2] = i*2+1;
+			triangles[ind+3] = i*2+1;
+			triangles[ind+4] = i*2+2;
+			triangles[ind+5] = i*2+3;
 		}
 		_mesh.triangles = triangles;
 		
@@ -64,7 +64,7 @@ public class ArcDrawer {
 	public void ApplySegmentChanges(int finalIndex) {
 		//Repeat to clear leftover line
 		int vertInd = finalIndex * 2;
-		if(vertInd >= _vertices.Length || vertInd < 0) {
+		if(vertInd >= _vertices.Length || vertInd <= 0) {
 			Debug.Log(vertInd);
 		} else {
 			Vector3 v0 = _vertices[vertInd-2];

@@ -13,6 +13,7 @@ public class ScreenBounds
 	public ScreenBounds( LevelSpawns s, int playerMoveDistance, int layer )
 	{
 		_spawns = s;
+		_settings = s.settings;
 
 		bounds = new Bounds( Vector3.zero, new Vector3( playerMoveDistance * _spawns.scale * 3, _spawns.height * _spawns.scale, 1 ) );
 

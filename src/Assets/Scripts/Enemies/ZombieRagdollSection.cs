@@ -143,7 +143,6 @@ public class ZombieRagdollSection : MonoBehaviour {
 				
 					attachedTransform.parent = attachedTransformParent;
 				}
-				break;
 			}
 		}
 		// apply force in a second pass

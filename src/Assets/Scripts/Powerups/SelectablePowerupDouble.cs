@@ -56,6 +56,11 @@ public class SelectablePowerupDouble : SelectablePowerup
 				_selectedZombie.HighlightMaterial(false);
 				_selectedZombie = null;
 
+				if (!allowFiring)
+				{
+					return;
+				}
+
 				Use();
 			}
 		}

@@ -115,7 +115,7 @@ public class AnimationSegmentClip : AnimationSegment {
 		currentTime -= Mathf.Floor(currentTime / _length) * _length;
 		
 		for (int i = 0; i < _eventTimes.Length; i++) {
-			if (_eventTimes[i] > previousTime && _eventTimes[i] < currentTime) {
+			if (previousTime > currentTime ? (_eventTimes[i] > previousTime || _eventTimes[i] < currentTime) : (_eventTimes[i] > previousTime && _eventTimes[i] < currentTime)) {
 				return true;
 			}
 		}

@@ -42,7 +42,7 @@ public class BonusPoints : BonusItem {
 					for (int i = 0; i < goals.Length; i++) {
 						if (goals[i].remaining > 0) allComplete = false;
 
-						if (goals[i].remaining < least) {
+						if (goals[i].remaining > 0 && goals[i].remaining < least) {
 							least = goals[i].remaining;
 							goal = i;
 						}

@@ -33,7 +33,7 @@ public struct SelectedSpawn : System.IComparable
 			return -1;
 		}
 
-		return UnityEngine.Random.Range( 0, 2 ) == 0 ? -1 : 1;
+		return 0;
 	}
 }
 
