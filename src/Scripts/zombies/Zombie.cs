@@ -228,10 +228,10 @@ public class Zombie : MonoBehaviour
 	
 	public void KillFire()
 	{
-		SZ3Achievements.BurnZombie();
-
 		if (this._dead)
 			return;
+
+		SZ3Achievements.BurnZombie();
 
 		this.DetachArmor(Vector3.up);
 		

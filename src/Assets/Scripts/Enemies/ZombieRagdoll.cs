@@ -122,6 +122,10 @@ public class ZombieRagdoll : MonoBehaviour {
 		}
 	}
 	
+	void OnDestroy() {
+		Destroy(_fadeMaterialInstance);
+	}
+	
 	// recycle
 	public void Release() {
 		if(!gameObject.activeSelf) {

@@ -59,14 +59,18 @@ public class ZombieRagdollSection : MonoBehaviour {
 		
 		// create transition material
 		_transitionMaterial = new Material(Shader.Find("Hidden/Burn_Transition"));
-		_transitionMaterial.SetTexture("_MainTex", skinnedRenderer.material.mainTexture);
+		_transitionMaterial.SetTexture("_MainTex", skinnedRenderer.sharedMaterial.mainTexture);
 		_transitionMaterial.SetTexture("_SecondTex", _burnMaterial.mainTexture);
-		_transitionMaterial.SetColor("_Color", skinnedRenderer.material.color);
+		_transitionMaterial.SetColor("_Color", skinnedRenderer.sharedMaterial.color);
 		
 		for(int i = 0; i < ragdollJoints.Length; i++) {
 			joints.Add(ragdollJoints[i].jointName, ragdollJoints[i]);
 			ragdollJoints[i].section = this;
 		}
+	}
+	
+	private void OnDestroy() {
+		Destroy(_transitionMaterial);
 	}
 	
 	public float Activate(Dictionary<string, ZombieJoint> joints, Vector3 point, Vector3 force) {

@@ -32,6 +32,10 @@ public class ZombieCollectionSpawner
 				}
 				
 				_goals[i] = goal;
+			}
+			
+			if (_goals[i] != null)
+			{
 				count++;
 			}
 		}

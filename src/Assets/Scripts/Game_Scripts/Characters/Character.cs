@@ -122,7 +122,7 @@ public class Character : MonoBehaviour {
       _raycastPlane.Raycast(ray, out distance);
       pos = ray.GetPoint(distance);
       direction = (pos - firePos).normalized;
-      for (int i = 1; i < _previousTouchDirections.Length; ++i) {
+      for (int i = _previousTouchDirections.Length - 1; i > 0; --i) {
         _previousTouchDirections[i] = _previousTouchDirections[i - 1];
       }
       _previousTouchDirections[0] = direction;

@@ -29,7 +29,7 @@ public class CharacterAnimationWeapon : CharacterAnimation {
   protected void OnAnimatorIK(int layer) {
     weapon.UpdateIK();
     animator.SetLookAtPosition(_targetLookPoint);
-    animator.SetLookAtWeight(_targetLookValue);
+    animator.SetLookAtWeight(_lookWeight);
   }
 
   protected void LateUpdate() {
