@@ -166,10 +166,14 @@ public class ServiceJobsTests : IDisposable
 		File.WriteAllText(Path.Combine(table, "ann.json"), "{\"id\":\"ann\",\"levelScores\":\"1:0.5\"}");
 		Launch();
 		Tap("facebookLogin");
+		// the start's and the sign-in's credentials both answer after the friends came: two loads of their scores at once
+		GRCognito.RefreshCredentials();
+		GRCognito.RefreshCredentials();
 		Tap("1");
 		UIScoreListElement row = All<UIScoreListElement>().Single();
 		Assert.Equal("1. Ann", row.userName.text);
 		Assert.Equal("500", row.score.text);
+		Assert.DoesNotContain("Exception", _log.ToString());
 	}
 
 	// ---- 29 and 31: achievements, leaderboard, analytics ----

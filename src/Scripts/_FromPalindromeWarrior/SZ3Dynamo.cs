@@ -120,7 +120,7 @@ public class SZ3Dynamo
 			}
 			else
 			{
-				scores.Add(result.Result.id, result.Result);
+				scores[result.Result.id] = result.Result;
 			}
 		}
 		else if(ind < 0)
