@@ -296,15 +296,18 @@ public class ServiceJobsTests : IDisposable
 	// ---- 34: remote images ----
 
 	[Fact]
-	public void RemoteImagesStopAtFiftyAndAReleasedOnesPlaceIsReused()
+	public void RemoteImagesStopAtFiftyAndAReleasedOnesPlaceIsReusedWithoutItsTexture()
 	{
 		string url = new Uri(typeof(ServiceJobsTests).Assembly.Location).AbsoluteUri;
 		var images = new RemoteImageManager();
 		for(int i = 0; i < 50; i++)
 			images.AddImage("user" + i, url, 8, 8);
 		Assert.Null(images.AddImage("user50", url, 8, 8));
+		Sprite released = images.AddImage("user3", url, 8, 8);
 		images.RemoveImage("user3");
 		Assert.NotNull(images.AddImage("user50", url, 8, 8));
+		PlayerLoop.RunFrames(1);
+		Assert.True(released == null && released.texture == null); // the released image's texture goes with its place
 		Assert.Null(images.AddImage("user3", url, 8, 8));
 	}
 }

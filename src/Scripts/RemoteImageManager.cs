@@ -51,6 +51,8 @@ public class RemoteImageManager {
                     if(pair.Value == node) {staleId = pair.Key; break;}
                 }
                 if(staleId != null) _ids.Remove(staleId);
+                Object.Destroy(node.Value.texture);
+                Object.Destroy(node.Value);
             }
             // Create a new node
             else {
@@ -95,6 +97,8 @@ public class RemoteImageManager {
             yield break;            
         }
 
+        // the image was released and its place given to another id meanwhile
+        if(!_ids.ContainsKey(id) || _ids[id] != node) yield break;
         node.Value.texture.LoadImage(www.bytes);
     }
 }
