@@ -76,7 +76,7 @@ public class SZ3Facebook
 	{
 		FB.AppRequest(inviteMessage, null, new List<object> { "app_non_users" }, null, null, source, inviteTitle, result =>
 		{
-			Debug.Log("Invited " + result.To.Count() + " friends from " + source);
+			Debug.Log("Invited " + (result.To == null ? 0 : result.To.Count()) + " friends from " + source);
 		});
 	}
 
@@ -100,7 +100,7 @@ public class SZ3Facebook
 	{
 		FB.AppRequest(livesMessage, users.Select(u => u.id), null, null, null, livesData, livesTitle, result =>
 		{
-			Debug.Log("Asked " + result.To.Count() + " friends for lives");
+			Debug.Log("Asked " + (result.To == null ? 0 : result.To.Count()) + " friends for lives");
 		});
 	}
 
