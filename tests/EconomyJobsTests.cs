@@ -1,7 +1,9 @@
 // Jobs 19 and 21-26 through the first scene and the menu of the host's builder: cloud conflict window, freebies and
 // the old store front, loot crates, punch card and churn reward, gates, daily levels.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using Amazon.CognitoSync.SyncManager;
 using System.Reflection;
 using Facebook.Unity;
 using GooglePlayGames;
@@ -77,6 +79,11 @@ public class EconomyJobsTests : IDisposable
 		Assert.Equal(5, progress.currentLevel);
 		Assert.Equal(1, progress.currentGateLevel);
 		Assert.Equal(60, progress.gold.amount);
+
+		// another device's save at the same gate, two of its levels won: the further gate level is kept
+		var other = new SZ3ConflictProgressData(new Dictionary<string, string> { { "currentLevel", "5" }, { "currentGateLevel", "2" }, { "gold", "60" } }, new List<SyncConflict>());
+		Assert.True(other.Merge(progress));
+		Assert.Equal(2, other.currentGateLevel);
 	}
 
 	[Fact]

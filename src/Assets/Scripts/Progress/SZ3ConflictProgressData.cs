@@ -85,7 +85,7 @@ public class SZ3ConflictProgressData : SZ3ProgressData
 			}
 			else
 			{
-				currentGateLevel = -1;
+				currentGateLevel = Mathf.Max(data.currentGateLevel, this.currentGateLevel);
 			}
 		}
 
