@@ -44,7 +44,7 @@ public class SZ3FacebookUserInfo : SZ3UserInfo
 	
 	public override string fullName
 	{
-		get { return _facebookUser.fullName; }
+		get { return (_facebookUser == null ? null : _facebookUser.fullName); }
 	}
 	
 	public override float this[LevelInfo l]
@@ -86,6 +86,7 @@ public class SZ3FacebookUserInfo : SZ3UserInfo
 	{
 		if( !SZ3Dynamo.scores.ContainsKey(id) ) {
 			_highestLevel	= -1;
+			_stars			= 0;
 			return;
 		}
 		
@@ -93,6 +94,7 @@ public class SZ3FacebookUserInfo : SZ3UserInfo
 		
 		if( scores.Count == 0 ) {
 			_highestLevel	= -1;
+			_stars			= 0;
 			return;
 		}
 
