@@ -98,11 +98,8 @@ public class SZ3Dynamo
 	{
 		if(result.Exception != null) {
 			Debug.Log("Couldn't get friends data: " + result.Exception);
-			
-			return;
 		}
-		
-		if(result.Result != null)
+		else if(result.Result != null)
 		{
 			if(result.Result.usesLevelIndices == false)
 			{
