@@ -100,8 +100,6 @@ public class ObfuscatedFile : SaveFile
     {
         if (!_dirty) return;
 
-        _dirty = false;
-
         using (BinaryWriter bw = new BinaryWriter(new FileStream(_tempPath, FileMode.Create, FileAccess.Write)))
         { 
             // write version number;
@@ -146,10 +144,12 @@ public class ObfuscatedFile : SaveFile
             // old file better exist
             FileInfo old = new FileInfo(_filePath);
             if (old.Exists)
-                old.Delete();
-
-            temp.MoveTo(_filePath);
+                temp.Replace(_filePath, null);
+            else
+                temp.MoveTo(_filePath);
         }
+
+        _dirty = false;
     }
 
     public override string GetString(string key, string returnDefault = null)
@@ -317,6 +317,7 @@ public class ObfuscatedFile : SaveFile
         _intValues.Clear();
         _stringValues.Clear();
         _hashValues.Clear();
+        _dirty = true;
     }
 
     #region Value Checking / Obfuscation
