@@ -166,10 +166,14 @@ public class ServiceJobsTests : IDisposable
 		File.WriteAllText(Path.Combine(table, "ann.json"), "{\"id\":\"ann\",\"levelScores\":\"1:0.5\"}");
 		Launch();
 		Tap("facebookLogin");
+		// the start's and the sign-in's credentials both answer after the friends came: two loads of their scores at once
+		GRCognito.RefreshCredentials();
+		GRCognito.RefreshCredentials();
 		Tap("1");
 		UIScoreListElement row = All<UIScoreListElement>().Single();
 		Assert.Equal("1. Ann", row.userName.text);
 		Assert.Equal("500", row.score.text);
+		Assert.DoesNotContain("Exception", _log.ToString());
 	}
 
 	// ---- 29 and 31: achievements, leaderboard, analytics ----
@@ -292,15 +296,18 @@ public class ServiceJobsTests : IDisposable
 	// ---- 34: remote images ----
 
 	[Fact]
-	public void RemoteImagesStopAtFiftyAndAReleasedOnesPlaceIsReused()
+	public void RemoteImagesStopAtFiftyAndAReleasedOnesPlaceIsReusedWithoutItsTexture()
 	{
 		string url = new Uri(typeof(ServiceJobsTests).Assembly.Location).AbsoluteUri;
 		var images = new RemoteImageManager();
 		for(int i = 0; i < 50; i++)
 			images.AddImage("user" + i, url, 8, 8);
 		Assert.Null(images.AddImage("user50", url, 8, 8));
+		Sprite released = images.AddImage("user3", url, 8, 8);
 		images.RemoveImage("user3");
 		Assert.NotNull(images.AddImage("user50", url, 8, 8));
+		PlayerLoop.RunFrames(1);
+		Assert.True(released == null && released.texture == null); // the released image's texture goes with its place
 		Assert.Null(images.AddImage("user3", url, 8, 8));
 	}
 }

@@ -98,11 +98,8 @@ public class SZ3Dynamo
 	{
 		if(result.Exception != null) {
 			Debug.Log("Couldn't get friends data: " + result.Exception);
-			
-			return;
 		}
-		
-		if(result.Result != null)
+		else if(result.Result != null)
 		{
 			if(result.Result.usesLevelIndices == false)
 			{
@@ -120,7 +117,7 @@ public class SZ3Dynamo
 			}
 			else
 			{
-				scores.Add(result.Result.id, result.Result);
+				scores[result.Result.id] = result.Result;
 			}
 		}
 		else if(ind < 0)
