@@ -87,6 +87,38 @@ public class PhysicsInputTests
 	}
 
 	[Fact]
+	public void ATouchGoesToTheCameraWhoseLayersItHitsAndACancelledTouchLetsTheNextTouchPress()
+	{
+		InputManager.Initialize(1);
+		if (!Object.FindObjectOfType<InputManager>()) new GameObject("_inputManager").AddComponent<InputManager>();
+		foreach (string name in new[] { "popupCamera", "worldCamera" })
+		{
+			var eye = new GameObject(name);
+			eye.transform.position = new Vector3(0f, 0f, -10f);
+			eye.AddComponent<Camera>();
+			var inputCamera = eye.AddComponent<InputCamera>();
+			inputCamera.allowedInputs = 1;
+			inputCamera.collisionLayers = name == "worldCamera" ? 1 : 1 << 8; // the popup camera, first, takes only layer 8
+			inputCamera.catchAllInputs = name == "worldCamera";
+			inputCamera.depth = name == "worldCamera" ? 0 : 1;
+		}
+		var button = Box("button", new Vector3(1f, 2f, 0f), Vector3.one).GetComponent<Collider>();
+		var crate = Box("crate", new Vector3(-1f, -2f, 0f), Vector3.one).GetComponent<Collider>();
+		PlayerLoop.RunFrames(1);
+
+		Vector2 onButton = new Vector2(706f, 1293f), onCrate = new Vector2(374f, 627f);
+		Input.SetTouch(onButton, TouchPhase.Began);
+		PlayerLoop.RunFrames(2);
+		Assert.Same(button, InputManager.inputs[0].selectionInfo.collider);
+		Input.SetTouch(onButton, TouchPhase.Canceled);
+		PlayerLoop.RunFrames(2);
+
+		Input.SetTouch(onCrate, TouchPhase.Began);
+		PlayerLoop.RunFrames(2);
+		Assert.Same(crate, InputManager.inputs[0].selectionInfo.collider);
+	}
+
+	[Fact]
 	public void AnchorPlacesItsObjectAtTheCornerOfTheOrthographicView()
 	{
 		var eye = new GameObject("uiCamera").AddComponent<Camera>();

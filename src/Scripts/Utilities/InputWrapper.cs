@@ -67,8 +67,8 @@ public class InputWrapper
         inputPhase = UpdateInputPhase(tp);
         UpdateClickedCollider();
 
-        // once the touch has ended, release this input
-        if (tp == TouchPhase.Ended)
+        // once the touch has ended or been cancelled, release this input
+        if (tp == TouchPhase.Ended || tp == TouchPhase.Canceled)
         {
             EndInput();
         }
@@ -93,7 +93,7 @@ public class InputWrapper
         _lastTime = Time.time;
 
         // if we're over a UI element, then it doesn't count, otherwise we should find which camera is allowed to process this input
-        if (EventSystem.current != null && (EventSystem.current.currentSelectedGameObject != null || EventSystem.current.IsPointerOverGameObject(touchIndex)))
+        if (EventSystem.current != null && (EventSystem.current.currentSelectedGameObject != null || EventSystem.current.IsPointerOverGameObject(fingerId)))
             return;
 
         for(int i = 0; i < cameras.Count; i++)
@@ -125,7 +125,7 @@ public class InputWrapper
 
         // do a raycast from this camera, see if it returns something
         Ray r = cam.attachedCamera.ScreenPointToRay(position);
-        if (Physics.Raycast(r, 1000))
+        if (Physics.Raycast(r, 1000, cam.collisionLayers.value))
             return true;
         return false;
     }
