@@ -39,6 +39,29 @@ public class CoreEngineTests
 		Assert.True(loop.active);
 		loop.Stop();
 		Assert.Equal(0, sources.Count(a => a.isPlaying));
+
+		var slow = SFXManager.PlaySound("shot", false, 0.5f, 0.5f); // heard from 0.5 s on, for two seconds
+		PlayerLoop.RunSeconds(2f);
+		Assert.True(slow.active);
+		Assert.Equal(1, sources.Count(a => a.isPlaying));
+		PlayerLoop.RunSeconds(0.7f);
+		Assert.False(slow.active);
+	}
+
+	[Fact]
+	public void WithEverySourceBusyALimitedSoundWhoseSourceWasTakenPlaysAgainOnAnother()
+	{
+		SFXManager.Initialize();
+		var alarm = new SoundEffect { name = "alarm", sound = Resources.Load<AudioClip>("Sounds/alarm"), limitAmount = true };
+		alarm.sound.length = 3f;
+		SFXManager.AddSounds(new[] { alarm, new SoundEffect { name = "shot", sound = Resources.Load<AudioClip>("Sounds/shot") } });
+		var sources = GameObject.Find("_SFXManager").GetComponents<AudioSource>();
+
+		SFXManager.PlaySound("alarm");
+		for (int i = 0; i < SFXManager.maxActiveSounds; i++) SFXManager.PlaySound("shot"); // the last shot takes the alarm's source
+		SFXManager.PlaySound("alarm");
+		PlayerLoop.RunSeconds(1.5f);
+		Assert.Same(alarm.sound, sources.Single(a => a.isPlaying).clip);
 	}
 
 	[Fact]

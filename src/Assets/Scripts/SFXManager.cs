@@ -148,7 +148,10 @@ public class SFXManager : MonoBehaviour
                 return default(SoundReference);
             }
 
-            // since we're stealing this audio source from another sound, remove it from wherever it was, and put it at the end of the list
+            // since we're stealing this audio source from another sound, stop that sound, remove it from wherever it was, and put it at the end of the list
+            node.Value.FullStop();
+            if (_limitedAmountSounds.ContainsKey(node.Value.name))
+                _limitedAmountSounds.Remove(node.Value.name);
             _active.Remove(node);
             _active.AddLast(node);
         }
@@ -171,7 +174,7 @@ public class SFXManager : MonoBehaviour
 
         // if we can't predict the end of a non-looping clip, use a coroutine to let it stop itself know when it's done
         if (!loop)
-            _instance.StartCoroutine(WaitForSoundEnd(node, id, s.sound.length));
+            _instance.StartCoroutine(WaitForSoundEnd(node, id, delay + s.sound.length / Mathf.Abs(pitch)));
 
         // return the index of our new sound so that it can be modified or stopped
         return new SoundReference(id, node.Value);
@@ -260,7 +263,7 @@ public class SFXManager : MonoBehaviour
     /// <returns>The sound end.</returns>
     private static IEnumerator WaitForSoundEnd(LinkedListNode<PlayingSound> n, int id, float duration)
     {
-        // wait for the clip length, plus some arbitrary time to make sure the sound was over.
+        // wait for the delay and the clip length at its pitch, plus some arbitrary time to make sure the sound was over.
         yield return new WaitForSeconds(duration + 0.1f);
         if (n.Value.id != id) yield break;
         if (n.List != _active) yield break;
