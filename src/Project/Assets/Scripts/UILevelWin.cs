@@ -66,6 +66,8 @@ public class UILevelWin : UIPopup
 			UIPersistentElements.instance.lootCrateButton.gameObject.SetActive(true);
 		}
 
+		RefreshButtons();
+
 		Show(AnimateManhole, onClose);
 	}
 
