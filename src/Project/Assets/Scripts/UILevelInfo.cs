@@ -40,6 +40,7 @@ public class UILevelInfo : UIPopup
     {
         GRFacebook.onLoggedIn -= RefreshButtons;
         GRFacebook.onLoggedOut -= RefreshButtons;
+        Destroy(_backgroundImageMaterial);
     }
 
     void Update()
