@@ -28,6 +28,12 @@ public class UIFacebookUser : MonoBehaviour
 		}
 	}
 
+	void OnDestroy()
+	{
+		if(_user != null)
+			_user.onRefresh -= Refresh;
+	}
+
 	protected void Refresh()
 	{
 		if (_user == null)
