@@ -257,6 +257,10 @@ public class EconomyJobsTests : IDisposable
 		Assert.Equal(shots + 3, level.shotsRemaining);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.False(roulette.shown);
+
+		roulette.Show(BonusSettings.LoadSettings("Bonus")); // again in the same level: the last roll's items are gone
+		PlayerLoop.Step();
+		Assert.Equal(BonusSettings.LoadSettings("Bonus").items.Length, go.GetComponentsInChildren<UIBonusItem>().Length);
 	}
 
 	[Fact]

@@ -62,6 +62,9 @@ public class UIBonusRoulette : MonoBehaviour
 		
 		var data					= settings.GetData(_manager);
 		_settings					= settings;
+		if( _items != null ) {
+			for( int i = 0; i < _items.Length; ++i ) { Destroy(_items[i].gameObject); }
+		}
 		_items						= new UIBonusItem[data.Length];
 		_total						= 0f;
 		for( int i = 0; i < data.Length; ++i ) {
