@@ -42,6 +42,7 @@ public class UIGoalImageCounter : TweenVisible {
         bonus.text = "Smash Kill +0";
         count.gameObject.SetActive(false);
         bonus.gameObject.SetActive(false);
+        base.Show(callback, additionalDelay);
     }
 
 	public void Initialize(UIGoalImage i, Color c) {
@@ -72,7 +73,7 @@ public class UIGoalImageCounter : TweenVisible {
 		count.text = "+" + _count;
 
         float scale = _count * 0.1f;
-        _countTransform.localScale = new Vector3(scale, scale, scale);
+        _countTransform.localScale = _defaultCountScale + new Vector3(scale, scale, scale);
         _countScaleTimer = 0.2f;
 
         _image.CollectPointScale(_count);
