@@ -72,9 +72,11 @@ public class UIJumpScare : MonoBehaviour {
             _holdFrames--;
         }
         else if (flickerObject.activeSelf) {
+            flickerObject.SetActive(false);
             _holdFrames = UnityEngine.Random.Range(20, 60);
         }
         else {
+            flickerObject.SetActive(true);
             _holdFrames = UnityEngine.Random.Range(1, 5);
         }
     }

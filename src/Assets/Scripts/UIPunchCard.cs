@@ -32,8 +32,8 @@ public class UIPunchCard : UIPopup
 			refreshTime.UpdateTime(_card.cooldownTimer);
 		}
 		
-		if (_claimAvailable != _rewardAvailable
-			&& GRAds.videoAvailable && !_claiming)
+		if (_claimAvailable != (_rewardAvailable
+			&& GRAds.videoAvailable && !_claiming))
 		{
 			RefreshClaimAvailable();
 		}

@@ -26,6 +26,7 @@ public class UIRewind : UIPopup
 		{
 			closeButton.gameObject.SetActive(false);
 			cost.text = Language.Get("FREE");
+			icon.SetActive(false);
 		}
 		
 		Show(null, declineCallback, 0.0f);

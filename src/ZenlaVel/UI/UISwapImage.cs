@@ -36,7 +36,7 @@ public class UISwapImage : MonoBehaviour
 
     public void UnloadImage()
     {
-        if(_image.sprite == null || !spriteLoaded)
+        if((_image.sprite == null && _spriteLoadRequest == null) || !spriteLoaded)
         {
             return;
         }

@@ -17,7 +17,7 @@ public class LevelPathSegmentPoint
 public class LevelPathSegment
 {
     public PathLayout path;
-    public LevelPathSegmentPoint[] points;
+    public LevelPathSegmentPoint[] points = new LevelPathSegmentPoint[0];
     public int start;
     public int end;
 

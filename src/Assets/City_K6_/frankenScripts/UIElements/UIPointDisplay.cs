@@ -116,7 +116,7 @@ public class UIPointDisplay : RecycleableObject {
 	public void SetPoints(int p, int m, Color c) {
 		int newPoints = p * m;
 		if(!_shown) {
-			Show(p, m, textMesh.color);
+			Show(p, m, c);
 			return;
 		}
 		
