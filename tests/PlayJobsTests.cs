@@ -113,7 +113,8 @@ public class PlayJobsTests : IDisposable
 		Assert.True(LevelManager.rampage); // the goal was met with shots to spare
 		Assert.True(m.hud.levelWin.visible);
 		Assert.StartsWith("Score: ", m.hud.levelWin.scoreText.text);
-		Assert.False(m.hud.levelWin.inviteButton.activeSelf); // logged out: log in, not invite
+		Assert.Equal(GRFacebook.loggedIn, m.hud.levelWin.inviteButton.activeSelf); // invite when logged in, else log in
+		Assert.NotEqual(m.hud.levelWin.inviteButton.activeSelf, m.hud.levelWin.loginButton.activeSelf);
 		Assert.True(_TEMP_Progress.levelsDirectory.levels[0].stars > 0);
 		Assert.Equal(1, _TEMP_Progress.progress.currentLevel);
 
