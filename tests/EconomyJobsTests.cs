@@ -84,6 +84,10 @@ public class EconomyJobsTests : IDisposable
 		var other = new SZ3ConflictProgressData(new Dictionary<string, string> { { "currentLevel", "5" }, { "currentGateLevel", "2" }, { "gold", "60" } }, new List<SyncConflict>());
 		Assert.True(other.Merge(progress));
 		Assert.Equal(2, other.currentGateLevel);
+		// a save a level behind takes the further save's gate level, not the gate passed
+		var behind = new SZ3ConflictProgressData(new Dictionary<string, string> { { "currentLevel", "4" }, { "gold", "60" } }, new List<SyncConflict>());
+		Assert.True(behind.Merge(progress));
+		Assert.Equal(1, behind.currentGateLevel);
 	}
 
 	[Fact]

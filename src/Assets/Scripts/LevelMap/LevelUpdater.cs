@@ -143,9 +143,9 @@ public class LevelUpdater
 		{
 			FileInfo oldFile = new FileInfo(_dataPath);
 			if(oldFile.Exists)
-				oldFile.Delete();
-
-			cachedFile.MoveTo(_dataPath);
+				cachedFile.Replace(_dataPath, null);
+			else
+				cachedFile.MoveTo(_dataPath);
 		}
 
 		System.Action success = LevelUpdater._onDataLoadSuccess;

@@ -72,7 +72,7 @@ public class SZ3ConflictProgressData : SZ3ProgressData
 			this.attempts = data.attempts;
 			this.foo95Attempts = data.foo95Attempts;
 
-			currentGateLevel = -1;
+			currentGateLevel = data.currentGateLevel;
 		}
 		else if(data.currentLevel == currentLevel)
 		{
