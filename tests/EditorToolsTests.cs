@@ -146,12 +146,19 @@ public class EditorToolsTests : IDisposable
 		Assert.False(spawns[new GridPoint(5, 1)]);
 	}
 
-	[Fact]
-	public void PhysicsSimulatorSimulatesABouncingPointAndPlaysItBack()
+	// level 1 with walls round the cells from 2 to 12
+	static LevelSettings Room()
 	{
 		LevelSettings s = Open("level_1");
 		for (int i = 2; i <= 12; i++)
 			s.grid[new GridPoint(2, i)] = s.grid[new GridPoint(12, i)] = s.grid[new GridPoint(i, 12)] = GridSpaceOrientation.Alone;
+		return s;
+	}
+
+	[Fact]
+	public void PhysicsSimulatorSimulatesABouncingPointAndPlaysItBack()
+	{
+		LevelSettings s = Room();
 		PhysicsSimulator sim = new GameObject("simulator").AddComponent<PhysicsSimulator>();
 		sim.Init(s);
 		GridPhysicsPoint point = new GameObject("point").AddComponent<GridPhysicsPoint>();
@@ -173,9 +180,7 @@ public class EditorToolsTests : IDisposable
 	[Fact]
 	public void PhysicsSimulatorBouncesAPointOffTheBoxItPushesUp()
 	{
-		LevelSettings s = Open("level_1");
-		for (int i = 2; i <= 12; i++)
-			s.grid[new GridPoint(2, i)] = s.grid[new GridPoint(12, i)] = s.grid[new GridPoint(i, 12)] = GridSpaceOrientation.Alone;
+		LevelSettings s = Room();
 		GridPhysicsBox box = new GameObject("box").AddComponent<GridPhysicsBox>();
 		box.transform.SetParent(s.transform, false);
 		Vector3 boxAt = box.transform.localPosition = GridUtils.PositionAtPoint(s.grid.width, s.grid.height, new GridPoint(5, 7));
