@@ -13,7 +13,7 @@ public class LevelServerUpdate
 
 	protected static IEnumerator DoLoadFile(Action<byte[]> success, Action fail)
 	{
-		WWW server = new WWW(serverURL);
+		using WWW server = new WWW(serverURL);
 		yield return server;
 
 		if(!string.IsNullOrEmpty(server.error))

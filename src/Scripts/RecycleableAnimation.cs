@@ -19,7 +19,7 @@ public class RecycleableAnimation : RecycleableObject {
     public override void OnFree() {
         base.OnFree();
         _animator.StopPlayback();
-        transform.parent = null;
+        transform.parent = _recycler.parentTransform;
     }
     protected IEnumerator DelayedDeactivate() {
         float duration = 0;

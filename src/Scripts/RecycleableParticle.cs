@@ -19,7 +19,7 @@ public class RecycleableParticle : RecycleableObject {
 	public override void OnFree() {
 		base.OnFree();
 		_particleSystem.Stop();
-		transform.parent = null;
+		transform.parent = _recycler.parentTransform;
 	}
 
 	private IEnumerator Deactivate() {

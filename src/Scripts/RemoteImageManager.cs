@@ -88,7 +88,7 @@ public class RemoteImageManager {
 
 
     protected IEnumerator DoAddImage(LinkedListNode<Sprite> node, string id, string url) {
-        WWW www = new WWW(url);
+        using WWW www = new WWW(url);
         
         yield return www;
 

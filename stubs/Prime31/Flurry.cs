@@ -1,4 +1,4 @@
-// Stands in for Prime31 Flurry Analytics (Prime31.FlurryAnalytics, FlurryGender): sessions and events are written to the log.
+// Stands in for Prime31 Flurry Analytics (Prime31.FlurryAnalytics, FlurryGender): sessions and events are written to the log; the user id and gender are taken and dropped.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -15,6 +15,10 @@ namespace Prime31
 		}
 
 		public static void setUserID(string userId)
+		{
+		}
+
+		public static void setGender(FlurryGender gender)
 		{
 		}
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.WWW: downloads http(s):// addresses with HttpClient and reads file:// addresses;
-// the frame waits for the answer, so a coroutine that yields it goes on at the next frame however fast frames run.
+// the frame waits for the answer, so a coroutine that yields it goes on at the next frame however fast frames run; Dispose lets go of the answer.
 using System;
 using System.Collections;
 using System.IO;
@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW : IEnumerator
+	public class WWW : IEnumerator, IDisposable
 	{
 		static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		volatile bool _done;
@@ -38,6 +38,8 @@ namespace UnityEngine
 		public bool isDone { get { return _done; } }
 		public string error { get { return _done ? _error : null; } }
 		public byte[] bytes { get { return _done ? _bytes : new byte[0]; } }
+
+		public void Dispose() { _bytes = new byte[0]; }
 
 		object IEnumerator.Current { get { return null; } }
 		bool IEnumerator.MoveNext() { return !_done; }

@@ -27,5 +27,6 @@ public class GRFlurryAndroid : MonoBehaviour
 			g = FlurryGender.Male;
 		else if(gender == "female")
 			g = FlurryGender.Female;
+		FlurryAnalytics.setGender(g);
 	}
 }

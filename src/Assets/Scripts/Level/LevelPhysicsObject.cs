@@ -104,14 +104,16 @@ public class LevelPhysicsObject : SaveableAttachment, IRewindable
 			_rigidbody.angularDrag = 0;
 			_rigidbody.sleepThreshold = 0.001f;
 		}
-
-		if (_rigidbody.sleepThreshold != _sleepThreshold)
+		else if (_rigidbody.sleepThreshold != _sleepThreshold)
 		{
 			_rigidbody.sleepThreshold = _sleepThreshold;
 		}
 
 		float t = Mathf.Clamp((moveTime - _moveCounter) / moveTime, 0, 1);
-		_rigidbody.angularDrag = Mathf.Lerp(10, 0.05f, t);
+		if (gameObject.layer == 9)
+		{
+			_rigidbody.angularDrag = Mathf.Lerp(10, 0.05f, t);
+		}
 
 		if (_rigidbody.IsSleeping())
 		{

@@ -37,7 +37,7 @@ public class AnimationSegmentStatic : AnimationSegment {
 	}
 
 	public override void SetFirstFrameWeight (Animation anim, float weight) { SetFrameWeight(anim, 0f, weight); }
-	public override void SetLastFrameWeight (Animation anim, float weight) { SetFrameWeight(anim, _length, weight); }
+	public override void SetLastFrameWeight (Animation anim, float weight) { SetFrameWeight(anim, _length - 0.01f, weight); }
 	public override void SetFrameWeight (Animation anim, float time, float weight) {
 		AnimationState state = anim[animationName];
 		
