@@ -179,14 +179,14 @@ public class AnimationSegmentClip : AnimationSegment {
 			
 			
 			// calculate delta based on foot touching ground or lack of movement
-			float leftWeight = data.rightFoot.Evaluate(localTime * state.clip.frameRate * data.speed), rightWeight = data.leftFoot.Evaluate(localTime * state.clip.frameRate * data.speed);
+			float rightWeight = data.rightFoot.Evaluate(localTime * state.clip.frameRate * data.speed), leftWeight = data.leftFoot.Evaluate(localTime * state.clip.frameRate * data.speed);
 			float delta = 0f;
 			Transform foot;
 			
-			if (leftWeight > rightWeight) {
+			if (rightWeight > leftWeight) {
 				delta = rightX - rightFoot.position.x;
 				foot = rightFoot;
-			} else if (rightWeight != 0f) {
+			} else if (leftWeight != 0f) {
 				delta = leftX - leftFoot.position.x;
 				foot = leftFoot;
 			} else {
@@ -259,10 +259,10 @@ public class AnimationSegmentClip : AnimationSegment {
 			
 			
 			// calculate delta based on foot touching ground or lack of movement
-			float leftWeight = data.rightFoot.Evaluate(localTime * state.clip.frameRate * data.speed), rightWeight = data.leftFoot.Evaluate(localTime * state.clip.frameRate * data.speed);
+			float rightWeight = data.rightFoot.Evaluate(localTime * state.clip.frameRate * data.speed), leftWeight = data.leftFoot.Evaluate(localTime * state.clip.frameRate * data.speed);
 			float delta = d;
 			
-			if (leftWeight > rightWeight) {
+			if (rightWeight > leftWeight) {
 				if (lastFoot != rightFoot) {
 					count += Mathf.RoundToInt(rightFoot.position.y) - Mathf.RoundToInt(lastY);
 					lastFoot = rightFoot;
@@ -270,7 +270,7 @@ public class AnimationSegmentClip : AnimationSegment {
 				}
 				delta = count - rightFoot.position.y;
 				lastY = rightFoot.position.y;
-			} else if (rightWeight > grabThreshold) {
+			} else if (leftWeight > grabThreshold) {
 				if (lastFoot != leftFoot) {
 					count += Mathf.RoundToInt(leftFoot.position.y) - Mathf.RoundToInt(lastY);
 					lastFoot = leftFoot;
