@@ -274,14 +274,14 @@ public class PlayerFiringPointCollection {
 			return 0;
 		}
 		
-		int num = 0;
+		int count = 0;
 		for (int k = 0; k < next._firingPoints.Length; ++k) {
 			if (_paths[pointIndex * next._firingPoints.Length + k].pathEnabled) {
-				++num;
+				++count;
 			}
 		}
 		
-		return num;
+		return count;
 	}
 
 	public int GetRandomPathIndex(int pointIndex, PlayerFiringPointCollection next) {
@@ -289,10 +289,10 @@ public class PlayerFiringPointCollection {
 			return -1;
 		}
 		
-		int num = GetEnabledPathCount(pointIndex, next);
+		int enabledCount = GetEnabledPathCount(pointIndex, next);
 		
 		// We can choose a random number, then find what firing point in the bunch that equates to
-		int r = Random.Range(0, num);
+		int r = Random.Range(0, enabledCount);
 		for (int k = 0; k < next._firingPoints.Length; ++k) {
 			if (!_paths[pointIndex * next._firingPoints.Length + k].pathEnabled) {
 				continue;

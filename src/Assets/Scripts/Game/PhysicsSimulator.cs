@@ -51,7 +51,7 @@ public class PhysicsSimulator : MonoBehaviour
     _physicsObject.Add (0, 0, _occupiedSpaces);
 
     var cont = true;
-    var num = 0;
+    var steps = 0;
 
     while (cont)
     {
@@ -84,10 +84,10 @@ public class PhysicsSimulator : MonoBehaviour
       for (var i = 0; i < _objects.Length; ++i)
         _objects [i].CheckCollisions (_occupiedSpaces);
 
-      ++num;
+      ++steps;
     }
 
-    Debug.Log (num);
+    Debug.Log (steps);
   }
 
   /// <summary>

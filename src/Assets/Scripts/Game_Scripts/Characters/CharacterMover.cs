@@ -355,12 +355,12 @@ public class CharacterMove {
       distance -= _loopPosition.x;
       time += _loopLength;
     } else {
-      float num = distance / _moveset.loop.distance;
-      float iteration = Mathf.Floor(num);
+      float loopNum = distance / _moveset.loop.distance;
+      float iteration = Mathf.Floor(loopNum);
       if (_moveset.loopAnchor == CharacterMovesetLoopAnchor.START) {
-        return (time + iteration * _moveset.loop.length + _moveset.loop.GetTimeToDistance((num - iteration) * _moveset.loop.distance));
+        return (time + iteration * _moveset.loop.length + _moveset.loop.GetTimeToDistance((loopNum - iteration) * _moveset.loop.distance));
       } else {
-        return (time + iteration * _moveset.loop.length + (_moveset.loop.length - _moveset.loop.GetTimeToDistance(_moveset.loop.distance - (num - iteration) * _moveset.loop.distance)));
+        return (time + iteration * _moveset.loop.length + (_moveset.loop.length - _moveset.loop.GetTimeToDistance(_moveset.loop.distance - (loopNum - iteration) * _moveset.loop.distance)));
       }
     }
 
