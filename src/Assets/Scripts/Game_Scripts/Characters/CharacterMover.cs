@@ -156,11 +156,11 @@ public class CharacterMove {
   protected void SampleFall() {
     CharacterMoveset m = _moveset;
     float remainingFallLength = fallLength - startingFallLength;
-    float totalFalls = 0f;
+    float totalIntrosFall = 0f;
 
     _introsLength = 0f;
     for (int i = 0; i < m.intros.Length; ++i) {
-      totalFalls += m.intros[i].fallLength;
+      totalIntrosFall += m.intros[i].fallLength;
       _introsLength += m.intros[i].length;
     }
 
@@ -171,14 +171,14 @@ public class CharacterMove {
       _exitsLength += m.exits[i].length;
     }
 
-    float totalIntrosAndExitsFall = totalFalls + totalExitsFall;
+    float totalIntrosAndExitsFall = totalIntrosFall + totalExitsFall;
     if (totalIntrosAndExitsFall > remainingFallLength) {
       float overflow = totalIntrosAndExitsFall - remainingFallLength;
-      float introScale = (totalFalls / totalIntrosAndExitsFall) * overflow;
+      float introScale = (totalIntrosFall / totalIntrosAndExitsFall) * overflow;
       float exitsScale = (totalExitsFall / totalIntrosAndExitsFall) * overflow;
       _introsLength -= introScale;
       _exitsLength -= exitsScale;
-      totalFalls -= introScale;
+      totalIntrosFall -= introScale;
       totalExitsFall -= exitsScale;
       totalIntrosAndExitsFall = remainingFallLength;
     }
@@ -186,7 +186,7 @@ public class CharacterMove {
     _loopLength = remainingFallLength - totalIntrosAndExitsFall;
     length = _introsLength + _exitsLength + _loopLength;
 
-    float position = startingFallLength + totalFalls;
+    float position = startingFallLength + totalIntrosFall;
     _introsPosition = Vector3.zero;
     position += _loopLength;
     _loopPosition = Vector3.zero;
