@@ -139,7 +139,7 @@ public class PlayerMovePath {
 			} else {
 				// For the climb, slide, and stop points, we need to find out whether we're climbing or we're falling
 				if (_points[k+1].position.y > _points[k].position.y) {
-					Ladder l = (Ladder) Object.Instantiate(ladder, _points[k].position - new Vector3(0.0f,1.0f,0.0f), Quaternion.identity);
+					Ladder l = Object.Instantiate(ladder, _points[k].position - new Vector3(0.0f,1.0f,0.0f), Quaternion.identity);
 					l.height = Mathf.RoundToInt(_points[k + 1].position.y - _points[k].position.y);
 					l.Create();
 					path[k] = new SelectedPlayerPathMovePoint(_points[k].position, PlayerPointType.CLIMB);
@@ -155,7 +155,7 @@ public class PlayerMovePath {
 					PlayerPointType ppt = PlayerPointType.FALL;
 					
 					if (Mathf.Abs(_points[k].position.y - _points[k + 1].position.y - hit.distance) > 1.0f) {
-						Chute c = (Chute) Object.Instantiate(chute, _points[k].position + new Vector3(0.0f, 1.0f, 0.0f), Quaternion.identity);
+						Chute c = Object.Instantiate(chute, _points[k].position + new Vector3(0.0f, 1.0f, 0.0f), Quaternion.identity);
 						c.height = Mathf.RoundToInt(_points[k].position.y - _points[k+1].position.y) + 2; // 2 for 'hanging down'
 						c.Create();
 						ppt = PlayerPointType.SLIDE;

@@ -162,7 +162,7 @@ public class PlayerPath {
 
 			if (path[k].shots > 1 && instantiateFirePoints) {
 				Vector3 pos = path[k].position - new Vector3(0.0f,1.0f,0.0f);
-				FirePoint fp = (FirePoint) Object.Instantiate(firePoint, pos, Quaternion.identity);
+				FirePoint fp = Object.Instantiate(firePoint, pos, Quaternion.identity);
 				fp.SetShots(path[k].shots);
 				path[k].firingPoint = fp;
 			}
@@ -175,7 +175,7 @@ public class PlayerPath {
 
 		Vector3 endPos = path[path.Length - 1].position - new Vector3(0.0f,1.0f,0.0f);
 		if (path[path.Length - 1].shots > 1 && instantiateFirePoints) {
-			FirePoint fp = (FirePoint) Object.Instantiate(firePoint, endPos, Quaternion.identity);
+			FirePoint fp = Object.Instantiate(firePoint, endPos, Quaternion.identity);
 			fp.SetShots(path[path.Length - 1].shots);
 			path[path.Length - 1].firingPoint = fp;
 		}

@@ -27,7 +27,7 @@ public class ZombieRagdoll : MonoBehaviour {
 	
 	public void Initialize() {
 		// create materials
-		_fadeMaterialInstance = (Material)Object.Instantiate(fadeMaterial);
+		_fadeMaterialInstance = Object.Instantiate(fadeMaterial);
 
 		// grab textures
 		_defaultTexture = fadeMaterial.mainTexture;

@@ -13,7 +13,7 @@ public class SelectablePowerupExplosive : SelectablePowerup
 	{
 		base.Initialize(m, pm, c);
 		
-		_indicator = Instantiate(indicatorPrefab) as Transform;
+		_indicator = Instantiate(indicatorPrefab);
 		_indicator.position = new Vector3(1000, 1000, 1000);
 	}
 	

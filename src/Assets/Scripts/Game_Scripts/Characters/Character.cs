@@ -77,7 +77,7 @@ public class Character : MonoBehaviour {
     Material[] mats = new Material[_lasers.Length + 1];
     float alpha = 1f / _lasers.Length;
     for (int i = 0; i < _lasers.Length; ++i) {
-      _lasers[i] = Instantiate(laserPrefab) as LineRenderer;
+      _lasers[i] = Instantiate(laserPrefab);
       mats[i] = _lasers[i].material;
       float a = (_lasers.Length - i) * alpha;
       _lasers[i].SetColors(new Color(1f, 1f, 1f, a), new Color(1f, 1f, 1f, a - alpha));
@@ -234,7 +234,7 @@ public class Character : MonoBehaviour {
     _waiting = true;
     if (delay > 0f) yield return new WaitForSeconds(delay);
     firing = false;
-    Bullet b = Instantiate(bulletPrefab) as Bullet;
+    Bullet b = Instantiate(bulletPrefab);
     _manager.FireBullet(b);
     b.Fire(firePos, dir, GridUtils.GetGridBounds(_manager.grid.width, _manager.grid.height), _drawer);
     yield return new WaitForSeconds(1f);
