@@ -27,7 +27,7 @@ public class SelectablePowerupReplace : SelectablePowerup
 		
 		Zombie selectedZombie = null;
 
-		if (Physics.Raycast(ray, out hit, 1000, 1 << 8))
+		if (Physics.Raycast(ray, out hit, 1000, 1 << Zombie.DEFAULT_LAYER))
 		{
 			selectedZombie = hit.collider.GetComponent<Zombie>();
 		}

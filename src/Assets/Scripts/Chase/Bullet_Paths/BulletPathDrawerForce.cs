@@ -167,7 +167,7 @@ public class BulletPathDrawerForce : BulletPathDrawer {
 		for (int i = 0; i < 20; i++) {
 			// figure out if there's anything relevant
 			if (range <= 0f) { return; }
-			if (!Physics.Raycast(r, out hit, range, 256)) { return; }
+			if (!Physics.Raycast(r, out hit, range, 1 << Zombie.DEFAULT_LAYER)) { return; }
 			
 			// alert all nodes of the hit point
 			for (int ii = 0; ii < _bullet.zombieNodes.Length; ii++) {
