@@ -115,8 +115,7 @@ public class AreaSettings
 	{ 
 		get
 		{
-			string areaName = string.Empty;
-			return areaName;
+			return string.Empty;
 		}
 	}
 
