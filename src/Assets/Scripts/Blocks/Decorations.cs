@@ -101,7 +101,7 @@ public class WindowDecoration : Decoration
 							break;
 						}
 						
-						if (grid[new GridPoint(x, y + i)] != 0)
+						if (grid[new GridPoint(x, y + i)] != GridSpaceOrientation.None)
 						{
 							available = false;
 							break;

@@ -23,13 +23,13 @@ public class GridOrientationUtils
 
     public static bool CheckAngled(GridSpaceOrientation orientation)
     {
-        return (int)orientation >= 40;
+        return (int)orientation >= (int)GridSpaceOrientation.Upper_Left_Angled;
     }
 
     public static bool CheckFilled(GridSpaceOrientation orientation)
     {
         return ((int)orientation > (int)GridSpaceOrientation.None 
-            && (int)orientation < 40);
+            && (int)orientation < (int)GridSpaceOrientation.Upper_Left_Angled);
     }
 
 
@@ -79,7 +79,7 @@ public class GridOrientationUtils
     public static GridSpaceOrientation GetSpaceOrientation(int[] indices, GridSpaceOrientation[] grid, bool explicitValue = false)
     {
         if (indices[12] < 0) return GridSpaceOrientation.None;
-        if ((int)grid[indices[12]] <= 0) return GridSpaceOrientation.None;
+        if ((int)grid[indices[12]] <= (int)GridSpaceOrientation.None) return GridSpaceOrientation.None;
 
         //Angled Case 
         if (CheckAngled(grid[indices[12]])) return AngledOrientation(indices, grid, explicitValue);
