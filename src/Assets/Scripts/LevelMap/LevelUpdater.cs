@@ -109,7 +109,7 @@ public class LevelUpdater
 
 		for(int u = 0; u < numLevels; u++)
 		{
-			id = (int)reader.ReadUInt16();
+			id = reader.ReadUInt16();
 
 			if(LevelUpdater._levelData.ContainsKey(id))
 			{
