@@ -172,14 +172,14 @@ public class Grid
 
 	public GridSelection ShiftSelection(GridSelection selectedArea, int xMove, int yMove, bool dupe)
 	{
-		GridSelection ownArea = selectedArea.GetShiftedSelection(xMove, yMove);
+		GridSelection shiftedArea = selectedArea.GetShiftedSelection(xMove, yMove);
 
-		if (!ownArea.CheckValid(_width, _height))
+		if (!shiftedArea.CheckValid(_width, _height))
 			return selectedArea;
 
-		MoveSelection(selectedArea, ownArea, dupe);
+		MoveSelection(selectedArea, shiftedArea, dupe);
 
-		return ownArea;
+		return shiftedArea;
 	}
 
 	public void MoveSelection(GridSelection selectedArea, GridSelection newArea, bool dupe)
