@@ -785,19 +785,19 @@ public class GridOrientationUtils
         //Add Bottom Left -> Upper Right Segments
         for (int j = -maxLength; j < grid.width; j++)
         {
-            int lowerX = Mathf.Max(-j, 0);
-            int lowerY = Mathf.Max(j, 0);
+            int y = Mathf.Max(-j, 0);
+            int startX = Mathf.Max(j, 0);
 
             int max = Mathf.Min(j + maxLength + 1, grid.width);
             int k = -1;
 
-            for (int i = lowerY; i <= max; i++, lowerX++)
+            for (int i = startX; i <= max; i++, y++)
             {
                 bool addToLength = (i != max);
 
                 if (addToLength)
                 {
-                    addToLength &= (grid[new GridPoint(i, lowerX)] == lookingOrientation);
+                    addToLength &= (grid[new GridPoint(i, y)] == lookingOrientation);
                 }
 
                 if (addToLength)
@@ -812,8 +812,8 @@ public class GridOrientationUtils
                         continue;
                     }
 
-                    Vector3 p1 = GridUtils.PositionAtPoint(grid.width, grid.height, new GridPoint(i - 1, lowerX - 1), 1) + new Vector3(0.5f, 0.5f, 0);
-                    Vector3 p2 = GridUtils.PositionAtPoint(grid.width, grid.height, new GridPoint(i - (k + 1), lowerX - (k + 1)), 1) + new Vector3(-0.5f, -0.5f, 0);
+                    Vector3 p1 = GridUtils.PositionAtPoint(grid.width, grid.height, new GridPoint(i - 1, y - 1), 1) + new Vector3(0.5f, 0.5f, 0);
+                    Vector3 p2 = GridUtils.PositionAtPoint(grid.width, grid.height, new GridPoint(i - (k + 1), y - (k + 1)), 1) + new Vector3(-0.5f, -0.5f, 0);
 
                     ShadowData shad = new ShadowData();
 
@@ -847,19 +847,19 @@ public class GridOrientationUtils
         //Add Bottom Right -> Upper Left Segments
         for (int j = grid.width + maxLength - 1; j >= 0; j--)
         {
-            int lowerX = Mathf.Max(j - grid.width + 1, 0);
-            int lowerY = Mathf.Min(j, grid.width - 1);
+            int y = Mathf.Max(j - grid.width + 1, 0);
+            int startX = Mathf.Min(j, grid.width - 1);
 
             int max = Mathf.Max(j - maxLength - 1, -1);
             int k = -1;
 
-            for (int i = lowerY; i >= max; i--, lowerX++)
+            for (int i = startX; i >= max; i--, y++)
             {
                 bool addToLength = (i != max);
 
                 if (addToLength)
                 {
-                    addToLength &= (grid[new GridPoint(i, lowerX)] == lookingOrientation);
+                    addToLength &= (grid[new GridPoint(i, y)] == lookingOrientation);
                 }
 
                 if (addToLength)
@@ -874,8 +874,8 @@ public class GridOrientationUtils
                         continue;
                     }
 
-                    Vector3 p1 = GridUtils.PositionAtPoint(grid.width, grid.height, new GridPoint(i + 1, lowerX - 1), 1) + new Vector3(-0.5f, 0.5f, 0);
-                    Vector3 p2 = GridUtils.PositionAtPoint(grid.width, grid.height, new GridPoint(i + (k + 1), lowerX - (k + 1)), 1) + new Vector3(0.5f, -0.5f, 0);
+                    Vector3 p1 = GridUtils.PositionAtPoint(grid.width, grid.height, new GridPoint(i + 1, y - 1), 1) + new Vector3(-0.5f, 0.5f, 0);
+                    Vector3 p2 = GridUtils.PositionAtPoint(grid.width, grid.height, new GridPoint(i + (k + 1), y - (k + 1)), 1) + new Vector3(0.5f, -0.5f, 0);
 
                     ShadowData shad = new ShadowData();
 
