@@ -16,13 +16,11 @@ public class LevelArea
 
     protected void AddPermutation(LevelSpawns spawns, List<int> fPs)
     {
-        string n = string.Empty;
-        permutations.Add(new AreaPermutation(n, spawns, fPs));
+        permutations.Add(new AreaPermutation(string.Empty, spawns, fPs));
     }
 
     protected void AddPermutation(LevelBaseSettings s, List<int> fPs)
     {
-        string n = string.Empty;
-        permutations.Add(new AreaPermutation(n, s, fPs));
+        permutations.Add(new AreaPermutation(string.Empty, s, fPs));
     }
 }

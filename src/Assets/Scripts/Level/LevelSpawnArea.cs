@@ -32,9 +32,7 @@ public class LevelSpawnArea
 	{
 		get
 		{
-			string n = string.Empty;
-
-			return n;
+			return string.Empty;
 		}
 	}
 

@@ -32,8 +32,7 @@ public class GoalImage
 	{
 		get
 		{
-			string nameUse = _imageName;
-			Sprite i = Resources.Load<Sprite>(imagesDirectory + nameUse);
+			Sprite i = Resources.Load<Sprite>(imagesDirectory + _imageName);
 			if(i != null)
 			{
 				return i;
