@@ -77,8 +77,7 @@ public class LevelsDirectory : ScriptableObject
 	/// </summary>
 	public static LevelsDirectory LoadDirectory()
 	{
-		LevelsDirectory directory = Resources.Load(levelDirectoryPath) as LevelsDirectory;
-		return directory;
+		return Resources.Load(levelDirectoryPath) as LevelsDirectory;
 	}
 
 	/// <summary>
