@@ -80,7 +80,7 @@ public class ObfuscatedSyncFile : SaveFile
         {
             return returnDefault;
         }
-        return val.ToString();
+        return val;
     }
 
 
@@ -135,9 +135,7 @@ public class ObfuscatedSyncFile : SaveFile
         {
             return returnDefault;
         }
-        float v;
-        v = float.Parse(val);
-        return v;
+        return float.Parse(val);
     }
 
 
