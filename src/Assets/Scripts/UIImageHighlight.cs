@@ -17,7 +17,7 @@ public class UIImageHighlight : MonoBehaviour {
     protected RectTransform _transform;
 
     protected virtual void Awake() {
-        _imageMaterial = (Material)Instantiate(image.material);
+        _imageMaterial = Instantiate(image.material);
         image.material = _imageMaterial;
         _transform = image.GetComponent<RectTransform>();
 

@@ -33,7 +33,7 @@ public class UIShotCounter : MonoBehaviour
 		Transform parent = transform;
 		for (int i = _bullets.Count; i < shots; ++i)
 		{
-			Transform newBullet = Instantiate(bulletPrefab) as Transform;
+			Transform newBullet = Instantiate(bulletPrefab);
 			newBullet.SetParent(parent, false);
 			newBullet.localPosition = new Vector3(i * spacing, 0.0f, 0.0f);
 		

@@ -377,7 +377,7 @@ public class LevelSpawns
             for (int i = 0; i < indices.Count; i++)
             {
                 Vector3		p		= GridUtils.PositionAtIndex(w, h, indices[i], s) - new Vector3(0.0f, 0.5f * s, 0.0f);
-                markers.Add(Object.Instantiate(m, p, Quaternion.identity) as SpawnMarker);
+                markers.Add(Object.Instantiate(m, p, Quaternion.identity));
             }
         }
 
