@@ -33,13 +33,13 @@ public class UIEnergyPopup : UIPopup
 
 	private void Update()
 	{
-		bool energyFull = !_TEMP_Progress.energy.energyFull;
+		bool energyNotFull = !_TEMP_Progress.energy.energyFull;
 
-		if(energyFull != purchaseButton.activeSelf)
-			purchaseButton.SetActive(energyFull);
+		if(energyNotFull != purchaseButton.activeSelf)
+			purchaseButton.SetActive(energyNotFull);
 		
-		if(energyFull != requestButton.activeSelf)
-			requestButton.SetActive(energyFull);
+		if(energyNotFull != requestButton.activeSelf)
+			requestButton.SetActive(energyNotFull);
 	}
 
 	public void Show(string path)
