@@ -171,11 +171,11 @@ public class UILevelButton : MonoBehaviour, IPointerClickHandler
         }
 
         _spiral = Instantiate<Transform>(spiralPrefab);
-        _spiral.position = transform.position;//substitue for the button, since the button will go to the ctavitas
+        _spiral.position = transform.position;//substitute for the button, since the button will go to the spiral
         _spiral.SetParent(transform.parent);
         _spiral.localScale = Vector3.one;
 
-        transform.SetParent(_spiral); //move the button to the ctavitas
+        transform.SetParent(_spiral); //move the button to the spiral
     }
 
     protected IEnumerator DelayedLevelUnlock()
