@@ -17,10 +17,10 @@ public class UISurvey : TweenVisible
 
     private void Update()
     {
-        bool b = ratingButtons.AnyTogglesOn();
-        if(b != continueButton.enabled)
+        bool anyRated = ratingButtons.AnyTogglesOn();
+        if(anyRated != continueButton.enabled)
         {
-            continueButton.enabled = b;
+            continueButton.enabled = anyRated;
         }
     }
 }
