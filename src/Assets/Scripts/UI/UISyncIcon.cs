@@ -22,36 +22,36 @@ public class UISyncIcon : TweenVisible
             }
         }
 
-        float i = Time.realtimeSinceStartup * pulseRate;
-        i -= Mathf.Floor(i);
-        if(i < 0.5f)
+        float pulse = Time.realtimeSinceStartup * pulseRate;
+        pulse -= Mathf.Floor(pulse);
+        if(pulse < 0.5f)
         {
-            i = i * 2;
+            pulse = pulse * 2;
         }
         else
         {
-            i = 1 - (i - 0.5f) * 2;
+            pulse = 1 - (pulse - 0.5f) * 2;
         }
 
-        if(i < 0.5f)
+        if(pulse < 0.5f)
         {
-            i *= 2;
-            i = i * i;
-            i *= 0.5f;
+            pulse *= 2;
+            pulse = pulse * pulse;
+            pulse *= 0.5f;
         }
         else
         {
-            i = 1 - i;
-            i *= 2;
-            i = i * i;
-            i *= 0.5f;
-            i = 1 - i;
+            pulse = 1 - pulse;
+            pulse *= 2;
+            pulse = pulse * pulse;
+            pulse *= 0.5f;
+            pulse = 1 - pulse;
         }
-        syncSymbol.localScale = Vector3.Lerp(minSyncScale, maxSyncScale, i);
+        syncSymbol.localScale = Vector3.Lerp(minSyncScale, maxSyncScale, pulse);
 
-        float ii = Time.realtimeSinceStartup * rotationRate;
-        ii -= Mathf.Floor(ii);
-        syncRotationSymbol.localEulerAngles = new Vector3(0, 0, Mathf.Lerp(360, 0, ii));
+        float turn = Time.realtimeSinceStartup * rotationRate;
+        turn -= Mathf.Floor(turn);
+        syncRotationSymbol.localEulerAngles = new Vector3(0, 0, Mathf.Lerp(360, 0, turn));
     }
 
     public override void Show(System.Action callback, float additionalDelay)
