@@ -72,7 +72,7 @@ public class UIPersistentElements : MonoBehaviour {
 		instance.dailyLevel.Show(null, null, LoadGame, true);
 	}
 	
-	#region Parameter Games
+	#region Scene loading
 	
 	public void BeginLoadScene(System.Action callback = null) {
 		loadingScreen.Show(callback);
