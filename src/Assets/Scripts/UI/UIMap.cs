@@ -30,7 +30,7 @@ public class UIMap : MonoBehaviour {
 				float segX = scrollRect.InverseTransformPoint(layoutTransform.TransformPoint(segment.points[j].position)).x;
 				_levelScrollPositions.Add(Mathf.Clamp(segX / scrollSize, 0, 1));
 				
-				Vector2 pos = (Vector2)scrollParent.InverseTransformPoint(layoutTransform.TransformPoint(segment.points[j].position));
+				Vector2 pos = scrollParent.InverseTransformPoint(layoutTransform.TransformPoint(segment.points[j].position));
 				_levelLocalPositions.Add(pos);
 			}
 		}
@@ -62,7 +62,7 @@ public class UIMap : MonoBehaviour {
 			if(SZ3Friends.friends[i].highestLevel < 0) continue;
 			
 			int ind = Mathf.Min(SZ3Friends.friends[i].highestLevel, _levelScrollPositions.Count - 1);
-			UIMapFriend friend = Instantiate(friendPrefab) as UIMapFriend;
+			UIMapFriend friend = Instantiate(friendPrefab);
 			Transform friendTransform = friend.transform;
 			friendTransform.SetParent(scrollParent);
 			friendTransform.localPosition = _levelLocalPositions[ind] + offset;
