@@ -29,21 +29,19 @@ public class UIDateTime : MonoBehaviour
 		if(!string.IsNullOrEmpty(_prefix))
 			_builder.Append(_prefix);
 
-		int p = (int)precision;
-
-		if (p >= 3)
+		if (precision >= UIDateTimePrecision.Days)
 		{
 			AddTime(dt.Day);
 			_builder.Append(':');
 		}
 
-		if(p >= 2)
+		if(precision >= UIDateTimePrecision.Hours)
 		{
 			AddTime(dt.Hour);
 			_builder.Append(':');
 		}
 
-		if(p >= 1)
+		if(precision >= UIDateTimePrecision.Minutes)
 		{
 			AddTime(dt.Minute);
 			_builder.Append(':');
@@ -66,21 +64,19 @@ public class UIDateTime : MonoBehaviour
 		if(!string.IsNullOrEmpty(_prefix))
 			_builder.Append(_prefix);
 		
-		int p = (int)precision;
-		
-		if (p >= 3)
+		if (precision >= UIDateTimePrecision.Days)
 		{
 			AddTime(ts.Days);
 			_builder.Append(':');
 		}
 		
-		if(p >= 2)
+		if(precision >= UIDateTimePrecision.Hours)
 		{
 			AddTime(ts.Hours);
 			_builder.Append(':');
 		}
 		
-		if(p >= 1)
+		if(precision >= UIDateTimePrecision.Minutes)
 		{
 			AddTime(ts.Minutes);
 			_builder.Append(':');
