@@ -39,8 +39,7 @@ public class UIList<T> : MonoBehaviour
 	{
 		if (_items.Count > _listElements.Count)
 		{
-			int count = _listElements.Count;
-			for (int i = count; i < _items.Count; i++)
+			for (int i = _listElements.Count; i < _items.Count; i++)
 			{
 				CreateElement(i);
 			}
@@ -107,7 +106,7 @@ public class UIList<T> : MonoBehaviour
 	{
 		UIListElement<T> element = Instantiate<GameObject>(elementPrefab).GetComponent<UIListElement<T>>();
 		_listElements.Add(element);
-		element.transform.SetParent(_scrollArea, (false));
+		element.transform.SetParent(_scrollArea, false);
 		element.Initialize(this, index);
 	} 
 }
