@@ -45,8 +45,8 @@ public class UILevelInfo : UIPopup
 
     void Update()
     {
-        float diff = _transform.sizeDelta.y * _transform.localScale.y;
-        Matrix4x4 shaderMatrix = Matrix4x4.TRS(new Vector3(_transform.position.x, _transform.rect.min.y, 0), Quaternion.identity, new Vector3(diff, diff, 1));
+        float scaledHeight = _transform.sizeDelta.y * _transform.localScale.y;
+        Matrix4x4 shaderMatrix = Matrix4x4.TRS(new Vector3(_transform.position.x, _transform.rect.min.y, 0), Quaternion.identity, new Vector3(scaledHeight, scaledHeight, 1));
 
         _backgroundImageMaterial.SetMatrix("_VertexTransform", shaderMatrix.inverse);
     }
