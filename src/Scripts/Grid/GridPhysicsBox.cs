@@ -199,46 +199,46 @@ public class GridPhysicsBox : GridPhysicsObject
             }
         }
         // Find which grid spaces it's possibly colliding with on x axis
-        int highXold;
-        int highYold;
+        int lowXOld;
+        int highXOld;
         if (_localX > gridSpaceCenter)
         {
-            highXold = _gridX;
-            highYold = _gridX + 1;
+            lowXOld = _gridX;
+            highXOld = _gridX + 1;
         }
         else if (_localX < gridSpaceCenter)
         {
-            highXold = _gridX - 1;
-            highYold = _gridX;
+            lowXOld = _gridX - 1;
+            highXOld = _gridX;
         }
         else
         {
-            highXold = _gridX;
-            highYold = _gridX;
+            lowXOld = _gridX;
+            highXOld = _gridX;
         }
         // Find which grid spaces it's possibly colliding with
-        int highYnew;
-        int highYoldNew;
+        int highYOld;
+        int lowYOld;
         if (_localY > gridSpaceCenter)
         {
-            highYnew = _gridY + 1;
-            highYoldNew = _gridY;
+            highYOld = _gridY + 1;
+            lowYOld = _gridY;
         }
         else if (_localY < gridSpaceCenter)
         {
-            highYnew = _gridY;
-            highYoldNew = _gridY - 1;
+            highYOld = _gridY;
+            lowYOld = _gridY - 1;
         }
         else
         {
-            highYnew = _gridY;
-            highYoldNew = _gridY;
+            highYOld = _gridY;
+            lowYOld = _gridY;
         }
 
         // Free up grid space it's leaving regardless
-        for (int i = highYoldNew; i <= highYnew; i++)
+        for (int i = lowYOld; i <= highYOld; i++)
         {
-            for (int j = highXold; j <= highYold; j++)
+            for (int j = lowXOld; j <= highXOld; j++)
             {
                 if (objects[j, i] != this)
                 {
