@@ -55,7 +55,7 @@ public class SZ3FacebookUserInfo : SZ3UserInfo
 			if( !SZ3Dynamo.scores.ContainsKey(id) ) {
 				return 0f;
 			}
-			int levelIndex	= (l.index >= 0 ? l.index : 10000 + l.levelId);
+			int levelIndex	= (l.index >= 0 ? l.index : SZ3PlayerScores.singleLevelPrefix + l.levelId);
 			if( !SZ3Dynamo.scores[id].levelScores.ContainsKey(levelIndex) ) { return 0f; }
 			return SZ3Dynamo.scores[id].levelScores[levelIndex];
 		}
@@ -114,7 +114,7 @@ public class SZ3FacebookUserInfo : SZ3UserInfo
 		var singleLevels	= _TEMP_Progress.levelsDirectory.singleLevels;
 		for( var i=0 ; i<singleLevels.Length ; ++i )
 		{
-			var index	= 10000 + singleLevels[i].levelId;
+			var index	= SZ3PlayerScores.singleLevelPrefix + singleLevels[i].levelId;
 			if( !scores.ContainsKey(index) ) { continue; }
 			if( scores[index] == 0f) { continue; }
 			
