@@ -48,7 +48,7 @@ public class PlayerPathSampler {
                   fcnType = PlayerWaypointType.CHUTE;
                }
             }
-         } else if (lay == 8) {
+         } else if (lay == Zombie.DEFAULT_LAYER) {
             fcnType = PlayerWaypointType.ZOMBIE;
          }
       }
