@@ -217,7 +217,7 @@ public class LevelManager : MonoBehaviour {
 		Explosion.onExplosion += OnExplosion;
 		
 		// initialize objects
-		InputManager.Initialize(2);
+		InputManager.Initialize(InputManager.Mode.Touch);
 		spawnManager.LoadWeights(_levelName, themeSettings.spawnMarker);
 		
 		GameObject eventSystemGO = new GameObject("EventSystem");
