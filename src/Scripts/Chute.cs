@@ -29,7 +29,7 @@ public class Chute : MonoBehaviour
         int heightHalved = height / 2;
         for (int i = 0; i <= heightHalved; i++)
         {
-            Transform trans = (Transform)Instantiate(i == 0 ? chuteTopPiece : chutePiece);
+            Transform trans = Instantiate(i == 0 ? chuteTopPiece : chutePiece);
             trans.parent = _transform;
             trans.localPosition = new Vector3(0f, -i * 2, -4.5f);
         }

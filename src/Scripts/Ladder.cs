@@ -33,11 +33,11 @@ public class Ladder : MonoBehaviour
 		    Transform trans;
 		    if (i >= heightHalved)
 		    {
-		        trans = (Transform)Instantiate(ladderTopPiece);
+		        trans = Instantiate(ladderTopPiece);
 		    }
 		    else
 		    {
-		        trans = (Transform)Instantiate(ladderPiece);
+		        trans = Instantiate(ladderPiece);
 		    }
             trans.parent = _transform;
             trans.localPosition = new Vector3(0f, i * 2, -4.5f);

@@ -360,7 +360,7 @@ public class LevelManager : MonoBehaviour {
 	}
 	
 	protected void DoInitialize(int startingArea) {
-		character = (Character)GameObject.Instantiate(characterPrefab);
+		character = GameObject.Instantiate(characterPrefab);
 		LevelBaseSettings settings = spawnManager.settings;
 		Vector3 firingPosition = pathPoints[0].position;
 		character.transform.position = firingPosition - new Vector3(0f, settings.scale * 0.5f, 0f);

@@ -20,7 +20,7 @@ public class ZombieSpawner: MonoBehaviour
 
 	public Zombie SpawnZombie(System.Action<Zombie, int> killCallback)
 	{
-		Zombie	z		= Instantiate(zombiePrefab) as Zombie;
+		Zombie	z		= Instantiate(zombiePrefab);
 		
 		z.transform.position 	= transform.position;
 		z.Spawn(point);

@@ -617,7 +617,7 @@ public class Zombie : MonoBehaviour
 	
 	protected void CreateRagdoll()
 	{
-		this.ragdoll = Instantiate(this.ragdollPrefab) as ZombieRagdoll;
+		this.ragdoll = Instantiate(this.ragdollPrefab);
 		this.ragdoll.transform.position = this._transform.position;
 		this.ragdoll.gameObject.SetActive(false);
 	}
