@@ -133,8 +133,7 @@ public class DictionaryTypeConverter : IPropertyConverter
 			b.Remove(b.Length - 1, 1);
 		}
 
-		DynamoDBEntry entry2 = new Primitive { Value = b.ToString() };
-		return entry2;
+		return new Primitive { Value = b.ToString() };
 	}
 	public object FromEntry (DynamoDBEntry entry)
 	{
