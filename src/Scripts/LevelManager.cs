@@ -217,7 +217,7 @@ public class LevelManager : MonoBehaviour {
 		Explosion.onExplosion += OnExplosion;
 		
 		// initialize objects
-		InputManager.Initialize(2);
+		InputManager.Initialize(InputManager.Mode.Touch);
 		spawnManager.LoadWeights(_levelName, themeSettings.spawnMarker);
 		
 		GameObject eventSystemGO = new GameObject("EventSystem");
@@ -360,7 +360,7 @@ public class LevelManager : MonoBehaviour {
 	}
 	
 	protected void DoInitialize(int startingArea) {
-		character = (Character)GameObject.Instantiate(characterPrefab);
+		character = GameObject.Instantiate(characterPrefab);
 		LevelBaseSettings settings = spawnManager.settings;
 		Vector3 firingPosition = pathPoints[0].position;
 		character.transform.position = firingPosition - new Vector3(0f, settings.scale * 0.5f, 0f);
