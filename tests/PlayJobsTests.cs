@@ -159,7 +159,10 @@ public class PlayJobsTests : IDisposable
 	public void ThePlatformHitAgainAfterARewindKeepsItsPace()
 	{
 		LevelManager m = Play(2);
-		Transform platform = Object.FindObjectOfType<MovingPlatform>().transform; // sliding 4 in 2 seconds, to and fro
+		MovingPlatform sliding = Object.FindObjectOfType<MovingPlatform>(); // sliding 4 in 2 seconds, to and fro
+		Transform platform = sliding.transform;
+		float pace = sliding.moveAmount / sliding.moveSettings.duration;
+		bool moved = false;
 		Vector3 aim = new Vector3(-27.5f, -8f, 0f) - m.character.transform.position - new Vector3(0f, 1.5f, 0f); // the middle of its track
 		Touch(m, aim);
 		PlayerLoop.RunSeconds(20f);
@@ -169,10 +172,12 @@ public class PlayJobsTests : IDisposable
 		Touch(m, aim);
 		for (int i = 0; i < 12; i++)
 		{
-			float x = platform.position.x;
+			float x = platform.position.x, time = Time.time;
 			PlayerLoop.RunSeconds(0.25f);
-			Assert.InRange(Mathf.Abs(platform.position.x - x), 0f, 0.55f);
+			Assert.InRange(Mathf.Abs(platform.position.x - x), 0f, pace * (Time.time - time + Time.fixedDeltaTime)); // its own pace, one fixed step's room
+			moved |= platform.position.x != x;
 		}
+		Assert.True(moved);
 	}
 
 	[Fact]

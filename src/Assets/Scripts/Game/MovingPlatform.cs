@@ -446,13 +446,13 @@ public class MovingPlatform : RewindableSaveableObject
     if (playSound)
       sounds.PlaySound ("platform_start");
 
+    _moveActivated = true;
+
     if (moveSettings.loopCount < 0 && moveSettings.loopType != LoopType.None)
       StartCoroutine (MoveRoutine ());
 
     else
       _moveReference = moveSettings.PhysicsPositionTo (_rigidbody, _rigidbody.position + movePosition, OnFinishMove);
-
-    _moveActivated = true;
   }
 
   /// <summary>
@@ -466,13 +466,13 @@ public class MovingPlatform : RewindableSaveableObject
     if (playSound)
       sounds.PlaySound ("platform_rotate");
 
+    _rotateActivated = true;
+
     if (rotateSettings.loopCount < 0 && rotateSettings.loopType != LoopType.None)
       StartCoroutine (RotateRoutine ());
 
     else
       _rotateReference = rotateSettings.PhysicsRotationTo (_rigidbody, new Vector3 (0, 0, rotateAmount), OnFinishRotate);
-
-    _rotateActivated = true;
   }
 
   /// <summary>
